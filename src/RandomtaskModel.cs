@@ -1,0 +1,13 @@
+/// <summary>
+/// One random task row: id, description, kind, para1, para2, two rewards, temp.
+/// </summary>
+public class RandomtaskModel {
+    public int id;
+    public string description;
+    public int kind;
+    public int para1;
+    public int para2;
+    public string reward1;
+    public string reward2;
+    public int temp;
+}
