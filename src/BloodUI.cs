@@ -28,7 +28,7 @@ public class BloodUI : MonoBehaviour
             Destroy(gameObject);
             return;
         }
-        if (GameApp.gameMode == GameMode.Ad)
+        if (GameApp.gameMode == GameMode.LevelModel)
         {
             LevelModel levelmodel = LevelManager.S.dic[GameApp.levelId];
             others.SetActive(levelmodel.isbonustime == 1);

@@ -328,7 +328,7 @@ public class ChrCard : MonoBehaviour {
             else
             {
                 ChrSelUI charSelUI = NGUITools.FindInParents<ChrSelUI>(gameObject);
-                if (GameApp.levelMode == LevelMode.GENERAL) {
+                if (GameApp.levelMode == LevelMode.General) {
                     // The stage's fixed character can't also be picked as the player character.
                     if (StageManager.S.dic[GameMap.rotateMapID].character == (int)playercharacter)
                     {

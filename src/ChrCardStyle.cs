@@ -145,7 +145,7 @@ public class ChrCardStyle : MonoBehaviour {
 	private void ShowSel( bool show ){
 		// The badge is only driven here in level mode; endless mode sets its numbered badge in
 		// Refresh.
-		if (GameApp.gameMode == GameMode.LevelMode) {
+		if (GameApp.gameMode == GameMode.LevelModel) {
 			selSpr.gameObject.SetActive (show);
 			selSpr.spriteName = "chr_sel4";
 			selSpr.MakePixelPerfect();

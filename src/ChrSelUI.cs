@@ -37,7 +37,7 @@ public class ChrSelUI : MonoBehaviour {
 	}
 
 	private void OnSelChr(){
-		if (GameApp.gameMode == GameMode.LevelMode) {
+		if (GameApp.gameMode == GameMode.LevelModel) {
 			if( GameApp.levelMode == LevelMode.General ){
 				LevelReadyUI readyUi = FindObjectOfType<LevelReadyUI>();
 				if( readyUi != null ){

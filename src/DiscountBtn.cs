@@ -37,7 +37,7 @@ public class DiscountBtn : MonoBehaviour {
         {
             label.text = "18";
         }
-        else if (sel == DiscountStoreUI.TabSel.PROP)
+        else if (sel == DiscountStoreUI.TabSel.SUPER)
         {
             label.text = "30";
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Pathfinding.Serialization.JsonFx;
 
 /// <summary>
 /// Home screen base that chooses between adventure stages and endless running, and restores the
@@ -45,7 +44,7 @@ public class GameBaseUI : MonoBehaviour {
         GlobalFunctions.GetCurrLevel(out l, out id);
         // The current level must exist in StageManager, or the lookup throws before any panel is
         // restored.
-        LevelModel lm = StageManager.S.dic[l];
+        StageModel lm = StageManager.S.dic[l];
 
         PlayerCharacter chr = (PlayerCharacter)lm.character;
 

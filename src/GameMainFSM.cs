@@ -320,7 +320,7 @@ public class GameMainFSM : MonoBehaviour
 			
 			PlayDeckData item = GameApp.player_deck[i];
 			
-			if(item.chr == PlayerCharacter.CHR_NONE)
+			if(item.chr == PlayerCharacter.NONE)
 			{
 				continue;	
 			}

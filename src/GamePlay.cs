@@ -526,7 +526,7 @@ public class GamePlay : MonoBehaviour {
 	}
 
    	public static bool isLetterItem(StageObjectType it) {
-		return it >= StageObjectType.LETTER_A && it <= StageObjectType.LETTER_T;
+		return it >= StageObjectType.LETTER_A && it <= StageObjectType.LETTERT;
 	}
 
    	public static bool isDestroyableItem(StageObjectType it) {

@@ -147,7 +147,7 @@ public class GameQuasetEndUI : IgnoreTimeScale
         else
         {
             GameState.S.mainmuenuState = MainMenuState.READY_ENDLESS;
-            if (GameServer.Instance.connectStatus == GameServer.ConnectStatus.NotConnect)
+            if (GameServer.Instance.connectStatus == GameServer.connectStatusType.offline)
             {
                 Debug.LogError("quest end offline");
                 GameApp.LoadScene_MainMenu();

@@ -60,7 +60,7 @@ public class GameShareBtn : MonoBehaviour
         if (state == BtnState.SHARE)
         {
             string strShare = "";
-            if (GameApp.gameMode == GameMode.TUTO_STORY)
+            if (GameApp.gameMode == GameMode.LevelModel)
             {
                 strShare = "我是小新,我最爱的娜娜子姐姐被邪恶的博士抓走了，快来和我一起踏上冒险之旅吧！";
             }
@@ -71,7 +71,7 @@ public class GameShareBtn : MonoBehaviour
             }
             SdkUtils.Instance.WeixinWebPageShare(strShare);
         }
-        else if (GameApp.gameMode == GameMode.TUTO_STORY)
+        else if (GameApp.gameMode == GameMode.LevelModel)
         {
             // Returns to the main menu on the character-select map so the player can level up.
             GameState.S.mainmuenuState = MainMenuState.MAP_CHRSEL;
@@ -117,7 +117,7 @@ public class GameShareBtn : MonoBehaviour
         {
             // Skips empty slots and the stage's own character. The stage row comes from levelId /
             // 100, e.g. level 1203 reads stage 12.
-            if (pdd.chr != Character.NULL && pdd.chr != (Character)StageManager.S.dic[GameApp.levelId / 100].character)
+            if (pdd.chr != PlayerCharacter.NONE && pdd.chr != (PlayerCharacter)StageManager.S.dic[GameApp.levelId / 100].character)
             {
                 int level = dat.FindCharacter(pdd.chr).characterLevel;
                 int diamond = CharacterManager.S.dic[(int)pdd.chr].max_diamond;

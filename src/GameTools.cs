@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.ResourceManagement;
 
 public class GameTools {
 
@@ -393,7 +392,7 @@ public class GameTools {
         string team = string.Empty;
         for (int i = 0; i < GameApp.player_deck.Count - 1; ++i)
         {
-           CharacterDeckInfo chr_info = GameApp.player_deck[i];
+           PlayDeckData chr_info = GameApp.player_deck[i];
             int level = 1;
             CharacterData cd = UserData.Instance.FindCharacter(chr_info.chr);
             if (cd != null)
@@ -403,7 +402,7 @@ public class GameTools {
             team += ((int)chr_info.chr) + "|" + level + "-";
         }
 
-        CharacterDeckInfo leader_info = GameApp.player_deck[GameApp.player_deck.Count - 1];
+        PlayDeckData leader_info = GameApp.player_deck[GameApp.player_deck.Count - 1];
         int leaderlevel = 1;
         CharacterData cdl = UserData.Instance.FindCharacter(leader_info.chr);
         if (cdl != null)

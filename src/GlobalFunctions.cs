@@ -95,7 +95,7 @@ public class GlobalFunctions
 	public static void GetCurrLevel(out int map, out int level)
 	{
 		Dictionary<int, LevelData> dic;
-		if(GameApp.levelMode == LevelMode.LEVEL_MODE)
+		if(GameApp.levelMode == LevelMode.General)
 		{
 			dic = GameMapDataHelper.Instance.GetUserMapInfo(PlayerMode.LEVEL_MODE);
 		} else {
@@ -412,7 +412,7 @@ public class GlobalFunctions
 
 	}
 
-	public static string Append(object[] strs)
+	public static string Append(params object[] strs)
 	{
 		StringBuilder sb = new StringBuilder ();
 		for (int i = 0; i < strs.Length; i++) {
@@ -465,7 +465,7 @@ public class GlobalFunctions
 	{
 		get {
 			LevelModel levelModel = LevelManager.S.dic[GameApp.levelId];
-			return (GameApp.gameMode == GameMode.LevelMode && levelModel.type == 4);
+			return (GameApp.gameMode == GameMode.LevelModel && levelModel.type == 4);
 		}
 	}
 
@@ -473,7 +473,7 @@ public class GlobalFunctions
 	{
 		UserData data = UserData.Instance;
 		return !data.levelItems.ContainsKey(level+1) && 
-				GameApp.gameMode == GameMode.LevelMode && 
+				GameApp.gameMode == GameMode.LevelModel && 
 					GameApp.levelId == level;
 	}
 
@@ -1062,7 +1062,7 @@ public class GlobalFunctions
 	}
 
 
-	public static void PayDiamond(int cnt, PayedDiamond hander, object para)
+	public static void PayDiamond(int cnt, PayedDiamond hander, object para = null)
 	{
 		UserData data = UserData.Instance;
 

@@ -26,7 +26,7 @@ public class LevelSelChrItem : MonoBehaviour
 
 	private void OnClick()
 	{
-		if (GameApp.gameMode == GameMode.LEVEL)
+		if (GameApp.gameMode == GameMode.LevelModel)
 		{
 			// This assumes the level-ready panel is loaded whenever the game mode is LEVEL.
 			global::LevelReadyUI component = PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_READY).GetComponent<global::LevelReadyUI>();

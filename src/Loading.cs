@@ -1,5 +1,4 @@
 using UnityEngine;
-using ASTD;
 
 public class Loading : MonoBehaviour {
 

@@ -307,7 +307,7 @@ public class MainMenu : MonoBehaviour
                 {
                     UserData.Instance.exData1.isEndlessStartFirst = false;
                     UserData.Instance.RefreshBase();
-                    PanelManager.S.Load((int)PanelID.PANEL_ITEMGIFT, 5, true);
+                    PanelManager.S.Load(PanelID.PANEL_ITEMGIFT, 5, true);
                 }
                 return;
             }
@@ -350,7 +350,7 @@ public class MainMenu : MonoBehaviour
         };
         UIEventListener.Get(petBtn.gameObject).onClick += (go) =>
         {
-            PanelManager.S.Load((int)PanelID.PANEL_UI_PET, 3);
+            PanelManager.S.Load(PanelID.PANEL_UI_PET, 3);
 
         };
         UIEventListener.Get(rideBtn.gameObject).onClick += (go) =>
@@ -384,7 +384,7 @@ public class MainMenu : MonoBehaviour
                 eventID = 3348;
                 info = "一键满级（100级）";
             }
-            GlobalFunctions.DKPay(para,eventID,info);
+            GlobalFunctions.DKPay(para,eventID,info,0);
         };
         // The carousel starts with slot 0 in front, so only that body is lit and the other two are
         // greyed.
@@ -559,7 +559,7 @@ public class MainMenu : MonoBehaviour
         // instead.
         if (UserData.Instance.baseData.GetSlotUnlock(i))
         {
-            GameObject go = PanelManager.S.Load((int)PanelID.PANEL_LEVEL_CHAR, 5);
+            GameObject go = PanelManager.S.Load(PanelID.PANEL_LEVEL_CHAR, 5);
             ChrSelUI chr = go.GetComponent<ChrSelUI>();
             if (chr != null)
             {
@@ -568,7 +568,7 @@ public class MainMenu : MonoBehaviour
                 {
                     if(UserData.Instance.exData1.isChrSelectFirst_endless2)
                     {
-                        PanelManager.S.Load((int)PanelID.PANEL_CHARGIFT, 8, true);
+                        PanelManager.S.Load(PanelID.PANEL_CHARGIFT, 8, true);
                         UserData.Instance.exData1.isChrSelectFirst_endless2 = false;
                         UserData.Instance.RefreshBase();
                     }
@@ -665,7 +665,7 @@ public class MainMenu : MonoBehaviour
                     && TaskMgr.S.IsTaskDone())
                 {
 
-                    GameObject go = PanelManager.S.Load((int)PanelID.PANEL_TASK_RWD, 20);
+                    GameObject go = PanelManager.S.Load(PanelID.PANEL_TASK_RWD, 20);
                     go.GetComponent<TaskRwdUI>().Refresh();
                 }
             }

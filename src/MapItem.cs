@@ -37,7 +37,7 @@ public class MapItem : MonoBehaviour {
 		starSpr[1].enabled = false;
 		starSpr[2].enabled = false;
 		numLabel.enabled = _levelid < lastLevel;
-		if(GameApp.levelMode == GameApp.LEVEL_MODE.NORMAL){
+		if(GameApp.levelMode == LevelMode.General){
 			numLabel.text = lm.type == 1 ? (_levelid % 100).ToString() : string.Empty;
 			if(_levelid < lastLevel){
 				iconSpr.spriteName = lm.type == 1 ? "level_general" : "level_boss";

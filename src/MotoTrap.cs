@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.ResourceManagement;
 
 public class MotoTrap : MonoBehaviour {
 
@@ -113,7 +112,7 @@ public class MotoTrap : MonoBehaviour {
 			{
 				if (other.collider.bounds.center.y >= collider.bounds.center.y)
 				{
-					RunningRecorder.S.AddMotor(GlobalObjects.GameMain.playerChar);
+					RunningRecorder.S.AddMotor(GlobalObjects.GameMain.playerChar, 1);
 					ch.Attack();
 					Effect.PlayEffect_Destroy2(this.gameObject);
 					SoundManager.S.PlaySnd(StageObjectType.ENEMY9);

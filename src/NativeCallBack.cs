@@ -295,7 +295,7 @@ public class NativeCallBack : MonoBehaviour
 		GlobalFunctions.Log("NativeCallBack: UnionOnPaymentCancel===>" + message);
 	}
 
-	public void DKOnPaySupergiftSuccess(PayWay _pay, string _price, string _channel, string _orderid)
+	public void DKOnPaySupergiftSuccess(PayWay _pay, string _price, string _channel = "", string _orderid = "")
 	{
 		UserData data = UserData.Instance;
 		PLog.Write(LogType.BUY, PLog.SuperGift(_channel, _pay, _orderid, _price, "802"));
@@ -523,7 +523,7 @@ public class NativeCallBack : MonoBehaviour
 		data.RefreshItem();
 	}
 
-	public void DKOnPayItemgiftSuccess(PayWay _pay, string _price, string _channel, string _orderid)
+	public void DKOnPayItemgiftSuccess(PayWay _pay, string _price, string _channel = "", string _orderid = "")
 	{
 		UserData data = UserData.Instance;
 		PLog.Write(LogType.BUY, PLog.SuperGift(_channel, _pay, _orderid, _price, "801"));

@@ -198,7 +198,7 @@ public class PauseMenu : IgnoreTimeScale
     {
         if (!offsetObj.active)
             offsetObj.SetActive(true);
-        if (GameApp.gameMode == GameMode.LevelMode
+        if (GameApp.gameMode == GameMode.LevelModel
             && !GlobalFunctions.isGoldEntrance)
         {
             Refresh();
@@ -206,7 +206,7 @@ public class PauseMenu : IgnoreTimeScale
 
         // Gold entrance runs use the endless layout even in level mode.
         endlessObj.SetActive( GameApp.gameMode == GameMode.EndlessMode || GlobalFunctions.isGoldEntrance );
-		levelObj.SetActive( GameApp.gameMode == GameMode.LevelMode && !GlobalFunctions.isGoldEntrance);
+		levelObj.SetActive( GameApp.gameMode == GameMode.LevelModel && !GlobalFunctions.isGoldEntrance);
 	}
 
     public void Hide()

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Utage;
 
 /// <summary>
 /// Drives the player character as a state machine. Each PlayState value names a coroutine method of
@@ -759,7 +758,7 @@ public class PlayCharacterFSM : MonoBehaviour
 		}
 		if ( GameApp.isPaused() ) { return; }
 		if( GamePlay.interupt_jump
-		   && GameApp.gameMode == GameMode.StoryMode ){
+		   && GameApp.gameMode == GameMode.LevelModel ){
 			this.pushed_jump = false;
 			return;
 		}
@@ -1247,7 +1246,7 @@ public class PlayCharacterFSM : MonoBehaviour
 		GlobalObjects.GameStage.ActiveFeverStage();
 		GlobalObjects.GameStage.ChangeStage(false);
 
-		if ( GameApp.gameMode == GameMode.StoryMode ) {
+		if ( GameApp.gameMode == GameMode.LevelModel ) {
 			PlayUIManager.S.prograss_slider.gameObject.SetActive(false);
 		}
 
@@ -1302,7 +1301,7 @@ public class PlayCharacterFSM : MonoBehaviour
 		
 		//fios エフェクト
 		GlobalObjects.FadeMiddle.FadeIn(0.4f, 0, 0.5f, 0.7f, true);
-		if ( GameApp.gameMode == GameMode.StoryMode ) {
+		if ( GameApp.gameMode == GameMode.LevelModel ) {
 			gameMain.level_fever_end = true;
 		}
 		yield break;

@@ -33,7 +33,7 @@ public class PlayUIManager : MonoBehaviour
         // Assumes the current levelId is in the level table, in endless mode too.
         LevelModel lvlData = LevelManager.S.dic[GameApp.levelId];
         // Level progress bar is hidden in classroom levels; ropeway levels also show the score.
-        top_prograss.gameObject.SetActive(GameApp.gameMode == GameMode.LevelMode && !(lvlData.type == (int)LevelType.CLASSROOM));
+        top_prograss.gameObject.SetActive(GameApp.gameMode == GameMode.LevelModel && !(lvlData.type == (int)LevelType.CLASSROOM));
         top_score.gameObject.SetActive(GameApp.gameMode == GameMode.EndlessMode);
         if (LevelManager.S.dic[GameApp.levelId].type == (int)LevelType.ROPERWAY)
         {
@@ -46,9 +46,9 @@ public class PlayUIManager : MonoBehaviour
     {
         var playerItems = UserData.Instance.playerItems;
         // With no ticket entry the count shows 0; the label is enabled either way.
-        if (playerItems.ContainsKey((int)PlayerItem.ItemId.LevendElpaTicket))
+        if (playerItems.ContainsKey(513))
         {
-            int itemCnt = playerItems[(int)PlayerItem.ItemId.LevendElpaTicket].count;
+            int itemCnt = playerItems[513].count;
             cdCntLabel.enabled = true;
             cdCntLabel.text = itemCnt.ToString();
         }

@@ -333,7 +333,7 @@ public class Quest : MonoBehaviour {
     {
         get
         {
-            if (GameApp.gameMode == GameMode.NormalMode)
+            if (GameApp.gameMode == GameMode.LevelModel)
             {
                 return 0;
             }

@@ -153,7 +153,7 @@ public class RunningRecorder : MonoBehaviour
 
     void OnGUI ()
 	{
-		if(GameApp.gameMode == GameApp.GameMode.GM_NORMAL)
+		if(GameApp.gameMode == GameMode.LevelModel)
 		{
 			int disp_dist = GetDisplayDist();
 			int level_dist = LevelManager.S.dic[GameApp.levelId].distance;

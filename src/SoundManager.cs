@@ -23,7 +23,7 @@ public class SoundManager : MonoBehaviour {
 
     [ContextMenu("test snd")]
     void LoadSnd() {
-        PlaySnd(StageObjectType.SCORE1_1);
+        PlaySnd(StageObjectType.SCORE10_1);
     }
 
     /// <summary>

@@ -238,7 +238,7 @@ public class Stage : MonoBehaviour
 		{
 			addMap("plain");
 		}
-		else if(GameApp.gameMode == GameApp.GAME_MODE.ADVENTURE)
+		else if(GameApp.gameMode == GameMode.LevelModel)
 		{
 			addMap("plain");
 			addMap("plain");
@@ -400,7 +400,7 @@ public class Stage : MonoBehaviour
 		}
 
 		
-		if(GameApp.gameMode == GameApp.GAME_MODE.ADVENTURE)
+		if(GameApp.gameMode == GameMode.LevelModel)
 		{
 			if(GlobalObjects.GameMain.level_fever_end)
 				return "terminal";

@@ -82,6 +82,7 @@ public class StageLand {
         GROUND_DOWN = 4,
         GROUND_UP = 5,
         BRIDGE = 10,
+        BRIDGE_BOTTOM = 11,
         BLOCK = 20,
         PORTAL_HOLE = 999
     };

@@ -81,7 +81,7 @@ public class StageSkinManager {
 		if (t == 1) {
 			selSkin = (selSkin == StageSkinManager.STAGE_ID_MACHI) ? StageSkinManager.STAGE_ID_FANTASY : StageSkinManager.STAGE_ID_MACHI;
 		}
-		if (GameApp.gameMode == GameMode.ENDLESS) {
+		if (GameApp.gameMode == GameMode.EndlessMode) {
 			selSkin = STAGE_ID_FANTASY;
 		}
 		StageSkin skin = GetSkin (selSkin);

@@ -107,7 +107,7 @@ public class StreetBirdAI : MonoBehaviour
         else if (other.gameObject.CompareTag("Block"))
         {
             // On ground a slip bird slides left at 100, any other bird bounces up at 700.
-            if (birdType == BirdType.Slip)
+            if (birdType == BirdType.BIRD_SLIP)
             {
                 Vector3 temp = rigidbody.velocity;
                 temp.x = -100;
@@ -146,7 +146,7 @@ public class StreetBirdAI : MonoBehaviour
     public void FadeIn(BirdType type)
     {
         birdType = type;
-        if (type == BirdType.Slip)
+        if (type == BirdType.BIRD_SLIP)
             PlayAni(ID_ANI_SLIP);
         else
             PlayAni(ID_ANI_ROTATE);

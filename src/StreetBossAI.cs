@@ -85,7 +85,7 @@ public class StreetBossAI : MonoBehaviour {
 		var objects = Json.Deserialize(json) as Dictionary<string, object>;
 		Dictionary<string, object> info = null;
 		switch (GameApp.gameMode){
-		case GAME_MODE.STORY:
+		case GameMode.LevelModel:
 			// Level entries are keyed by the level id as a string, with "Default" used when the id
 			// has no entry.
 			if(objects.ContainsKey(GameApp.levelId.ToString())){
@@ -112,7 +112,7 @@ public class StreetBossAI : MonoBehaviour {
 			hp_step4 = hpSetting4.Split(':')[0];
 			hp_value4 = float.Parse(hpSetting4.Split(':')[1]);
 			break;
-		case GAME_MODE.ENDLESS:
+		case GameMode.EndlessMode:
 		default:
 			// In endless mode the patterns stay empty, and ShootCode would then index an empty
 			// string.
@@ -196,7 +196,7 @@ public class StreetBossAI : MonoBehaviour {
 		tp.style = UITweener.Style.Once;
 		tp.ignoreTimeScale = false;
 		// On hard the entry takes 3 seconds instead of 1.
-		tp.duration = GameApp.levelMode==LEVEL_MODE.HARD ? 3f : 1f;
+		tp.duration = GameApp.levelMode==LevelMode.Difficult ? 3f : 1f;
 
 		BloodUI.S.ChangeSliderTo(1f);
 

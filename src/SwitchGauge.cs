@@ -129,7 +129,7 @@ public class SwitchGauge : MonoBehaviour
                     (GameApp.levelId == 101 ||
                     levelModel.type == 4 ||
                     GameApp.levelMode == LevelMode.Difficult) &&
-                    GameApp.gameMode == GameMode.NormalMode)
+                    GameApp.gameMode == GameMode.LevelModel)
                 {
                     gameObject.SetActive(false);
                 }
@@ -139,7 +139,7 @@ public class SwitchGauge : MonoBehaviour
                 playerChar = playdeck[1].chr;
 
             //■キャラクター・キャラクター召喚：100,CD1  自動復帰機能ゲージ初期値設定
-            if (GameApp.gameMode == GameMode.NormalMode ||
+            if (GameApp.gameMode == GameMode.LevelModel ||
                 UserData.Instance.baseData.tutorialProgress < 1 ||
                 GlobalObjects.GameMain.boss_tutorial_mode)
             {

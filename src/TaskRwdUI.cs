@@ -56,7 +56,7 @@ public class TaskRwdUI : MonoBehaviour {
 	void GetRwd()
 	{
 		TaskModel model = TaskMgr.S.taskModel;
-        LevelRwd rwd1 = GlobalFunctions.ParseGameRwd(model.reward1);
-		LevelRwd rwd2 = GlobalFunctions.ParseGameRwd(model.reward2);
+        GlobalFunctions.ParseGameRwd(model.reward1);
+		GlobalFunctions.ParseGameRwd(model.reward2);
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.ResourceManagement;
 
 public class TrapTrigger : MonoBehaviour {
 

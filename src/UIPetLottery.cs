@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Balance;
 using UnityEngine;
 
 /// <summary>

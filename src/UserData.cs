@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GameUtils;
 using UnityEngine;
-using XMLUtils;
 
 /// <summary>
 /// Persistent holder of the player's save data; also acts as the host object that carries every
@@ -270,7 +268,7 @@ public class UserData : MonoBehaviour
 				}
             }
         }
-        if (GameApp.levelMode == LevelModeType.LMT_NORMAL) {
+        if (GameApp.levelMode == LevelMode.General) {
             return count;
         }
         return count1;   // diff

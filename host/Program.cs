@@ -1,0 +1,159 @@
+// The start: plays the engine's part for the game's scripts. It builds the script objects of each
+// scene the game loads (no art, no prefabs), runs frames and prints the game's log.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static class Program
+{
+	static bool stop;
+	static int menuFrames = -1;
+
+	public static int Main(string[] args)
+	{
+		float limit = args.Length > 0 ? float.Parse(args[0]) : 180f;
+		Engine.SceneLoader = BuildScene;
+		Application.LoadLevel("Title");
+		int frames = 0;
+		while (!stop && frames < limit * 60)
+		{
+			Engine.Frame();
+			frames++;
+			if (Application.loadedLevelName == "MainMenu" && ++menuFrames >= 120)
+			{
+				Console.WriteLine("[Host] the main menu is up");
+				stop = true;
+			}
+		}
+		if (!stop)
+		{
+			Console.WriteLine("[Host] time limit reached in scene " + Application.loadedLevelName);
+		}
+		// Unity writes the PlayerPrefs when the application quits.
+		PlayerPrefs.Save();
+		return 0;
+	}
+
+	static void BuildScene(string name)
+	{
+		Console.WriteLine("[Host] scene " + name);
+		switch (name)
+		{
+			case "Title":
+				GameObject title = Inactive("TitleBG");
+				TitleBGScript script = title.AddComponent<TitleBGScript>();
+				Set(script, "sp_shin", Child(title, "sp_shin").AddComponent<UISprite>());
+				Set(script, "sp_rotate", Child(title, "sp_rotate").AddComponent<UISprite>());
+				Set(script, "lab_state", Child(title, "lab_state").AddComponent<UILabel>());
+				GameObject logo = Child(title, "ShowLogo");
+				logo.AddComponent<SpriteRenderer>();
+				Set(logo.AddComponent<ShowLogo>(), "tc", logo.AddComponent<TweenColor>());
+				title.SetActive(true);
+				break;
+			case "Loading":
+				GameObject root = new GameObject("LoadingUI_ROOT");
+				GameObject label = Child(root, "Label");
+				label.AddComponent<UILabel>();
+				label.AddComponent<Loading>();
+				break;
+			case "Opening":
+				GameObject opening = Inactive("Opening");
+				opening.AddComponent<ShowOpening>().scene_script = Resources.Load("Text/opening") as TextAsset;
+				Child(opening, "SceneBG").AddComponent<SpriteRenderer>();
+				GameObject music = Child(opening, "MusicPlayer");
+				music.AddComponent<AudioSource>();
+				Music(music);
+				opening.SetActive(true);
+				break;
+			case "MainMenu":
+				BuildMainMenu();
+				break;
+			default:
+				Console.WriteLine("[Host] scene " + name + " needs the run's prefabs and art, which are not built here; the host ends here");
+				stop = true;
+				break;
+		}
+	}
+
+	static void BuildMainMenu()
+	{
+		GameObject ui = Inactive("UI Root");
+		ui.AddComponent<PanelManager>();
+		TextResManager text = ui.AddComponent<TextResManager>();
+		text.csvFile = Resources.Load("Text/textres") as TextAsset;
+		Child(ui, "Sound").AddComponent<AudioSource>();
+		ui.transform.FindChild("Sound").gameObject.AddComponent<SoundManager>();
+		GameObject chrSound = Child(ui, "ChrSound");
+		chrSound.AddComponent<AudioSource>();
+		chrSound.AddComponent<ChrSoundManager>();
+		Child(ui, "Camera");
+		Child(ui, "Sound_Start").AddComponent<AudioSource>();
+		GameObject bgm = Child(ui, "MusicPlayer");
+		bgm.AddComponent<AudioSource>();
+		Music(bgm);
+
+		GameObject top = Child(ui, "Top");
+		MainMenuCommon common = top.AddComponent<MainMenuCommon>();
+		foreach (string field in new string[] { "timeLabel", "crayonLabel", "diamondLabel", "entranceLabel" })
+		{
+			Set(common, field, Child(top, field).AddComponent<UILabel>());
+		}
+		Set(common, "goldLabel", Child(Child(Child(top, "gold"), "bg"), "goldLabel").AddComponent<UILabel>());
+		foreach (string field in new string[] { "closeBtn", "BASE", "LEFT_BOTTOM", "RIGHT_BOTTOM", "mailCntObj", "taskTip" })
+		{
+			Set(common, field, Child(top, field));
+		}
+		Child(common.Get<GameObject>("mailCntObj"), "Label").AddComponent<UILabel>();
+
+		GameObject home = Child(ui, "Base");
+		GameBaseUI gameBase = home.AddComponent<GameBaseUI>();
+		Set(gameBase, "BtnLevel", Child(home, "BtnLevel"));
+		Set(gameBase, "BtnEndless", Child(home, "BtnEndless"));
+		Set(gameBase, "ani", Child(home, "ani").AddComponent<tk2dSpriteAnimator>());
+		Set(gameBase, "base_ani", Child(home, "base_ani").AddComponent<tk2dSpriteAnimator>());
+		Set(gameBase, "lockObj", Child(home, "lockObj"));
+		Set(gameBase, "lockAni", Child(home, "lockAni").AddComponent<UISpriteAnimation>());
+		// The stage characters the home screen copies its animation from, found by their org name.
+		foreach (CharacterModel chr in CharacterManager.S.dic.Values)
+		{
+			if (ui.transform.FindChild(chr.org) == null)
+			{
+				Child(ui, chr.org).AddComponent<tk2dSpriteAnimator>();
+			}
+		}
+		Child(ui, "UITutor").AddComponent<UITutor>();
+		ui.SetActive(true);
+	}
+
+	// Outside the run the scene's music plays for every skin (an empty stage list).
+	static void Music(GameObject go)
+	{
+		go.AddComponent<MusicPlayer>().stage_ids = new int[0];
+	}
+
+	static GameObject Inactive(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	// What the engine's scene loading does for a serialized field.
+	static void Set(object target, string field, object value)
+	{
+		FieldInfo info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		info.SetValue(target, value);
+	}
+
+	static T Get<T>(this object target, string field)
+	{
+		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+	}
+}

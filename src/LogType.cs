@@ -1,0 +1,8 @@
+/// <summary>
+/// Kind of play log record (global, so it wins over UnityEngine.LogType).
+/// </summary>
+public enum LogType
+{
+	OTHER,
+	BUY,
+}

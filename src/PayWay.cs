@@ -1,0 +1,9 @@
+/// <summary>
+/// Channel a purchase was paid through.
+/// </summary>
+public enum PayWay
+{
+	BAIDU,
+	IOS,
+	DISCOUNT,
+}

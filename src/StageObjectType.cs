@@ -1,0 +1,105 @@
+/// <summary>
+/// Type code of a stage object; map objects, item ids, reward ids and mission types use the
+/// number. GamePlay tests ranges of it, so each range below stays contiguous:
+/// COIN1..COIN15 coins, SCORE10_1..SCORE10_41 score items (SCORE10_n = 229 + n, as the mission
+/// types 230..238 count them), LETTER_A..LETTERT bonus letters, POWER_SCOOTER..SPIKE_TRIGGER
+/// triggers, and everything from JUMP_TRIGGER_COIN up is never destroyed (tutorial points
+/// 900..999 included).
+/// </summary>
+public enum StageObjectType
+{
+	NOT_SET = -1,
+	NONE = 0,
+
+	COIN1 = 101,
+	COIN5 = 102,
+	COIN30 = 103,
+	COIN15 = 104,
+
+	SCORE10_1 = 230,
+	SCORE10_2 = 231,
+	SCORE10_5 = 234,
+	SCORE10_6 = 235,
+	SCORE10_7 = 236,
+	SCORE10_8 = 237,
+	SCORE10_9 = 238,
+	SCORE10_10 = 239,
+	SCORE10_11 = 240,
+	SCORE10_20 = 249,
+	SCORE10_21 = 250,
+	SCORE10_24 = 253,
+	SCORE10_30 = 259,
+	SCORE10_31 = 260,
+	// Pet high-score types, in the highest score group.
+	GOLD = 261,
+	SILVER = 262,
+	SCORE10_39 = 268,
+	SCORE10_41 = 270,
+
+	LETTER_A = 280,
+	LETTERB = 281,
+	LETTERO = 282,
+	LETTERN = 283,
+	LETTERU = 284,
+	LETTERS = 285,
+	LETTERI = 286,
+	LETTERM = 287,
+	LETTERE = 288,
+	LETTERT = 289,
+
+	TRAP1 = 301,
+	TRAP2 = 302,
+	TRAP3 = 303,
+	TRAP4 = 304,
+	TRAP_FLOAT = 305,
+	TRAP_FIRE = 306,
+	TRAP_ELEC = 307,
+	SKY_TRAP1 = 308,
+	SKY_TRAP2 = 309,
+	SKY_TRAP3 = 310,
+	ENEMY9 = 311,
+
+	TRAP_JUMP = 401,
+	TRAP_JUMP_PORTAL = 402,
+	TRAP_FLY_TO_SPACE = 403,
+	FLAG = 404,
+	TERMINAL = 405,
+	PETCHIP = 406,
+
+	RANDOM_ITEM = 500,
+	ITEM_MAGNETIC = 501,
+	ITEM_CLOUD = 502,
+	ITEM_BARRIER = 503,
+	ITEM_ACTION_MASK = 504,
+	ITEM_HAMMER = 505,
+	ITEM_ROBO = 506,
+	ITEM_START_ACTION_300 = 507,
+	ITEM_START_ACTION_1000 = 508,
+	ITEM_END_ACTION_300 = 509,
+	ITEM_END_ACTION_1000 = 510,
+	ITEM_END_EXCHANGE = 511,
+	ITEM_BARRIER3 = 514,
+	ITEM_START_ACTION_500 = 515,
+	ITEM_START_ACTION_2000 = 516,
+
+	JUMP_TRIGGER_COIN = 700,
+	POWER_SCOOTER = 701,
+	TRIGGER_1 = 702,
+	TRIGGER_2 = 703,
+	FIRE_TRAP = 704,
+	MOTO_TRAP = 705,
+	METEORITE_TRAP = 706,
+	SPIKE_TRIGGER = 707,
+	SKY_BLOCK = 710,
+	TRAP_FLY_TO_SPACE_BOSS = 711,
+	TRAP_JUMP_TO_WATER = 712,
+	TRAP_RAND_TO_HIGHOTHER = 713,
+	TRAN_RAND_TO_LOWOTHER = 714,
+
+	CRAYON = 780,
+	ENTRANCE = 781,
+	DIAMOND = 791,
+
+	// A pooled object waiting for reuse.
+	NOTDESTROY = 1000,
+}

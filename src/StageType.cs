@@ -1,0 +1,6 @@
+/// <summary>
+/// Kind of stage in the stage settings.
+/// </summary>
+public enum StageType
+{
+}
