@@ -17,7 +17,7 @@ namespace UnityEngine
 		static Dictionary<string, object> s_Values;
 
 		// Not Unity API: the file in use. Default: $PLAYERPREFS_PATH, else playerprefs.json in the
-		// working folder. Setting another path makes the next use read that file.
+		// working folder. Setting a path makes the next use read that file.
 		public static string FilePath
 		{
 			get
@@ -29,7 +29,7 @@ namespace UnityEngine
 				}
 				return s_Path;
 			}
-			set { s_Path = value == null ? null : Path.GetFullPath(value); }
+			set { s_Path = value == null ? null : Path.GetFullPath(value); s_Values = null; }
 		}
 
 		static Dictionary<string, object> Values
