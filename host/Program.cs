@@ -29,8 +29,7 @@ public static class Program
 		{
 			Console.WriteLine("[Host] time limit reached in scene " + Application.loadedLevelName);
 		}
-		// Unity writes the PlayerPrefs when the application quits.
-		PlayerPrefs.Save();
+		Engine.Quit();
 		return 0;
 	}
 

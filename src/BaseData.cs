@@ -128,7 +128,7 @@ public class BaseData
 	public void AddActiveChr (PlayerCharacter chr)
 	{
 		UserData ud = UserData.Instance;
-		if (ud.FindCharacter (chr) == null) {
+		if (ud.FindCharacter (chr) != null && !ud.FindCharacter (chr).unlockCheck) {
 			if (string.IsNullOrEmpty (activeChrs)) {
 				ud.baseData.activeChrs = ((int)chr).ToString ();
 			} else {

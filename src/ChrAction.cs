@@ -41,8 +41,9 @@ public abstract class ChrAction : MonoBehaviour
         if (play_action || GlobalObjects.GameMain.isFeverMode() )
             return;
         GlobalObjects.GamePlayer.action_gauge = 0.0f;  //空槽
-        // Fetched here so subclasses always have the animator before their Type method runs.
+        // Fetched here so subclasses always have the animator and info before their Type method runs.
         ani = GetComponent<tk2dSpriteAnimator>();
+        chr_info = GetComponent<ChrInfo>();
         switch (action_type)
         {
             case 1: ExcutePersonalAction_Type1(); break;

@@ -367,7 +367,8 @@ public class CultureUI : MonoBehaviour {
 	
 	private void OnPaySkillUp(int para,object pa){
 		UserData userData = UserData.Instance;
-		if (userData.FindCharacter (chr) != null) {
+		// Only para 0 means paid, as in the other pay handlers.
+		if (para == 0 && userData.FindCharacter (chr) != null) {
 			CharacterData data = userData.FindCharacter (chr);
 			data.skillLevel = AddskillManager.S.dic [skillLv].nextLv;
 			userData.RefreshChrInfo (chr);

@@ -639,7 +639,7 @@ public class GameMap : MonoBehaviour
             {
                 GameMap.hasNoteMap = true;
 
-                MessagePopup.PopupMessage("无尽跑酷模式已解锁！", false, null, () =>
+                MessagePopup.PopupMessage("无尽跑酷模式已解锁！", false, () =>
                 {
                     
                     PanelManager.S.UnLoadAll();
@@ -649,7 +649,7 @@ public class GameMap : MonoBehaviour
                     {
                         bui.ShowLockEff();
                     }
-                }, CertainType.NORMAL, -490);
+                }, null, CertainType.NORMAL, -490);
             }
         }
         UserData ud = UserData.Instance;

@@ -457,6 +457,9 @@ public class GlobalFunctions
 				ShowFPS.leftTime = 0;
 			}
 		}
+		// Counted from now on, so a start without a quit in between does not count them again.
+		data.baseData.lastQuitTime = now.ToString ();
+		data.baseData.lastCrayTime = ShowFPS.leftTime;
 
 		data.RefreshBase ();
 	}

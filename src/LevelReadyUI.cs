@@ -385,6 +385,11 @@ public class LevelReadyUI : MonoBehaviour
     /// </summary>
     private void ClickStartBtn()
     {
+        // A start under way ignores further presses, before the deck is rebuilt or an entry charged.
+        if (this.start)
+        {
+            return;
+        }
         int num = GameApp.levelId;
         int num2 = num / 100;
         int type = LevelManager.S.dic[num].type;
@@ -788,9 +793,9 @@ public class LevelReadyUI : MonoBehaviour
     }
 
     /// <summary>
-    /// The checks run in order, and the entry handlers deduct currency before the start guard is
-    /// tested. So a repeated click after a successful start can charge again without replaying. The
-    /// start flag blocks only a second animation until ResetStartPlay is called.
+    /// The checks run in order, and the entry handlers deduct currency before the start flag is set.
+    /// ClickStartBtn tests the flag first, so a repeated click neither charges nor replays until
+    /// ResetStartPlay is called.
     /// </summary>
     private void Start_GamePlay()
     {

@@ -40,6 +40,7 @@ public class MessageView : MonoBehaviour
 
     void GetMessage_GameServer()
     {
+        GameServer.Instance.GetMessage(new GameServer.OnResponse(OnGameMessage));
     }
 
     void GetNotice_GameServer()

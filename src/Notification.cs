@@ -129,6 +129,7 @@ public class Notification : MonoBehaviour {
 	void OnApplicationQuit()
 	{
 		Debug.Log ("OnApplicationQuit "+notiFrag);
+		SaveQuitTime();
 
 		// Registers the energy reminder only when the flag is set. Clearing the flag first means a
 		// quit that follows a pause does not register it a second time.
@@ -153,14 +154,27 @@ public class Notification : MonoBehaviour {
 			Debug.Log ("OnApplication");
 		}
 		
-		// Every pause also schedules the away reminder for noon. A resume clears the flag, so the
-		// next Update can cancel the energy reminder again.
+		// Every pause also keeps the quit time and schedules the away reminder for noon. A resume
+		// clears the flag, so the next Update can cancel the energy reminder again, and counts the
+		// refills of the time away.
 		if (pause) {
+			SaveQuitTime();
 			addNotification("好久没来找小新玩了，继续开始冒险吧",12);
 		}else{
 
 			notiFrag = false;
+			GlobalFunctions.CheckCray();
 		}
+	}
+
+	/// <summary>
+	/// Where the game is left: the time and the refill countdown, from which CheckCray counts the
+	/// refills at the next start or resume.
+	/// </summary>
+	private void SaveQuitTime(){
+		UserData.Instance.baseData.lastQuitTime = GlobalFunctions.GetUnixTime();
+		UserData.Instance.baseData.lastCrayTime = ShowFPS.leftTime;
+		UserData.Instance.RefreshBase();
 	}
 	
 	/// <summary>

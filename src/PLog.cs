@@ -4,8 +4,9 @@ using System.Collections.Generic;
 using MiniJSON;
 
 /// <summary>
-/// Play log for the game server. The builders make a record body ("action|key=value&..."),
-/// Write keeps it with its time and type, and Send posts the pending records to
+/// Play log for the game server. The builders make a record body
+/// ("{serverzone}@{userid}|action|key=value&..."), Write keeps it with its time and type, the zone
+/// and user filled in by GlobalFunctions.ReplaceLog, and Send posts the pending records to
 /// BASE_URL + "log/add" (fields userID, zone, logs = JSON array of {time, type, body}, sign) and
 /// drops them once the server accepts them.
 /// </summary>
@@ -28,7 +29,7 @@ public static class PLog
 		Dictionary<string, object> record = new Dictionary<string, object>();
 		record.Add("time", GlobalFunctions.GetFormatTime());
 		record.Add("type", type);
-		record.Add("body", body);
+		record.Add("body", GlobalFunctions.ReplaceLog(body));
 		records.Add(record);
 	}
 
@@ -169,11 +170,11 @@ public static class PLog
 	}
 
 	/// <summary>
-	/// "action|k1=v1&k2=v2", from alternating keys and values.
+	/// "{serverzone}@{userid}|action|k1=v1&k2=v2", from alternating keys and values.
 	/// </summary>
 	private static string Body(string action, params object[] pairs)
 	{
-		System.Text.StringBuilder sb = new System.Text.StringBuilder(action);
+		System.Text.StringBuilder sb = new System.Text.StringBuilder("{serverzone}@{userid}|").Append(action);
 		for (int i = 0; i + 1 < pairs.Length; i += 2)
 		{
 			sb.Append(i == 0 ? "|" : "&").Append(pairs[i]).Append('=').Append(pairs[i + 1]);

@@ -231,19 +231,19 @@ public class TutorialTexts : MonoBehaviour
 		// never shown.
 		if (next == null || tutorial_list.Count <= 0){
 			
-			// Marks the tutorial done and refreshes base data before stopping play.
+			// Marks the tutorial done and refreshes base data.
 			UserData.Instance.baseData.tutorialProgress = 1;
 			UserData.Instance.RefreshBase();			
-			GamePlay.GameOver();
 			
 			if (GlobalObjects.GameMain.boss_tutorial_mode){
 				GameState.S.mainmuenuState = MainMenuState.MAP;
 			}
 
-            // After the first-time level transitions play goes on in the same scene; other cases
-            // return to the main menu.
+            // After the first-time level transitions play goes on in the same scene (the run is
+            // not over); other cases end the run and return to the main menu.
             if (!GlobalFunctions.FirstToBossLevel() && !GlobalFunctions.FirstToSndLevel())
             {
+                GamePlay.GameOver();
                 GlobalObjects.GameMain.GotoMainMenu();
             }
             else

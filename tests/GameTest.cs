@@ -55,9 +55,14 @@ public abstract class GameTest : IDisposable
 		return ud;
 	}
 
-	/// <summary>Quits (Unity saves PlayerPrefs at quit) and starts the game again on the same file.</summary>
-	protected static UserData Relaunch()
+	/// <summary>Quits (OnApplicationQuit, PlayerPrefs saved) and starts the game again on the same file;
+	/// without quit, only the PlayerPrefs are saved, as after a quit the test played itself.</summary>
+	protected static UserData Relaunch(bool quit = true)
 	{
+		if (quit)
+		{
+			Engine.Quit();
+		}
 		PlayerPrefs.Save();
 		Engine.Reset();
 		ResetStatics();

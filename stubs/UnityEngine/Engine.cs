@@ -81,6 +81,19 @@ namespace UnityEngine
 			}
 		}
 
+		// The program ends, as Unity ends it: OnApplicationQuit on every script, then PlayerPrefs saved.
+		public static void Quit()
+		{
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+			{
+				if (mb.live && !mb.destroyed)
+				{
+					Call(mb, "OnApplicationQuit");
+				}
+			}
+			PlayerPrefs.Save();
+		}
+
 		// Destroys every object (OnDisable/OnDestroy run), prefab assets included, and clears the
 		// registries, coroutines, invokes, time, Prefabs and SceneLoader.
 		public static void Reset()

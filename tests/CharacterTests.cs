@@ -1,0 +1,559 @@
+// J18-J22: characters (buy, level-up, skills, max level, deck and slots, costume picker) and pre-run items.
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class CharacterTests : GameTest
+{
+	// ---- J18 buy or unlock a character
+
+	[Fact]
+	public void BuyingACoinCharacterUnlocksItAndSavesIt()
+	{
+		UserData ud = Menu();
+		ud.baseData.coinNum = 5000;
+		ChrCard card = Card(PlayerCharacter.CHR_Bochan);
+
+		Tap(Moneys(card));
+		Engine.Frame();
+
+		Assert.Equal(2000, ud.baseData.coinNum);
+		Assert.Equal(1, ud.baseData.GetActivePara(ActivePara.BUYCHR));
+		Assert.True(PanelManager.S.IsOpenPanel(PanelID.PANEL_LEVEL_RWD));
+		ud = Relaunch();
+		Assert.True(ud.FindCharacter(PlayerCharacter.CHR_Bochan).unlockCheck);
+		Assert.Equal(2000, ud.baseData.coinNum);
+	}
+
+	[Theory]
+	[InlineData(PlayerCharacter.CHR_Masao, 999, 0, false, 999, 0)]		// c_1000: coins short
+	[InlineData(PlayerCharacter.CHR_Nene, 1000, 149, false, 1000, 149)]	// d_150: diamonds short, top-up unpaid
+	[InlineData(PlayerCharacter.CHR_Nene, 1000, 200, true, 1000, 50)]	// d_150 paid in diamonds
+	public void ACharacterIsPaidInItsCurrencyAndRefusedWhenShort(PlayerCharacter chr, int coins, int diamonds, bool unlocked, int coinsLeft, int diamondsLeft)
+	{
+		UserData ud = Menu();
+		ud.baseData.coinNum = coins;
+		ud.baseData.sumDiamondNum = diamonds;
+		ud.RefreshBase();
+		ChrCard card = Card(chr);
+
+		Tap(Moneys(card));
+		Engine.Run(0.1f);
+
+		ud = Relaunch();
+		Assert.Equal(unlocked, ud.FindCharacter(chr).unlockCheck);
+		Assert.Equal(coinsLeft, ud.baseData.coinNum);
+		Assert.Equal(diamondsLeft, ud.baseData.sumDiamondNum);
+	}
+
+	[Fact]
+	public void ARealMoneyCharacterStaysLockedUnpaidAndUnlocksOnlyOnThePhonesSuccess()
+	{
+		UserData ud = Menu();
+		ud.baseData.sumDiamondNum = 500;
+		ChrCard card = Card(PlayerCharacter.CHR_Kazama, null, "Item6_kazama");
+
+		Tap(Moneys(card));
+		Engine.Run(0.1f);
+
+		Assert.False(ud.FindCharacter(PlayerCharacter.CHR_Kazama).unlockCheck);
+		Assert.False(PayUtils.Instance.isPaying);
+		Assert.Equal(500, ud.baseData.sumDiamondNum);
+
+		Pay("3337", "12");
+
+		Assert.True(Relaunch().FindCharacter(PlayerCharacter.CHR_Kazama).unlockCheck);
+	}
+
+	// ---- J19 level-up, skill-up, one-tap max level
+
+	[Fact]
+	public void LevelUpPaysTheLevelsCoinsAndRaisesItOnce()
+	{
+		UserData ud = Menu();
+		ud.baseData.coinNum = 1000;
+		CultureUI culture = Culture(PlayerCharacter.CHR_DEFAULT, 1, 1);
+
+		Tap((GameObject)Get(culture, "attLvUpBtn"));
+
+		Assert.Equal(2, ud.FindCharacter(PlayerCharacter.CHR_DEFAULT).characterLevel);
+		Assert.Equal(1, ud.baseData.GetActivePara(ActivePara.LVUP));
+		ud = Relaunch();
+		Assert.Equal(2, ud.FindCharacter(PlayerCharacter.CHR_DEFAULT).characterLevel);
+		Assert.Equal(900, ud.baseData.coinNum);
+	}
+
+	[Theory]
+	[InlineData(1, 99, 0, 1, 99, 0)]	// C_100: coins short
+	[InlineData(40, 0, 9, 40, 0, 9)]	// D_10: diamonds short, top-up unpaid
+	[InlineData(40, 0, 25, 41, 0, 15)]	// D_10 paid in diamonds
+	public void LevelUpIsPaidInTheTablesCurrencyAndRefusedWhenShort(int level, int coins, int diamonds, int levelAfter, int coinsLeft, int diamondsLeft)
+	{
+		UserData ud = Menu();
+		ud.baseData.coinNum = coins;
+		ud.baseData.sumDiamondNum = diamonds;
+		ud.RefreshBase();
+		CultureUI culture = Culture(PlayerCharacter.CHR_DEFAULT, level, 1);
+
+		Tap((GameObject)Get(culture, "attLvUpBtn"));
+		Engine.Run(0.1f);
+
+		ud = Relaunch();
+		Assert.Equal(levelAfter, ud.FindCharacter(PlayerCharacter.CHR_DEFAULT).characterLevel);
+		Assert.Equal(coinsLeft, ud.baseData.coinNum);
+		Assert.Equal(diamondsLeft, ud.baseData.sumDiamondNum);
+	}
+
+	[Theory]
+	[InlineData(2, 1, 1000, 0, 2, 800, 0)]		// c_200 paid in coins
+	[InlineData(1, 1, 1000, 0, 1, 1000, 0)]		// needs character level 2
+	[InlineData(31, 30, 0, 5, 30, 0, 5)]		// d_10: diamonds short, top-up unpaid
+	[InlineData(31, 30, 0, 12, 31, 0, 2)]		// d_10 paid in diamonds
+	public void SkillUpNeedsTheCharacterLevelAndIsRaisedOnlyWhenPaid(int level, int skill, int coins, int diamonds, int skillAfter, int coinsLeft, int diamondsLeft)
+	{
+		UserData ud = Menu();
+		ud.baseData.coinNum = coins;
+		ud.baseData.sumDiamondNum = diamonds;
+		ud.RefreshBase();
+		CultureUI culture = Culture(PlayerCharacter.CHR_DEFAULT, level, skill);
+
+		Tap((GameObject)Get(culture, "skillLvUpObj"));
+		Engine.Run(0.1f);
+
+		ud = Relaunch();
+		Assert.Equal(skillAfter, ud.FindCharacter(PlayerCharacter.CHR_DEFAULT).skillLevel);
+		Assert.Equal(coinsLeft, ud.baseData.coinNum);
+		Assert.Equal(diamondsLeft, ud.baseData.sumDiamondNum);
+	}
+
+	[Fact]
+	public void OneTapMaxLevelChangesNothingUnpaidAndMaxesOnThePhonesSuccess()
+	{
+		UserData ud = Menu();
+		ud.baseData.sumDiamondNum = 1000;
+		CultureUI culture = Culture(PlayerCharacter.CHR_DEFAULT, 3, 2);
+
+		Tap((GameObject)Get(culture, "maxLvObj"));
+		Engine.Run(0.1f);
+
+		CharacterData cd = ud.FindCharacter(PlayerCharacter.CHR_DEFAULT);
+		Assert.Equal(3, cd.characterLevel);
+		Assert.Equal(2, cd.skillLevel);
+		Assert.Equal(1000, ud.baseData.sumDiamondNum);
+
+		Pay("3346", "10");
+
+		cd = Relaunch().FindCharacter(PlayerCharacter.CHR_DEFAULT);
+		Assert.Equal(60, cd.characterLevel);
+		Assert.Equal(60, cd.skillLevel);
+	}
+
+	// ---- J20 deck and slots
+
+	[Fact]
+	public void ChoosingACharacterPlacesItInTheSelectedSlotAndSavesItsPosition()
+	{
+		UserData ud = Menu();
+		Own(ud, PlayerCharacter.CHR_Nene, -1);
+		MainMenu menu = Main();
+
+		Tap(Slot(menu, 0).gameObject);
+		Engine.Frame();
+		Tap(CardOf(PlayerCharacter.CHR_Nene).gameObject);
+		Tap((GameObject)Get(PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_CHAR).GetComponent<ChrSelUI>(), "closeObj"));
+
+		Assert.Equal(PlayerCharacter.CHR_Nene, GameApp.player_deck[0].chr);
+		Assert.Equal(PlayerCharacter.CHR_Nene, Slot(menu, 0).getChr());
+		ud = Relaunch();
+		Assert.Equal(0, ud.FindCharacter(PlayerCharacter.CHR_Nene).chrPos);
+		Assert.Equal(-1, ud.FindCharacter(PlayerCharacter.CHR_DEFAULT).chrPos);
+	}
+
+	[Fact]
+	public void ChoosingACharacterAlreadyInTheDeckSwapsThePositions()
+	{
+		UserData ud = Menu();
+		ud.baseData.UpdateSlotUnlock(1, 1);
+		Own(ud, PlayerCharacter.CHR_Nene, 1);
+		MainMenu menu = Main();
+		Assert.Equal(PlayerCharacter.CHR_Nene, GameApp.player_deck[1].chr);
+
+		Tap(Slot(menu, 0).gameObject);
+		Tap(CardOf(PlayerCharacter.CHR_Nene).gameObject);
+
+		Assert.Equal(PlayerCharacter.CHR_Nene, GameApp.player_deck[0].chr);
+		Assert.Equal(PlayerCharacter.CHR_DEFAULT, GameApp.player_deck[1].chr);
+		ud = Relaunch();
+		Assert.Equal(0, ud.FindCharacter(PlayerCharacter.CHR_Nene).chrPos);
+		Assert.Equal(1, ud.FindCharacter(PlayerCharacter.CHR_DEFAULT).chrPos);
+	}
+
+	[Theory]
+	[InlineData(1, 19, "1-0-0", 19)]
+	[InlineData(1, 20, "1-1-0", 0)]
+	[InlineData(2, 119, "1-0-0", 119)]
+	[InlineData(2, 130, "1-0-1", 10)]
+	public void ASlotCostsItsDiamondsAndStaysLockedUnpaid(int slot, int diamonds, string slots, int diamondsLeft)
+	{
+		UserData ud = Menu();
+		ud.baseData.sumDiamondNum = diamonds;
+		ud.RefreshBase();
+		MainMenu menu = Main();
+
+		Tap(((UISprite)Get(Get(Slot(menu, slot), "lockUI"), "lockBtn")).gameObject);
+		Engine.Run(1f);
+
+		ud = Relaunch();
+		Assert.Equal(slots, ud.baseData.unlockSlot);
+		Assert.Equal(diamondsLeft, ud.baseData.sumDiamondNum);
+	}
+
+	[Fact]
+	public void ALockedSlotOpensNoCharacterChoice()
+	{
+		Menu();
+		MainMenu menu = Main();
+		Tap((GameObject)Get(menu, "colli"));
+		Engine.Run(0.5f);
+		Assert.Equal(2, menu.GetSelPos());
+
+		Tap(Slot(menu, 2).gameObject);
+
+		Assert.Null(PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_CHAR));
+	}
+
+	[Fact]
+	public void NormalLevelsRefuseTheStagesOwnCharacter()
+	{
+		UserData ud = Menu();
+		Own(ud, PlayerCharacter.CHR_Nene, -1);
+		Own(ud, PlayerCharacter.CHR_Bochan, -1);
+		GameMap.rotateMapID = 1;
+		GameObject panel = new GameObject("Panel_LevelCharacters");
+		Card(PlayerCharacter.CHR_Nene, panel, "nene");
+		Card(PlayerCharacter.CHR_Bochan, panel, "bochan");
+		Fill(panel.AddComponent<ChrSelUI>());
+		Engine.Frame();
+
+		Tap(panel.transform.FindChild("nene").gameObject);
+		Assert.Equal(TextResManager.instance.Get("UI_CURRCHR"), ((UILabel)Get(MessagePopup.instance, "msg")).text);
+		Assert.Equal((int)PlayerCharacter.CHR_DEFAULT, ud.exData2.selChr_Level_General);
+
+		Tap(panel.transform.FindChild("bochan").gameObject);
+		Assert.Equal((int)PlayerCharacter.CHR_Bochan, Relaunch().exData2.selChr_Level_General);
+	}
+
+	// ---- J22 pre-run items and lucky card
+
+	[Fact]
+	public void BuyingAnItemOnTheShelfAddsItAndSavesIt()
+	{
+		UserData ud = Menu();
+		ud.baseData.coinNum = 2000;
+		ud.RefreshBase();
+		MainMenu menu = Main();
+		Tap((GameObject)Get(menu, "startGameBtn"));
+		Engine.Frame();
+
+		Tap(Buy(menu, 503));
+
+		Assert.Equal(1, ud.baseData.GetActivePara(ActivePara.BUYITEM));
+		ud = Relaunch();
+		Assert.Equal(1, ud.playerItems[503].count);
+		Assert.Equal(1500, ud.baseData.coinNum);
+	}
+
+	[Theory]
+	[InlineData(503, 499, 0, 0, 499, 0)]	// 500 coins: short
+	[InlineData(508, 500, 9, 0, 500, 9)]	// 10 diamonds: short, top-up unpaid
+	[InlineData(508, 500, 10, 1, 500, 0)]	// 10 diamonds paid
+	public void AnItemIsPaidInItsCurrencyAndRefusedWhenShort(int itemId, int coins, int diamonds, int count, int coinsLeft, int diamondsLeft)
+	{
+		UserData ud = Menu();
+		ud.baseData.coinNum = coins;
+		ud.baseData.sumDiamondNum = diamonds;
+		ud.RefreshBase();
+		MainMenu menu = Main();
+		Tap((GameObject)Get(menu, "startGameBtn"));
+		Engine.Frame();
+
+		Tap(Buy(menu, itemId));
+		Engine.Run(0.1f);
+
+		ud = Relaunch();
+		Assert.Equal(count, ud.playerItems.ContainsKey(itemId) ? ud.playerItems[itemId].count : 0);
+		Assert.Equal(coinsLeft, ud.baseData.coinNum);
+		Assert.Equal(diamondsLeft, ud.baseData.sumDiamondNum);
+	}
+
+	[Fact]
+	public void TheLuckyBoxRollsALuckyCardInsteadOfAnItemAndTheFirstEndlessRollIsTen()
+	{
+		UserData ud = Menu();
+		ud.baseData.coinNum = 3000;
+		ud.RefreshBase();
+		MainMenu menu = Main();
+		Tap((GameObject)Get(menu, "startGameBtn"));
+		Engine.Frame();
+
+		Tap(Buy(menu, 512));
+		Engine.Run(0.5f);
+
+		LuckyBtnUI lucky = (LuckyBtnUI)Get(menu, "lucky");
+		Assert.True(lucky.gameObject.activeSelf);
+		Assert.Equal(10, lucky.luckyModel.id);
+		ud = Relaunch();
+		Assert.Equal(10, ud.baseData.luckyrwd_endless);
+		Assert.False(ud.baseData.firstLuckyFlag);
+		Assert.False(ud.playerItems.ContainsKey(512));
+		Assert.Equal(2000, ud.baseData.coinNum);
+	}
+
+	[Theory]
+	[InlineData(GameMode.EndlessMode, 6)]	// a level-only row
+	[InlineData(GameMode.LevelModel, 10)]	// an endless-only row
+	public void LuckyRollsDrawTheirModesRowsAndNoCharacterAlreadyOwned(GameMode mode, int otherModesRow)
+	{
+		UserData ud = Launch();
+		Own(ud, PlayerCharacter.CHR_Masao, -1);
+		GameApp.gameMode = mode;
+		System.Collections.Generic.HashSet<int> rolled = new System.Collections.Generic.HashSet<int>();
+		for (int i = 0; i < 500; i++)
+		{
+			rolled.Add(GlobalFunctions.GetRandLuckyRwd());
+		}
+		Assert.DoesNotContain(otherModesRow, rolled);
+		Assert.DoesNotContain(4, rolled);	// Masao joins
+		Assert.Contains(5, rolled);			// Bochan joins
+		Assert.Contains(1, rolled);
+	}
+
+	[Theory]
+	[InlineData(1, 10, 0, PlayerCharacter.CHR_DEFAULT)]		// score +10%
+	[InlineData(2, 0, 1, PlayerCharacter.CHR_DEFAULT)]		// one barrier (503)
+	[InlineData(10, 0, 0, PlayerCharacter.CHR_Nene)]		// Nene joins in slot 0
+	public void TheLuckyCardAppliesOnceAtRunStart(int luckyId, int scoreAdd, int barriers, PlayerCharacter leader)
+	{
+		UserData ud = Launch();
+		GameApp.gameMode = GameMode.EndlessMode;
+		GameApp.player_deck.Add(new PlayDeckData(PlayerCharacter.CHR_DEFAULT));
+		ud.baseData.luckyrwd_endless = luckyId;
+
+		Assert.True(GlobalFunctions.HanderLucky());
+
+		Assert.Equal(scoreAdd, GameApp.extScoreAdd);
+		Assert.Equal(leader, GameApp.player_deck[0].chr);
+		Assert.False(GlobalFunctions.HanderLucky());
+		ud = Relaunch();
+		Assert.Equal(barriers, ud.playerItems.ContainsKey(503) ? ud.playerItems[503].count : 0);
+		Assert.Equal(0, ud.baseData.luckyrwd_endless);
+	}
+
+	// ---- the scene and prefab parts the jobs need
+
+	// The menu scene's script objects (panel manager, sounds) and the panels the jobs open.
+	UserData Menu()
+	{
+		UserData ud = Launch();
+		GameObject ui = new GameObject("UI Root");
+		ui.SetActive(false);
+		ui.AddComponent<PanelManager>();
+		ui.AddComponent<TextResManager>().csvFile = Text("Text/textres");
+		Fill(Child(ui, "Top").AddComponent<MainMenuCommon>());
+		W<AudioSource>(ui, "Sound").gameObject.AddComponent<SoundManager>();
+		W<AudioSource>(ui, "ChrSound").gameObject.AddComponent<ChrSoundManager>();
+		ui.SetActive(true);
+		Panel<GameAlert>("Popup_Notice", a => a.gameObject.AddComponent<UIPanel>());
+		Panel<MessagePopup>("Panel_Popup");
+		Panel<MapRwdUI>("Panel_LevelRwd");
+		Panel<CultureUI>("Panel_LevelCulture");
+		return ud;
+	}
+
+	// The card's level-up button opens the upgrade panel for a character at that level and skill.
+	CultureUI Culture(PlayerCharacter chr, int level, int skill)
+	{
+		CharacterData cd = UserData.Instance.FindCharacter(chr);
+		cd.SetLv(level);
+		cd.skillLevel = skill;
+		UserData.Instance.RefreshChrInfo(chr);
+		ChrCard card = Card(chr);
+		Tap(((UISprite)Get(card, "lvUpObj")).gameObject);
+		Engine.Frame();
+		return PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_CULTURE).GetComponent<CultureUI>();
+	}
+
+	// What the phone's pay SDK sends when a real-money purchase is paid.
+	static void Pay(string itemId, string price)
+	{
+		UserData.Instance.GetComponent<NativeCallBack>().DKOnPaymentSuccess("{\"itemId\":\"" + itemId + "\",\"orderId\":\"test-1\",\"itemPrice\":\"" + price + "\"}");
+		Engine.Frame();
+	}
+
+	// A character card; on its own (live) or inside a panel prefab being built.
+	static ChrCard Card(PlayerCharacter chr, GameObject parent = null, string name = "card")
+	{
+		GameObject go = new GameObject(name);
+		if (parent == null)
+		{
+			go.SetActive(false);
+		}
+		else
+		{
+			go.transform.parent = parent.transform;
+		}
+		ChrCard card = go.AddComponent<ChrCard>();
+		card.playercharacter = chr;
+		Fill(card);
+		W<UILabel>(((UISlider)Get(card, "slider")).gameObject, "label");
+		Fill(go.AddComponent<ChrCardStyle>());
+		if (parent == null)
+		{
+			go.SetActive(true);
+			Engine.Frame();
+		}
+		return card;
+	}
+
+	// The endless setup panel (Panel_Main) with its three deck slots and item shelf, and the
+	// character panel its slots open.
+	MainMenu Main()
+	{
+		GameApp.gameMode = GameMode.EndlessMode;
+		Panel<MainMenu>("Panel_Main", m =>
+		{
+			LevelSelChrItem[] slots = (LevelSelChrItem[])Get(m, "chrObj");
+			for (int i = 0; i < slots.Length; i++)
+			{
+				Set(slots[i], "index", i);
+				Set((LockUI)Get(slots[i], "lockUI"), "index", i);
+				slots[i].gameObject.AddComponent<BoxCollider>();
+			}
+			((GameObject)Get(m, "startGameBtn")).AddComponent<UISprite>();
+			GameObject row = new GameObject("ItemSlot");
+			Fill(row.AddComponent<ItemSlot>());
+			Set(m, "itemTempObj", row);
+		});
+		Panel<ChrSelUI>("Panel_LevelCharacters", ui =>
+		{
+			GameObject grid = Child(ui.gameObject, "grid");
+			foreach (PlayerCharacter chr in new PlayerCharacter[] { PlayerCharacter.CHR_DEFAULT, PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Bochan })
+			{
+				Card(chr, grid, "card_" + chr);
+			}
+		});
+		MainMenu menu = PanelManager.S.Load(PanelID.PANEL_MAIN).GetComponent<MainMenu>();
+		Engine.Frame();
+		return menu;
+	}
+
+	static ChrCard CardOf(PlayerCharacter chr)
+	{
+		return PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_CHAR).transform.FindChild("grid/card_" + chr).GetComponent<ChrCard>();
+	}
+
+	// The buy button of the shelf row that sells the item.
+	static GameObject Buy(MainMenu menu, int itemId)
+	{
+		foreach (ItemSlot row in ((GameObject)Get(menu, "itemsParentObj")).GetComponentsInChildren<ItemSlot>())
+		{
+			if (row.itemId == itemId)
+			{
+				return (GameObject)Get(row, "buyBtn");
+			}
+		}
+		throw new InvalidOperationException("no shelf row for item " + itemId);
+	}
+
+	static LevelSelChrItem Slot(MainMenu menu, int i)
+	{
+		return ((LevelSelChrItem[])Get(menu, "chrObj"))[i];
+	}
+
+	static void Own(UserData ud, PlayerCharacter chr, int pos)
+	{
+		CharacterData cd = ud.FindCharacter(chr);
+		cd.unlockCheck = true;
+		cd.chrPos = pos;
+		ud.RefreshChrInfo(chr);
+	}
+
+	static GameObject Moneys(ChrCard card)
+	{
+		return ((ChrCardBuyBtn)Get(card, "moneyObj")).gameObject;
+	}
+
+	// Registers a panel prefab holding the script T with its widgets filled.
+	static void Panel<T>(string name, Action<T> more = null) where T : Component
+	{
+		Engine.Prefabs["Prefabs/" + name] = () =>
+		{
+			GameObject p = new GameObject(name);
+			T script = Fill(p.AddComponent<T>());
+			if (more != null)
+			{
+				more(script);
+			}
+			return p;
+		};
+	}
+
+	// Gives every empty serialized widget, object and own UI part of a script its own object, as the
+	// prefab holds them (each widget under a holder, so hiding a widget's parent hides no script).
+	static T Fill<T>(T script) where T : Component
+	{
+		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			if (!f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(HideInInspector)))
+			{
+				continue;
+			}
+			Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+			if (t != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(t) && (t.Assembly == typeof(UILabel).Assembly || Array.IndexOf(Parts, t) >= 0)))
+			{
+				continue;
+			}
+			object v = f.GetValue(script);
+			if (f.FieldType.IsArray ? v != null && ((Array)v).Length > 0 : !ReferenceEquals(v, null))
+			{
+				continue;
+			}
+			Array many = Array.CreateInstance(t, f.FieldType.IsArray ? 5 : 1);
+			for (int i = 0; i < many.Length; i++)
+			{
+				many.SetValue(Widget(script.gameObject, f.Name + i, t), i);
+			}
+			f.SetValue(script, f.FieldType.IsArray ? many : many.GetValue(0));
+		}
+		return script;
+	}
+
+	// The game's own UI parts that prefabs nest inside the panels.
+	static readonly Type[] Parts = { typeof(Body), typeof(ChrCardBuyBtn), typeof(LuckyBtnUI), typeof(LevelSelChrItem), typeof(LockUI) };
+
+	static object Widget(GameObject parent, string name, Type t)
+	{
+		if (t == typeof(GameObject) || t == typeof(Transform))
+		{
+			GameObject o = Child(parent, name);
+			return t == typeof(Transform) ? (object)o.transform : o;
+		}
+		GameObject go = Child(Child(parent, name), name);
+		Component c = go.AddComponent(t);
+		if (c is UISpriteAnimation)
+		{
+			go.AddComponent<UISprite>();
+		}
+		if (t.Assembly != typeof(UILabel).Assembly)
+		{
+			Fill(c);
+		}
+		return c;
+	}
+
+	static T W<T>(GameObject parent, string name) where T : Component
+	{
+		return Child(parent, name).AddComponent<T>();
+	}
+}

@@ -1,0 +1,460 @@
+// J2 title login and routing, J3 asset list, J24 daily rollover and sign-in, J32 energy, J33 settings, J35 analytics.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using UnityEngine;
+using Xunit;
+
+public class LaunchTests : GameTest
+{
+	readonly List<string> scenes = new List<string>();
+
+	// ---- J2: title, login, routing
+
+	[Fact]
+	public void TheTitleRegistersAFirstPlayerAndOpensTheOpeningThenLaterTheMainMenu()
+	{
+		StartServer();
+		StartTitle();
+		RunUntil(() => scenes.Contains("Opening"));
+
+		Assert.Equal(new[] { "Loading", "Opening" }, scenes);
+		StandInServer.User user = Assert.Single(server.Store.Users);
+		Assert.Equal("mac_" + GlobalFunctions.GetIdentifier(), user.DevId);
+		UserData ud = Relaunch();
+		Assert.Equal(user.Id, ud.baseData.userId);
+		Assert.True(ud.baseData.isRegister);
+		Assert.Equal(0, ud.baseData.firstLogin);
+		Assert.Equal(2, ud.exData1.limitPayType);
+
+		ud.exData1.isEndlessStartFirst = false;
+		ud.RefreshBase();
+		scenes.Clear();
+		StartTitle();
+		RunUntil(() => scenes.Contains("MainMenu"));
+
+		Assert.Equal(new[] { "Loading", "MainMenu" }, scenes);
+		Assert.Equal("MainMenu", Loading.next_load_scene);
+		Assert.Single(server.Store.Users);
+		Assert.Equal(user.Id, GameServer.Instance.UserID);
+		ud = Relaunch();
+		Assert.Equal(1, ud.exData1.limitPayType);
+		Assert.True(ud.exData1.isEndlessStartFirst);
+	}
+
+	[Theory]
+	[InlineData(false)]	// no network: the activity counters are reset
+	[InlineData(true)]	// network, but no server answers the registration
+	public void OfflineThePlayerKeepsTheDeviceIdAndStillGetsIn(bool reachable)
+	{
+		UserData ud = Launch();
+		ud.baseData.lastLoginTime = GlobalFunctions.GetFormatTime();	// today's rollover is done
+		ud.baseData.costActivePoint = 5;
+		ud.RefreshBase();
+		if (!reachable)
+		{
+			Application.internetReachability = NetworkReachability.NotReachable;
+		}
+		StartTitle();
+		RunUntil(() => scenes.Contains("Opening"));
+
+		Assert.Equal(new[] { "Loading", "Opening" }, scenes);
+		ud = Relaunch();
+		Assert.Equal("mac_" + GlobalFunctions.GetIdentifier(), ud.baseData.userId);
+		Assert.False(ud.baseData.isRegister);
+		Assert.Equal(reachable ? 5 : 0, ud.baseData.costActivePoint);
+	}
+
+	// ---- J3: asset list
+
+	[Fact]
+	public void TheAssetListComesFromTheCdnAndBundlesThatCannotBeHadEndTheDownload()
+	{
+		// The CDN's list, with rows (the project's own list is header only).
+		Directory.CreateDirectory(Path.Combine(dir, "Text"));
+		File.WriteAllText(Path.Combine(dir, "Text", "assets.txt"),
+			"id,path,version,type\nint,string,int,int\nremote assets\n1,map/map1,3,0\n2,notice/notice1,1,2\n1050,pet/pet50,1,1050\n");
+		server = new StandInServer.Server(null, dir);
+		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + server.Start());
+		UserData ud = Launch();
+		ud.baseData.uiTutorialProgress = 1;
+		ud.RefreshBase();
+
+		ud = Relaunch();
+		RunUntil(() => AssetsManager.S.noticeWall != null);
+
+		Assert.True(AssetsManager.S.download);
+		Assert.Equal(new[] { 1, 2, 1050 }, AssetsManager.S.dic.Keys);
+		Assert.Equal("notice/notice1", AssetsManager.S[AssetsManager.S.SearchType(2)].path);
+		Assert.Equal(new[] { 1050 }, AssetsManager.S.SearchTypes(1050));
+		Assert.Equal(3, UserData.Instance.exData2.minMapver);
+		Assert.Empty(AssetsManager.S.noticeWall);
+		Assert.Equal(string.Empty, AssetsManager.S.map);
+	}
+
+	[Fact]
+	public void WithoutTheCdnTheListFallsBackToTheResources()
+	{
+		UserData ud = Launch();
+		ud.baseData.uiTutorialProgress = 1;
+		ud.RefreshBase();
+
+		Relaunch();
+		RunUntil(() => AssetsManager.S.download);
+
+		Assert.True(AssetsManager.S.download);
+		Assert.Empty(AssetsManager.S.dic);
+	}
+
+	// ---- J24: daily rollover and sign-in
+
+	[Fact]
+	public void ANewDayReopensTheSignInWhichGrantsTheDaysRewardOnce()
+	{
+		UserData ud = Launch();
+		ud.baseData.tutorialProgress = 1;
+		ud.baseData.uiTutorialProgress = 1;
+		ud.baseData.loginDay = 1;
+		ud.baseData.hasSigned = 1;
+		ud.baseData.lastLoginTime = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss");
+		ud.RefreshBase();
+		int coins = ud.baseData.coinNum;
+		Application.internetReachability = NetworkReachability.NotReachable;	// no notices after signing
+		SignPanel();
+		StartTitle();
+		RunUntil(() => PanelManager.S != null && PanelManager.S.GetPanel(PanelID.PANEL_SIGN) != null);
+		Tap(PanelManager.S.GetPanel(PanelID.PANEL_SIGN).transform.FindChild("inBtn").gameObject);
+
+		ud = Relaunch();
+		Assert.Equal(2, ud.baseData.loginDay);
+		Assert.Equal(1, ud.baseData.hasSigned);
+		Assert.Equal(coins + 800, ud.baseData.coinNum);
+		Application.internetReachability = NetworkReachability.NotReachable;
+		SignPanel();
+		StartTitle();
+		RunUntil(() => PanelManager.S != null);
+		Engine.Run(1);
+		Assert.Null(PanelManager.S.GetPanel(PanelID.PANEL_SIGN));
+		Assert.Equal(coins + 800, UserData.Instance.baseData.coinNum);
+	}
+
+	[Theory]
+	[InlineData(4, 0, 20, 0, 0)]
+	[InlineData(5, 0, 0, 510, 0)]
+	[InlineData(7, 0, 0, 0, 4)]
+	public void TheSignInRewardFollowsTheDay(int day, int coins, int diamonds, int item, int pets)
+	{
+		UserData ud = Launch();
+		ud.baseData.loginDay = day;
+		ud.RefreshBase();
+		int coin0 = ud.baseData.coinNum, diamond0 = ud.baseData.sumDiamondNum;
+		int item0 = ud.playerItems.ContainsKey(item) ? ud.playerItems[item].count : 0;
+		Application.internetReachability = NetworkReachability.NotReachable;
+		SignPanel();
+		MainMenu();
+		GameObject panel = PanelManager.S.Load(PanelID.PANEL_SIGN, 12);
+		Engine.Frame();
+		Tap(panel.transform.FindChild("inBtn").gameObject);
+
+		ud = Relaunch();
+		Assert.Equal(coin0 + coins, ud.baseData.coinNum);
+		Assert.Equal(diamond0 + diamonds, ud.baseData.sumDiamondNum);
+		if (item != 0)
+		{
+			Assert.Equal(item0 + 1, ud.playerItems[item].count);
+		}
+		if (pets != 0)
+		{
+			Assert.Equal(pets, ud.petItems[50].count);
+		}
+	}
+
+	[Theory]
+	[InlineData(-1, 7, 1, 0)]	// the next day after day 7 is day 1
+	[InlineData(0, 3, 3, 1)]	// later the same day: nothing changes
+	[InlineData(1, 3, 3, 1)]	// a clock set back: nothing changes
+	public void TheRolloverMovesTheCalendarOnlyOnANewDay(int lastDays, int day, int nextDay, int signed)
+	{
+		UserData ud = Launch();
+		ud.baseData.loginDay = day;
+		ud.baseData.hasSigned = 1;
+		ud.baseData.lastLoginTime = DateTime.Now.Date.AddDays(lastDays).ToString("yyyy-MM-dd HH:mm:ss");
+		ud.RefreshBase();
+
+		GameApp.CheckRunTime(DateTime.Now.Date.AddHours(12).ToString("yyyy-MM-dd HH:mm:ss"));
+
+		ud = Relaunch();
+		Assert.Equal(nextDay, ud.baseData.loginDay);
+		Assert.Equal(signed, ud.baseData.hasSigned);
+	}
+
+	// ---- J32: energy
+
+	[Theory]
+	[InlineData(false)]	// the app is paused and resumed
+	[InlineData(true)]	// the app is quit and started again
+	public void EnergyRefillsWhileAwayAndTheCountdownCarriesOver(bool quit)
+	{
+		UserData ud = Launch();
+		ud.baseData.crayonNum = 2;
+		ud.RefreshBase();
+		Engine.Frame();
+		ShowFPS.leftTime = 100;
+		Notification notification = ud.GetComponent<Notification>();
+
+		string log = Logged(() => Call(notification, quit ? "OnApplicationQuit" : "OnApplicationPause", quit ? new object[0] : new object[] { true }));
+		Assert.Contains("NotificationMainActivity.noti(蜡笔小新大冒险, 小新活力十足，继续开始冒险吧, 900, 1)", log);
+		BaseData bd = UserData.Instance.baseData;
+		bd.lastQuitTime = (int.Parse(bd.lastQuitTime) - 500).ToString();	// 500 s away
+		UserData.Instance.RefreshBase();
+		if (quit)
+		{
+			Relaunch(false);
+		}
+		else
+		{
+			Call(notification, "OnApplicationPause", false);
+		}
+
+		Assert.Equal(4, UserData.Instance.baseData.crayonNum);
+		Assert.InRange(ShowFPS.leftTime, 197, 200);
+		ud = Relaunch();	// counted once: a new start without leaving gives nothing more
+		Assert.Equal(4, ud.baseData.crayonNum);
+	}
+
+	[Fact]
+	public void EnergyRefillsInPlayUpToFive()
+	{
+		UserData ud = Launch();
+		ud.baseData.crayonNum = 4;
+		ud.RefreshBase();
+		ShowFPS.leftTime = 2;
+
+		Engine.Run(3);
+		Assert.Equal(5, UserData.Instance.baseData.crayonNum);
+		Assert.InRange(ShowFPS.leftTime, 298, 300);
+		ShowFPS.leftTime = 2;
+		Engine.Run(3);
+		Assert.Equal(5, UserData.Instance.baseData.crayonNum);
+		Call(ud.GetComponent<Notification>(), "OnApplicationQuit");
+		Assert.Equal(5, Relaunch().baseData.crayonNum);
+	}
+
+	[Fact]
+	public void ARunNeedsEnergy()
+	{
+		UserData ud = Launch();
+		MainMenu();
+		Engine.Prefabs["Prefabs/" + PanelID.POPUP_NOTICE] = () =>
+		{
+			GameObject alert = new GameObject("Popup_Notice");
+			alert.AddComponent<UIPanel>();
+			GameAlert script = alert.AddComponent<GameAlert>();
+			script.label = Child(alert, "label").AddComponent<UILabel>();
+			script.spr = Child(alert, "spr").AddComponent<UISprite>();
+			return alert;
+		};
+		Engine.Prefabs["Prefabs/" + PanelID.POPUP_STORE_POWER] = () => new GameObject("Panel_Store_Power");
+		Assert.True(GlobalFunctions.CheckCrayEnough());
+		Assert.Null(PanelManager.S.GetPanel(PanelID.POPUP_STORE_POWER));
+
+		UserData.Instance.baseData.crayonNum = 0;
+		Assert.False(GlobalFunctions.CheckCrayEnough());
+		Assert.NotNull(PanelManager.S.GetPanel(PanelID.POPUP_STORE_POWER));
+	}
+
+	// ---- J33: settings
+
+	[Fact]
+	public void SettingsToggleMusicSoundAndSmoothnessAndShowTheSavedId()
+	{
+		UserData ud = Launch();
+		ud.baseData.userId = "10007";
+		ud.RefreshBase();
+		Engine.Prefabs["Prefabs/" + PanelID.PANEL_SETTING] = () =>
+		{
+			GameObject dlg = new GameObject("Panel_Setting");
+			SettingDlg script = dlg.AddComponent<SettingDlg>();
+			foreach (string field in new string[] { "closeBtn", "loginBtn", "logoutBtn", "exchangecodeBtn" })
+			{
+				Set(script, field, Child(dlg, field));
+			}
+			GameObject smooth = Child(dlg, "smooth");
+			smooth.AddComponent<UISprite>();
+			Set(script, "smoothToggle", smooth.AddComponent<ToggleUIImage>());
+			Set(script, "useridLabel", Child(dlg, "id").AddComponent<UILabel>());
+			return dlg;
+		};
+		GameObject button = Child(MainMenu(), "Btn_Setting");
+		button.AddComponent<UIBtnClick>().btnType = UIBtnClick.BtnType.Btn_Setting;
+
+		Tap(button);
+		Engine.Frame();
+		GameObject panel = PanelManager.S.GetPanel(PanelID.PANEL_SETTING);
+		Assert.Equal("ID:10007", panel.GetComponentInChildren<UILabel>().text);
+		panel.SendMessage("ToggleBGM");
+		panel.SendMessage("ToggleSound");
+		panel.SendMessage("ToggleSmooth");
+
+		Assert.False(GameApp.enable_bgm);
+		Assert.False(GameApp.enable_sound);
+		Assert.Equal(30, GameApp.targetFrame);
+		Assert.Equal(30, Application.targetFrameRate);
+		panel.SendMessage("ToggleBGM");
+		panel.SendMessage("ToggleSmooth");
+		Assert.True(GameApp.enable_bgm);
+		Assert.Equal(60, Application.targetFrameRate);
+	}
+
+	// ---- J35: analytics
+
+	[Fact]
+	public void PlayLogsReachTheServerOnceWithZoneAndUser()
+	{
+		StartServer();
+		Launch();
+		GameServer.Instance.UserID = "10001";
+		PLog.Write(LogType.BUY, PLog.StarUnlock(30, 10, 102));
+
+		Engine.Run(13);
+
+		Dictionary<string, string> sent = Assert.Single(server.Store.Logs);
+		Assert.Equal("10001", sent["userID"]);
+		Assert.Equal("1", sent["zone"]);
+		Assert.Contains("\"1@10001|star_unlock|before=30&price=10&level=102\"", sent["logs"]);
+		Assert.Contains("\"type\":\"buy\"", sent["logs"]);
+	}
+
+	[Fact]
+	public void PlayLogsWaitOutsideTheRunAndWhileTheServerCannotBeReached()
+	{
+		Launch();
+		PLog.Write(LogType.OTHER, PLog.GetTutorInfo(2, 3));
+		Engine.Run(7);	// the send fails: the record stays
+		StartServer();
+		Application.LoadLevel("Main");
+		Engine.Run(7);
+		Assert.Empty(server.Store.Logs);
+
+		Application.LoadLevel("MainMenu");
+		Engine.Run(7);
+		Assert.Contains("|tutor|type=2&step=3\"", Assert.Single(server.Store.Logs)["logs"]);
+	}
+
+	// ---- the engine's part
+
+	// The title scene as the engine loads it (as host/Program.cs builds it), then the loading scene
+	// and the main menu when the game loads them; other scenes are only recorded.
+	void StartTitle()
+	{
+		Engine.SceneLoader = name =>
+		{
+			scenes.Add(name);
+			if (name == "Loading")
+			{
+				Child(new GameObject("LoadingUI_ROOT"), "Label").AddComponent<UILabel>().gameObject.AddComponent<Loading>();
+			}
+			else if (name == "MainMenu")
+			{
+				MainMenu();
+			}
+		};
+		GameObject title = new GameObject("TitleBG");
+		title.SetActive(false);
+		TitleBGScript script = title.AddComponent<TitleBGScript>();
+		Set(script, "sp_shin", Child(title, "sp_shin").AddComponent<UISprite>());
+		Set(script, "sp_rotate", Child(title, "sp_rotate").AddComponent<UISprite>());
+		Set(script, "lab_state", Child(title, "lab_state").AddComponent<UILabel>());
+		GameObject logo = Child(title, "ShowLogo");
+		logo.AddComponent<SpriteRenderer>();
+		Set(logo.AddComponent<ShowLogo>(), "tc", logo.AddComponent<TweenColor>());
+		title.SetActive(true);
+	}
+
+	// The main-menu scene's script objects that these jobs touch.
+	static GameObject MainMenu()
+	{
+		GameObject ui = new GameObject("UI Root");
+		ui.SetActive(false);
+		ui.AddComponent<PanelManager>();
+		GameObject top = Child(ui, "Top");
+		MainMenuCommon common = top.AddComponent<MainMenuCommon>();
+		foreach (string field in new string[] { "timeLabel", "crayonLabel", "diamondLabel", "entranceLabel" })
+		{
+			Set(common, field, Child(top, field).AddComponent<UILabel>());
+		}
+		Set(common, "goldLabel", Child(Child(Child(top, "gold"), "bg"), "goldLabel").AddComponent<UILabel>());
+		foreach (string field in new string[] { "closeBtn", "BASE", "LEFT_BOTTOM", "RIGHT_BOTTOM", "mailCntObj", "taskTip" })
+		{
+			Set(common, field, Child(top, field));
+		}
+		GameObject home = Child(ui, "Base");
+		GameBaseUI gameBase = home.AddComponent<GameBaseUI>();
+		foreach (string field in new string[] { "BtnLevel", "BtnEndless", "lockObj" })
+		{
+			Set(gameBase, field, Child(home, field));
+		}
+		Set(gameBase, "ani", Child(home, "ani").AddComponent<tk2dSpriteAnimator>());
+		Set(gameBase, "base_ani", Child(home, "base_ani").AddComponent<tk2dSpriteAnimator>());
+		Set(gameBase, "lockAni", Child(home, "lockAni").AddComponent<UISpriteAnimation>());
+		foreach (CharacterModel chr in CharacterManager.S.dic.Values)
+		{
+			if (ui.transform.FindChild(chr.org) == null)
+			{
+				Child(ui, chr.org).AddComponent<tk2dSpriteAnimator>();
+			}
+		}
+		ui.SetActive(true);
+		return ui;
+	}
+
+	// The sign-in panel's prefab: the button and the seven day cells.
+	static void SignPanel()
+	{
+		Engine.Prefabs["Prefabs/" + PanelID.PANEL_SIGN] = () =>
+		{
+			GameObject panel = new GameObject("Panel_Sign");
+			SignUI sign = panel.AddComponent<SignUI>();
+			Set(sign, "inBtn", Child(panel, "inBtn"));
+			SignItem[] items = new SignItem[7];
+			for (int i = 0; i < items.Length; i++)
+			{
+				GameObject cell = Child(panel, "day" + (i + 1));
+				items[i] = Set(cell.AddComponent<SignItem>(), "index", i + 1);
+				foreach (string field in new string[] { "spr", "gou", "black" })
+				{
+					Set(items[i], field, Child(cell, field).AddComponent<UISprite>());
+				}
+				Set(items[i], "lq", Child(cell, "lq").AddComponent<UILabel>());
+			}
+			Set(sign, "items", items);
+			return panel;
+		};
+	}
+
+	static void RunUntil(Func<bool> done, float seconds = 15f)
+	{
+		for (int i = 0; i < seconds * 60 && !done(); i++)
+		{
+			Engine.Frame();
+		}
+	}
+
+	static string Logged(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+}

@@ -1,0 +1,315 @@
+// J4 the opening story, J5 the in-run tutorials, J6 the menu tutorial.
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class TutorialTests : GameTest
+{
+	readonly List<string> loaded = new List<string>();
+
+	public TutorialTests()
+	{
+		Engine.SceneLoader = loaded.Add;
+	}
+
+	public override void Dispose()
+	{
+		Input.buttonsDown.Clear();
+		base.Dispose();
+	}
+
+	[Fact]
+	public void TheOpeningPlaysItsStepsThenLoadsTheTutorialRun()
+	{
+		Launch();
+		ShowOpening opening = Opening(Text("Text/opening"));
+		Engine.Frame();
+		Transform bg = opening.transform.FindChild("SceneBG");
+		Assert.Equal("op1", bg.GetComponent<SpriteRenderer>().sprite.name);
+
+		Engine.Run(1.1f);
+		SpriteRenderer pop = Popups(opening)[0];
+		Assert.Equal("op2", pop.sprite.name);
+
+		Engine.Run(1.1f);
+		Assert.Empty(Popups(opening));
+		Assert.False(MusicPlayer.enable_play);
+		Assert.Equal(new[] { "Loading" }, loaded);
+		Assert.Equal("Main", Loading.next_load_scene);
+	}
+
+	[Fact]
+	public void AStepWithoutDelayWaitsForATapAndAFinishedTutorialGoesToTheMenu()
+	{
+		Launch().baseData.tutorialProgress = 1;
+		ShowOpening opening = Opening(new TextAsset("[{\"img\":\"a\",\"delay\":-1},{\"type\":\"pop\",\"img\":\"b\",\"delay\":-1},{\"type\":\"end\"}]"));
+		Engine.Run(5);
+		Assert.Equal("a", opening.transform.FindChild("SceneBG").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Empty(Popups(opening));
+
+		TapScreen();
+		Assert.Equal("b", Popups(opening)[0].sprite.name);
+		Engine.Run(5);
+		Assert.Empty(loaded);
+
+		TapScreen();
+		Engine.Frame();
+		Assert.Equal(new[] { "Loading" }, loaded);
+		Assert.Equal("MainMenu", Loading.next_load_scene);
+	}
+
+	[Fact]
+	public void TheOpeningEffectsScrollBlinkAndSwing()
+	{
+		Launch();
+		ShowOpening opening = Opening(new TextAsset("[{\"img\":\"a\",\"scroll_up\":5,\"limit_y\":20,\"delay\":-1},"
+			+ "{\"type\":\"pop\",\"img\":\"b\",\"x\":10,\"scroll\":1,\"limit_x\":100,\"blink\":0.1,\"rotation\":1,\"delay\":-1}]"));
+		Engine.Frame();
+		Transform bg = opening.transform.FindChild("SceneBG");
+		Assert.Equal(5f, bg.localPosition.y, 3);
+		Engine.Run(0.2f);
+		// The backdrop stops at limit_y and the step then ends by itself.
+		Assert.Equal(20f, bg.localPosition.y, 3);
+		SpriteRenderer pop = Popups(opening)[0];
+
+		bool shown = pop.enabled, blinked = false;
+		float minZ = 0, maxZ = 0;
+		for (int i = 0; i < 150; i++)
+		{
+			Engine.Frame();
+			blinked |= pop.enabled != shown;
+			float z = pop.transform.localEulerAngles.z;
+			z = z > 180 ? z - 360 : z;
+			minZ = System.Math.Min(minZ, z);
+			maxZ = System.Math.Max(maxZ, z);
+		}
+		Assert.Equal(new Vector3(100, 0, 0), pop.transform.localPosition);
+		Assert.True(blinked);
+		Assert.True(maxZ > 9 && minZ < -9);
+		Assert.Empty(loaded);
+	}
+
+	[Fact]
+	public void AnEmptyScriptStopsTheOpeningWithAnError()
+	{
+		Launch();
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		try
+		{
+			Opening(new TextAsset("[]"));
+			Engine.Run(3);
+			TapScreen();
+		}
+		finally
+		{
+			System.Console.SetOut(console);
+		}
+		Assert.Contains("ArgumentOutOfRangeException", log.ToString());
+		Assert.Empty(loaded);
+	}
+
+	[Fact]
+	public void TheFirstRunTeachesJumpAndSwitchThenSavesAndGoesToTheMenu()
+	{
+		Launch();
+		TutorialTexts tutor = TutorialRun();
+		GameObject action = ActionButton();
+		Points(100, 200, 300);
+		Engine.Frame();
+		UIPanel panel = tutor.GetComponent<UIPanel>();
+		Assert.False(panel.enabled);
+
+		RunTo(150);
+		Assert.True(panel.enabled);
+		Assert.Equal("Tap to jump", tutor.GetComponentInChildren<UILabel>().text);
+		Assert.Equal(0f, Time.timeScale);
+		Tap(action);
+		Assert.True(panel.enabled);
+		TapScreen();
+		Assert.False(panel.enabled);
+		Assert.Equal(1f, Time.timeScale);
+
+		RunTo(250);
+		Assert.Equal("Tap the button to switch", tutor.GetComponentInChildren<UILabel>().text);
+		TapScreen();
+		Assert.True(panel.enabled);
+		Tap(action);
+		Assert.False(panel.enabled);
+		Assert.Empty(loaded);
+
+		RunTo(350);
+		Assert.Equal(new[] { "Loading" }, loaded);
+		Assert.Equal("MainMenu", Loading.next_load_scene);
+		Assert.Equal(1, Relaunch().baseData.tutorialProgress);
+	}
+
+	// The space-boss tutorial and the first visits of levels 102 and 105 have their own scripts; the
+	// space one ends the run (back to the map), the first visits go on running. Otherwise no overlay.
+	[Theory]
+	[InlineData(true, 101, "Tap to fly in space")]
+	[InlineData(false, 102, "Your friend runs with you")]
+	[InlineData(false, 105, "Jump on the boss")]
+	[InlineData(false, 101, null)]
+	public void EachTutorialRunPlaysItsOwnScript(bool spaceTutorial, int level, string first)
+	{
+		UserData ud = Launch();
+		ud.baseData.tutorialProgress = 1;
+		GameApp.comeSpaceTutor = spaceTutorial;
+		GameApp.levelId = level;
+		TutorialTexts tutor = TutorialRun();
+		GameObject action = ActionButton();
+		Points(100, 200);
+		RunTo(150);
+		if (first == null)
+		{
+			Assert.True(tutor == null);
+			return;
+		}
+		Assert.Equal(first, tutor.GetComponentInChildren<UILabel>().text);
+		TapScreen();
+		Tap(action);
+		Assert.False(tutor.GetComponent<UIPanel>().enabled);
+
+		RunTo(250);
+		Assert.Equal(spaceTutorial, GamePlay.isGameOver());
+		Assert.Equal(spaceTutorial ? new[] { "Loading" } : new string[0], loaded);
+		Assert.False(GameApp.isPaused());
+		Assert.Equal(1f, Time.timeScale);
+		if (spaceTutorial)
+		{
+			Assert.Equal(MainMenuState.MAP, GameState.S.mainmuenuState);
+			Assert.Equal(1, Relaunch().baseData.bossTutorialProgress);
+		}
+	}
+
+	[Fact]
+	public void AStepRowGivesFaceTextHandAndButtonAndAQuotedTextMaySpanLines()
+	{
+		Launch();
+		TutorialTexts tutor = TutorialRun("key,button,face,ko,ja,ch,x,y,dir\n"
+			+ "a,action,face2,ko,ja,\"two\nlines\",10,-20,1\nb,jump,face1,ko,ja,ch,0,0,0\nend,jump,face1,ko,ja,ch,0,0,0");
+		GameObject action = ActionButton();
+		Points(100, 200);
+		RunTo(150);
+		Transform hand = tutor.transform.FindChild("Sprite_Root");
+		Assert.Equal("face2", tutor.transform.FindChild("Sprite_Face").GetComponent<UISprite>().spriteName);
+		Assert.Equal("two\nlines", tutor.GetComponentInChildren<UILabel>().text);
+		Assert.Equal(new Vector3(280, -80, -2), hand.localPosition);
+		Assert.Equal(180f, hand.localEulerAngles.z, 3);
+		TapScreen();
+		Assert.True(tutor.GetComponent<UIPanel>().enabled);
+		Tap(action);
+
+		RunTo(250);
+		Assert.Equal("face1", tutor.transform.FindChild("Sprite_Face").GetComponent<UISprite>().spriteName);
+		Assert.Equal(new Vector3(270, -60, -2), hand.localPosition);
+		Assert.Equal(0f, hand.localEulerAngles.z, 3);
+		Tap(action);
+		Assert.True(tutor.GetComponent<UIPanel>().enabled);
+		TapScreen();
+		Assert.False(tutor.GetComponent<UIPanel>().enabled);
+	}
+
+	// ---- helpers
+
+	// The part of the run scene ("Main") the tutorial touches: the GameManager, which GamePlay links
+	// (GlobalObjects.Init, with the objects its skin set-up finds) and whose GameMainFSM holds the
+	// tutorial flags (the run itself, its Start, is the run's job and stays off here), the runner's
+	// core (its body is off too) and the tutorial overlay.
+	TutorialTexts TutorialRun(string source = null)
+	{
+		new GameObject("BGM").AddComponent<AudioSource>();
+		new GameObject("stage_land").AddComponent<tk2dSprite>();
+		foreach (string skin in new string[] { "machi", "space", "fantasy" })
+		{
+			Engine.Prefabs["Items/SCENE/Skin_" + skin + "_trap"] = () => new GameObject("trap");
+		}
+		GameObject runner = new GameObject("chr");
+		runner.SetActive(false);
+		PlayCharacterFSM chr = runner.AddComponent<PlayCharacterFSM>();
+		chr.chrCore = Child(runner, "core").AddComponent<BoxCollider>();
+		GameObject gm = new GameObject("GameManager");
+		gm.SetActive(false);
+		gm.AddComponent<GamePlay>();
+		GameMainFSM main = gm.AddComponent<GameMainFSM>();
+		main.enabled = false;
+		main.playFSM = chr;
+		gm.SetActive(true);
+
+		GameObject go = new GameObject("Tutorial");
+		go.SetActive(false);
+		go.AddComponent<UIPanel>();
+		TutorialTexts tutor = go.AddComponent<TutorialTexts>();
+		tutor.source = source == null ? Text("Text/tutorial1") : new TextAsset(source);
+		tutor.source2 = Text("Text/tutorial2");
+		tutor.source3 = Text("Text/tutorial3");
+		tutor.source4 = Text("Text/tutorial4");
+		Child(go, "Label").AddComponent<UILabel>();
+		Child(go, "Sprite_Face").AddComponent<UISprite>();
+		Child(go, "Sprite_Root");
+		go.SetActive(true);
+		return tutor;
+	}
+
+	// The HUD's switch button; its gauge needs the running deck and stays off, a tap still reaches it.
+	static GameObject ActionButton()
+	{
+		GameObject go = new GameObject("SwitchGauge");
+		go.AddComponent<SwitchGauge>().enabled = false;
+		return go;
+	}
+
+	// Tutorial points on the track, as the stage places them from the map's 9xx cells.
+	static void Points(params float[] xs)
+	{
+		foreach (float x in xs)
+		{
+			GameObject go = new GameObject("Tutorial");
+			go.transform.position = new Vector3(x, 0, 0);
+			go.AddComponent<TutorialPoint>();
+		}
+	}
+
+	static void RunTo(float x)
+	{
+		GlobalObjects.GameMain.playFSM.chrCore.transform.position = new Vector3(x, 0, 0);
+		Engine.Frame();
+		Engine.Frame();
+	}
+
+	static void TapScreen()
+	{
+		Input.buttonsDown.Add(0);
+		Engine.Frame();
+		Input.buttonsDown.Clear();
+	}
+
+	ShowOpening Opening(TextAsset script)
+	{
+		GameObject go = new GameObject("Opening");
+		go.SetActive(false);
+		ShowOpening opening = go.AddComponent<ShowOpening>();
+		opening.scene_script = script;
+		Child(go, "SceneBG").AddComponent<SpriteRenderer>();
+		GameObject music = Child(go, "MusicPlayer");
+		music.AddComponent<AudioSource>();
+		music.AddComponent<MusicPlayer>().stage_ids = new int[0];
+		go.SetActive(true);
+		return opening;
+	}
+
+	static List<SpriteRenderer> Popups(ShowOpening opening)
+	{
+		List<SpriteRenderer> list = new List<SpriteRenderer>();
+		foreach (Transform child in opening.transform)
+		{
+			if (child.name != "SceneBG" && child.GetComponent<SpriteRenderer>() != null)
+			{
+				list.Add(child.GetComponent<SpriteRenderer>());
+			}
+		}
+		return list;
+	}
+}
