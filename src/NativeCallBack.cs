@@ -330,7 +330,6 @@ public class NativeCallBack : MonoBehaviour
 
 		UserData data = UserData.Instance;
 		data.exData1.getChrGift = 1;
-		data.RefreshBase();
 		int pay = 0;
 		List<string> strList = new List<string>();
 		for (int i = 0; i < cArr.Length; i++)
@@ -530,7 +529,6 @@ public class NativeCallBack : MonoBehaviour
 		PLog.Write(LogType.BUY, PLog.SuperGift(_channel, _pay, _orderid, _price, "801"));
 
 		data.baseData.getItemGift = 1;
-		data.RefreshBase();
 		this.AddItem(508, 8);
 		this.AddItem(510, 8);
 		this.AddItem(503, 5);

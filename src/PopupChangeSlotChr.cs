@@ -102,6 +102,7 @@ public class PopupChangeSlotChr : MonoBehaviour {
 	void ApplyToDeck() {
 		GameApp.player_deck.Clear();
 		foreach (PlayerCharacter chr in deck_edit_list) {
+			GameApp.player_deck.Add(new PlayDeckData(chr));
 		}
 	}
 

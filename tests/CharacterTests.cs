@@ -15,7 +15,7 @@ public class CharacterTests : GameTest
 		ud.baseData.coinNum = 5000;
 		ChrCard card = Card(PlayerCharacter.CHR_Bochan);
 
-		Tap(Moneys(card));
+		Tap(BuyButton(card));
 		Engine.Frame();
 
 		Assert.Equal(2000, ud.baseData.coinNum);
@@ -38,7 +38,7 @@ public class CharacterTests : GameTest
 		ud.RefreshBase();
 		ChrCard card = Card(chr);
 
-		Tap(Moneys(card));
+		Tap(BuyButton(card));
 		Engine.Run(0.1f);
 
 		ud = Relaunch();
@@ -54,7 +54,7 @@ public class CharacterTests : GameTest
 		ud.baseData.sumDiamondNum = 500;
 		ChrCard card = Card(PlayerCharacter.CHR_Kazama, null, "Item6_kazama");
 
-		Tap(Moneys(card));
+		Tap(BuyButton(card));
 		Engine.Run(0.1f);
 
 		Assert.False(ud.FindCharacter(PlayerCharacter.CHR_Kazama).unlockCheck);
@@ -64,6 +64,25 @@ public class CharacterTests : GameTest
 		Pay("3337", "12");
 
 		Assert.True(Relaunch().FindCharacter(PlayerCharacter.CHR_Kazama).unlockCheck);
+	}
+
+	[Fact]
+	public void TheInfoButtonOpensTheCharactersInfoWhoseDownloadedPictureIsMissingHere()
+	{
+		Menu();
+		Panel<CharInfoUI>("Panel_CharacterInfo");
+		ChrCard card = Card(PlayerCharacter.CHR_Nene);
+
+		Tap((GameObject)Get(card, "infoBtn"));
+		CharInfoUI info = PanelManager.S.GetPanel(PanelID.PANEL_CHRINFO).GetComponent<CharInfoUI>();
+		Assert.True(((UISprite)Get(info, "rotateSpr")).enabled);
+		Assert.False(((UILabel)Get(info, "connectLabel")).enabled);
+		Engine.Run(0.2f);
+
+		Assert.False(((UITexture)Get(info, "txture")).enabled);
+		Assert.Equal("网络链接异常", GameAlert.instance.label.text);
+		Tap((GameObject)Get(info, "closeBtn"));
+		Assert.False(PanelManager.S.IsOpenPanel(PanelID.PANEL_CHRINFO));
 	}
 
 	// ---- J19 level-up, skill-up, one-tap max level
@@ -230,18 +249,91 @@ public class CharacterTests : GameTest
 		Own(ud, PlayerCharacter.CHR_Nene, -1);
 		Own(ud, PlayerCharacter.CHR_Bochan, -1);
 		GameMap.rotateMapID = 1;
-		GameObject panel = new GameObject("Panel_LevelCharacters");
-		Card(PlayerCharacter.CHR_Nene, panel, "nene");
-		Card(PlayerCharacter.CHR_Bochan, panel, "bochan");
-		Fill(panel.AddComponent<ChrSelUI>());
+		Characters();
+		PanelManager.S.Load(PanelID.PANEL_LEVEL_CHAR);
 		Engine.Frame();
 
-		Tap(panel.transform.FindChild("nene").gameObject);
+		Tap(CardOf(PlayerCharacter.CHR_Nene).gameObject);
 		Assert.Equal(TextResManager.instance.Get("UI_CURRCHR"), ((UILabel)Get(MessagePopup.instance, "msg")).text);
 		Assert.Equal((int)PlayerCharacter.CHR_DEFAULT, ud.exData2.selChr_Level_General);
 
-		Tap(panel.transform.FindChild("bochan").gameObject);
+		Tap(CardOf(PlayerCharacter.CHR_Bochan).gameObject);
 		Assert.Equal((int)PlayerCharacter.CHR_Bochan, Relaunch().exData2.selChr_Level_General);
+	}
+
+	// ---- J21 legacy character list, costume and action picker
+
+	[Fact]
+	public void TheLegacyEditorSetsTheDeckInPickOrder()
+	{
+		UserData ud = Menu();
+		Own(ud, PlayerCharacter.CHR_Nene, -1);
+		Own(ud, PlayerCharacter.CHR_Bochan, -1);
+		Legacy();
+		GameApp.player_deck.AddRange(new PlayDeckData[] { new PlayDeckData(PlayerCharacter.CHR_DEFAULT), new PlayDeckData(), new PlayDeckData() });
+		GameObject btn = new GameObject("Btn_Char");
+		btn.AddComponent<UIBtnClick>().btnType = UIBtnClick.BtnType.Btn_Char;
+
+		Tap(btn);
+		Engine.Frame();
+		foreach (PlayerCharacter chr in new PlayerCharacter[] { PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Bochan, PlayerCharacter.CHR_DEFAULT })
+		{
+			Call(LegacyButton(chr), "ChangeListButton");
+			Engine.Frame();
+			Call(Cos(), "CosSelectOk");
+		}
+		Call(MessagePopup.instance, "SendOkMessage");
+
+		Assert.Equal(new PlayerCharacter[] { PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Bochan, PlayerCharacter.CHR_DEFAULT }, GameApp.player_deck.ConvertAll(d => d.chr).ToArray());
+	}
+
+	[Fact]
+	public void ALeaderPickSwapsTheCharacterWithItsEquippedActionIntoTheFirstSlot()
+	{
+		UserData ud = Menu();
+		Own(ud, PlayerCharacter.CHR_Nene, -1);
+		Legacy();
+		GameApp.player_deck.AddRange(new PlayDeckData[] { new PlayDeckData(PlayerCharacter.CHR_DEFAULT), new PlayDeckData(PlayerCharacter.CHR_Nene), new PlayDeckData() });
+		PanelManager.S.Load(PanelID.PANEL_CHAR).GetComponent<PanelCharacterSelectPopUp>().ShowCharaSelect();
+		Engine.Frame();
+
+		Cos().chrList.dlg.ShowLeaderSelect();
+		Call(LegacyButton(PlayerCharacter.CHR_Nene), "ChangeListButton");
+		Assert.Equal(TextResManager.instance.Get("LEADER_SELECT"), ((UILabel)Get(MessagePopup.instance, "msg")).text);
+		Call(MessagePopup.instance, "SendOkMessage");
+
+		Assert.Equal(PlayerCharacter.CHR_Nene, GameApp.player_deck[0].chr);
+		Assert.Equal(1, GameApp.player_deck[0].equiped_action_no);
+		Assert.Equal(PlayerCharacter.CHR_DEFAULT, GameApp.player_deck[1].chr);
+	}
+
+	[Fact]
+	public void TheSlotPopupFillsTheDeckSlotBySlotAndALeaderPickSwapsOrReplaces()
+	{
+		Menu();
+		GameObject go = new GameObject("Popup_ChangeSlotChr");
+		go.SetActive(false);
+		go.AddComponent<PopupDlg>();
+		W<UILabel>(go, "Label_Title");
+		PopupChangeSlotChr popup = go.AddComponent<PopupChangeSlotChr>();
+		go.SetActive(true);
+		Engine.Frame();
+		GameApp.player_deck.AddRange(new PlayDeckData[] { new PlayDeckData(PlayerCharacter.CHR_DEFAULT), new PlayDeckData(), new PlayDeckData() });
+
+		popup.ShowPopup_0();
+		foreach (PlayerCharacter chr in new PlayerCharacter[] { PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Bochan, PlayerCharacter.CHR_DEFAULT })
+		{
+			Call(popup, "ChangeChr", chr);
+		}
+		Assert.Equal(new PlayerCharacter[] { PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Bochan, PlayerCharacter.CHR_DEFAULT }, GameApp.player_deck.ConvertAll(d => d.chr).ToArray());
+
+		popup.ShowPopup_Leader();
+		Call(popup, "ChangeChr", PlayerCharacter.CHR_DEFAULT);
+		Assert.Equal(new PlayerCharacter[] { PlayerCharacter.CHR_DEFAULT, PlayerCharacter.CHR_Bochan, PlayerCharacter.CHR_Nene }, GameApp.player_deck.ConvertAll(d => d.chr).ToArray());
+
+		popup.ShowPopup_Leader();
+		Call(popup, "ChangeChr", PlayerCharacter.CHR_Masao);
+		Assert.Equal(new PlayerCharacter[] { PlayerCharacter.CHR_Masao, PlayerCharacter.CHR_Bochan, PlayerCharacter.CHR_Nene }, GameApp.player_deck.ConvertAll(d => d.chr).ToArray());
 	}
 
 	// ---- J22 pre-run items and lucky card
@@ -435,6 +527,15 @@ public class CharacterTests : GameTest
 			Fill(row.AddComponent<ItemSlot>());
 			Set(m, "itemTempObj", row);
 		});
+		Characters();
+		MainMenu menu = PanelManager.S.Load(PanelID.PANEL_MAIN).GetComponent<MainMenu>();
+		Engine.Frame();
+		return menu;
+	}
+
+	// The character panel (Panel_LevelCharacters) that a deck slot opens.
+	static void Characters()
+	{
 		Panel<ChrSelUI>("Panel_LevelCharacters", ui =>
 		{
 			GameObject grid = Child(ui.gameObject, "grid");
@@ -443,14 +544,53 @@ public class CharacterTests : GameTest
 				Card(chr, grid, "card_" + chr);
 			}
 		});
-		MainMenu menu = PanelManager.S.Load(PanelID.PANEL_MAIN).GetComponent<MainMenu>();
-		Engine.Frame();
-		return menu;
 	}
 
 	static ChrCard CardOf(PlayerCharacter chr)
 	{
 		return PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_CHAR).transform.FindChild("grid/card_" + chr).GetComponent<ChrCard>();
+	}
+
+	// The legacy editor (Panel_PopUpCharaSelect): the picker, its character list with the button
+	// template that the list copies, and the costume list with the two action toggles.
+	void Legacy()
+	{
+		Panel<PanelCharacterSelectPopUp>("Panel_PopUpCharaSelect", popup =>
+		{
+			PanelCharacterList list = Fill(Child(popup.gameObject, "list").AddComponent<PanelCharacterList>());
+			PanelChrCosList cos = Fill(Child(list.gameObject, "cos").AddComponent<PanelChrCosList>());
+			popup.chrList = cos.chrList = list;
+			list.dlg = popup;
+			list.chrCosList = cos;
+			list.action1.other = list.action2;
+			list.action2.other = list.action1;
+			cos.action1.other = cos.action2;
+			cos.action2.other = cos.action1;
+			GameObject b = Child(list.gameObject, "CHR_SELECT_BUTTON");
+			b.AddComponent<UIImageButton>();
+			b.AddComponent<BoxCollider>();
+			W<UISprite>(b, "Background");
+			Fill(b.AddComponent<ChrSelectButton>()).charaList = list;
+		});
+	}
+
+	static PanelChrCosList Cos()
+	{
+		return PanelManager.S.GetPanel(PanelID.PANEL_CHAR).GetComponentInChildren<PanelChrCosList>();
+	}
+
+	// The newest copy of the list button for the character.
+	static ChrSelectButton LegacyButton(PlayerCharacter chr)
+	{
+		ChrSelectButton last = null;
+		foreach (ChrSelectButton b in UnityEngine.Object.FindObjectsOfType<ChrSelectButton>())
+		{
+			if (b.chr_code == chr && b.name.EndsWith("(Clone)"))
+			{
+				last = b;
+			}
+		}
+		return last;
 	}
 
 	// The buy button of the shelf row that sells the item.
@@ -479,7 +619,7 @@ public class CharacterTests : GameTest
 		ud.RefreshChrInfo(chr);
 	}
 
-	static GameObject Moneys(ChrCard card)
+	static GameObject BuyButton(ChrCard card)
 	{
 		return ((ChrCardBuyBtn)Get(card, "moneyObj")).gameObject;
 	}
@@ -509,6 +649,15 @@ public class CharacterTests : GameTest
 			{
 				continue;
 			}
+			if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+			{
+				// Unity loads a serialized list as an empty list, never null.
+				if (f.GetValue(script) == null)
+				{
+					f.SetValue(script, Activator.CreateInstance(f.FieldType));
+				}
+				continue;
+			}
 			Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
 			if (t != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(t) && (t.Assembly == typeof(UILabel).Assembly || Array.IndexOf(Parts, t) >= 0)))
 			{
@@ -530,7 +679,7 @@ public class CharacterTests : GameTest
 	}
 
 	// The game's own UI parts that prefabs nest inside the panels.
-	static readonly Type[] Parts = { typeof(Body), typeof(ChrCardBuyBtn), typeof(LuckyBtnUI), typeof(LevelSelChrItem), typeof(LockUI) };
+	static readonly Type[] Parts = { typeof(Body), typeof(ChrCardBuyBtn), typeof(LuckyBtnUI), typeof(LevelSelChrItem), typeof(LockUI), typeof(ToggleCheck_PAction) };
 
 	static object Widget(GameObject parent, string name, Type t)
 	{
@@ -541,11 +690,19 @@ public class CharacterTests : GameTest
 		}
 		GameObject go = Child(Child(parent, name), name);
 		Component c = go.AddComponent(t);
-		if (c is UISpriteAnimation)
+		if (c is UISpriteAnimation || c is ToggleCheck_PAction)
 		{
 			go.AddComponent<UISprite>();
 		}
-		if (t.Assembly != typeof(UILabel).Assembly)
+		if (c is UIImageButton || c is ToggleCheck_PAction)
+		{
+			go.AddComponent<BoxCollider>();
+		}
+		if (c is UIImageButton)
+		{
+			W<UISprite>(go, "Background");
+		}
+		if (t.Assembly != typeof(UILabel).Assembly && !(c is ToggleCheck_PAction))
 		{
 			Fill(c);
 		}

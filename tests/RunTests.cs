@@ -27,6 +27,9 @@ public class RunTests : GameTest
 	{
 		AppDomain.CurrentDomain.FirstChanceException += (o, e) => { if (!(e.Exception is System.Net.Http.HttpRequestException) && !(e.Exception is System.Net.Sockets.SocketException)) File.AppendAllText("/tmp/jobs10/fc.log", e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + string.Join("\n", Array.FindAll(Environment.StackTrace.Split('\n'), l => l.Contains("/work/main/src/"))) + "\n\n"); };
 		UserData ud = Launch();
+		ud.baseData.tutorialProgress = 1;
+		ud.baseData.uiTutorialProgress = 1;
+		GameApp.isBase = true;
 		GameApp.gameMode = GameMode.EndlessMode;
 		GameApp.player_deck.Clear();
 		GameApp.player_deck.Add(new PlayDeckData(PlayerCharacter.CHR_DEFAULT));
@@ -83,7 +86,7 @@ public class RunTests : GameTest
 		Child(bonus, "score").AddComponent<UILabel>();
 		bonus.SetActive(true);
 		new GameObject("stage_land").AddComponent<tk2dSprite>();
-		StageItem(new GameObject("STAGE_OBJECT")).GetComponent<StageObject>().objType = StageObjectType.NOTDESTROY;
+		StageItem(new GameObject("STAGE_OBJECT"));
 		foreach (string skin in new string[] { "machi", "space", "fantasy" })
 		{
 			Engine.Prefabs["Items/SCENE/Skin_" + skin + "_trap"] = () => StageItem(new GameObject("trap"));
@@ -111,9 +114,11 @@ public class RunTests : GameTest
 		return gm;
 	}
 
-	// Frames with the physics engine's one part the run needs: the runner moves by its velocity.
+	// Frames with the physics engine's part the run needs: the runner moves by its velocity, lands
+	// on the ground under it and triggers the stage objects it touches.
 	static void Play(float seconds)
 	{
+		HashSet<(StageObject, Collider)> touching = new HashSet<(StageObject, Collider)>();
 		for (int i = 0; i < (int)(seconds * 60); i++)
 		{
 			Engine.Frame();
@@ -139,6 +144,22 @@ public class RunTests : GameTest
 					}
 				}
 			}
+			foreach (StageObject item in GameObject.FindObjectsOfType<StageObject>())
+			{
+				foreach (Collider body in new Collider[] { runner.collider, runner.GetCoreCollider() })
+				{
+					bool touch = body != null && item.collider.enabled && item.collider.bounds.Intersects(body.bounds);
+					if (touch && touching.Add((item, body)))
+					{
+						File.AppendAllText("/tmp/jobs10/hit.txt", i + " " + item.objType + " " + body.name + " " + runner.state + " " + body.tag + "\n");
+						Call(item, "OnTriggerEnter", body);
+					}
+					else if (!touch)
+					{
+						touching.Remove((item, body));
+					}
+				}
+			}
 		}
 	}
 
@@ -149,14 +170,19 @@ public class RunTests : GameTest
 		return go;
 	}
 
-	// A stage object (item, coin, letter, trap) as the STAGE_OBJECT template and the trap prefab carry it.
+	// The template of the stage objects (items, coins, letters; traps) that the stage clones.
 	static GameObject StageItem(GameObject go)
 	{
 		go.AddComponent<MeshRenderer>();
 		go.AddComponent<tk2dSprite>();
-		go.AddComponent<tk2dSpriteAnimator>();
+		tk2dSpriteAnimation clips = new tk2dSpriteAnimation();
+		foreach (string clip in Enum.GetNames(typeof(StageObjectType)))
+		{
+			clips.clips.Add(new tk2dSpriteAnimationClip { name = clip.ToLower(), wrapMode = tk2dSpriteAnimationClip.WrapMode.Loop, frames = new tk2dSpriteAnimationFrame[1] });
+		}
+		go.AddComponent<tk2dSpriteAnimator>().Library = clips;
 		go.AddComponent<BoxCollider>().isTrigger = true;
-		go.AddComponent<StageObject>();
+		go.AddComponent<StageObject>().objType = StageObjectType.NOTDESTROY;
 		return go;
 	}
 
@@ -170,7 +196,7 @@ public class RunTests : GameTest
 		go.AddComponent<Action_ShinChan>();
 		go.AddComponent<BuffEffectManager>();
 		go.AddComponent<Rigidbody>();
-		go.AddComponent<BoxCollider>();
+		go.AddComponent<BoxCollider>().size = new Vector3(60, 100, 30);
 		return go;
 	}
 }

@@ -23,7 +23,6 @@ public class StoreTests : GameTest
 	public override void Dispose()
 	{
 		Console.SetOut(console);
-		File.AppendAllText("/tmp/jobs14-log.txt", "=== TEST\n" + log.ToString());
 		base.Dispose();
 	}
 
@@ -216,6 +215,7 @@ public class StoreTests : GameTest
 		Dictionary<string, object> bill = Buy(Part("Panel_GoldVip", "buyBtn"));
 		Assert.Equal(new object[] { "3454", "12" }, new[] { bill["itemId"], bill["itemPrice"] });
 		Assert.False(ud.exData1.isGoldVip);
+		Assert.Equal(new[] { 0, coins }, new[] { ud.baseData.sumDiamondNum, ud.baseData.coinNum });
 
 		Paid(bill);
 		ud = Relaunch();

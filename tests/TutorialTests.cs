@@ -15,6 +15,7 @@ public class TutorialTests : GameTest
 	public override void Dispose()
 	{
 		Input.buttonsDown.Clear();
+		Input.mousePosition = Vector3.zero;
 		base.Dispose();
 	}
 
@@ -212,7 +213,114 @@ public class TutorialTests : GameTest
 		Assert.False(tutor.GetComponent<UIPanel>().enabled);
 	}
 
+	[Fact]
+	public void TheMenuTutorialChatsPointsAtAdventureAndPassesTheTapOn()
+	{
+		UserData ud = Launch();
+		int adventure = 0;
+		UIEventListener.Get(Menu()).onClick += go => adventure++;
+		Engine.Frame();
+		TutorialUI tutor = TutorialUI.S;
+		UILabel chat = ((TutorChatUI)Get(tutor, "chatRoot")).GetComponentInChildren<UILabel>();
+		GameObject backBg = ((UISprite)Get(tutor, "backBg")).gameObject;
+		Assert.Equal("Welcome! Let us start an adventure.", chat.text);
+
+		Tap(backBg);
+		Engine.Frame();
+		Assert.Equal("Tap Adventure to choose a level.", chat.text);
+		Tap(backBg);
+		Assert.True(((GameObject)Get(tutor, "pointObj")).activeSelf);
+		Assert.Equal(new Vector3(-200, -100, 0), ((GameObject)Get(tutor, "pointRoot")).transform.localPosition);
+
+		Input.mousePosition = new Vector3(900, 170, 0);
+		Tap(backBg);
+		Assert.Equal(0, adventure);
+		Input.mousePosition = new Vector3(368, 170, 0);
+		Tap(backBg);
+		Assert.Equal(1, adventure);
+		Engine.Run(1.1f);
+		Assert.Equal("Pick the first level to play.", chat.text);
+		ud.exData.AddMemoryTaskCnt();
+		Assert.Equal(0, ud.exData.taskDoneCnt);
+
+		Tap(backBg);
+		Engine.Frame();
+		Assert.True(TutorialUI.S == null);
+		ud.exData.AddMemoryTaskCnt();
+		Assert.Equal(1, ud.exData.taskDoneCnt);
+		Assert.Equal(1, Relaunch().baseData.uiTutorialProgress);
+	}
+
+	// With other table values: the pointer step closes the overlay (interrupt 1) and the last step
+	// only moves on (skip 1), so the table runs out.
+	[Fact]
+	public void AClosedOverlayResumesOnTheNextMenuVisitAndRunningOutOfStepsEndsIt()
+	{
+		UserData ud = Launch();
+		UitutorManager.S.dic[2].interrupt = 1;
+		UitutorManager.S.dic[3].skip = 1;
+		int adventure = 0;
+		UIEventListener.Get(Menu()).onClick += go => adventure++;
+		Engine.Frame();
+		GameObject backBg = ((UISprite)Get(TutorialUI.S, "backBg")).gameObject;
+		Tap(backBg);
+		Engine.Frame();
+		Tap(backBg);
+		Input.mousePosition = new Vector3(368, 170, 0);
+		Tap(backBg);
+		Engine.Frame();
+		Assert.Equal(1, adventure);
+		Assert.True(TutorialUI.S == null);
+		Assert.Equal(0, ud.baseData.uiTutorialProgress);
+
+		Engine.SceneLoader = name => Menu();
+		Application.LoadLevel("MainMenu");
+		Engine.Frame();
+		Engine.Frame();
+		TutorialUI tutor = TutorialUI.S;
+		Assert.Equal("Pick the first level to play.", ((TutorChatUI)Get(tutor, "chatRoot")).GetComponentInChildren<UILabel>().text);
+		Tap(((UISprite)Get(tutor, "backBg")).gameObject);
+		Engine.Frame();
+		Assert.True(TutorialUI.S == null);
+		Assert.Equal(1, Relaunch().baseData.uiTutorialProgress);
+	}
+
 	// ---- helpers
+
+	// The main menu's part the menu tutorial touches: the UI root with its PanelManager and UITutor,
+	// the UI camera with the Adventure button under it, and the tutorial panel's prefab.
+	GameObject Menu()
+	{
+		Engine.Prefabs["Prefabs/Panel_Tutorial"] = TutorialPanel;
+		GameObject ui = new GameObject("UI Root");
+		ui.SetActive(false);
+		ui.AddComponent<PanelManager>();
+		GameObject cam = Child(ui, "Camera");
+		cam.AddComponent<Camera>();
+		cam.AddComponent<UICamera>();
+		GameObject button = Child(Child(cam, "Base"), "BtnLevel");
+		Child(ui, "UITutor").AddComponent<UITutor>();
+		ui.SetActive(true);
+		return button;
+	}
+
+	static GameObject TutorialPanel()
+	{
+		GameObject go = new GameObject("Panel_Tutorial");
+		TutorialUI tutor = go.AddComponent<TutorialUI>();
+		Set(tutor, "backBg", Child(go, "backBg").AddComponent<UISprite>());
+		GameObject pointRoot = Child(go, "pointRoot");
+		Set(tutor, "pointRoot", pointRoot);
+		Set(tutor, "pointObj", Child(pointRoot, "point"));
+		GameObject chat = Child(go, "chat");
+		TutorChatUI chatUI = chat.AddComponent<TutorChatUI>();
+		Set(chatUI, "leftSpr", Child(chat, "left").AddComponent<UISprite>());
+		Set(chatUI, "rightSpr", Child(chat, "right").AddComponent<UISprite>());
+		Set(chatUI, "pointObj", Child(chat, "point"));
+		Set(chatUI, "label", Child(chat, "label").AddComponent<UILabel>());
+		Set(tutor, "chatRoot", chatUI);
+		return go;
+	}
 
 	// The part of the run scene ("Main") the tutorial touches: the GameManager, which GamePlay links
 	// (GlobalObjects.Init, with the objects its skin set-up finds) and whose GameMainFSM holds the

@@ -95,7 +95,7 @@ namespace UnityEngine
 		}
 
 		// Destroys every object (OnDisable/OnDestroy run), prefab assets included, and clears the
-		// registries, coroutines, invokes, time, Prefabs and SceneLoader.
+		// registries, coroutines, invokes, time, input, Prefabs and SceneLoader.
 		public static void Reset()
 		{
 			for (int pass = 0; pass < 4 && (objects.Count > 0 || toDestroy.Count > 0); pass++)
@@ -131,6 +131,12 @@ namespace UnityEngine
 			building = 0;
 			Time.Reset();
 			Application.ResetSettings();
+			Input.keysDown.Clear();
+			Input.keysUp.Clear();
+			Input.buttonsDown.Clear();
+			Input.buttonsHeld.Clear();
+			Input.buttonsUp.Clear();
+			Input.mousePosition = Vector3.zero;
 		}
 
 		// ---- objects and components

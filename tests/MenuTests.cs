@@ -1,0 +1,945 @@
+// J7 main-menu hub, J8 endless setup, J9 level map, J10 level ready, J12 pause, J36 debug hooks.
+using System;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests : GameTest
+{
+	// ---- J7: the main-menu hub
+
+	[Fact]
+	public void TheHubShowsTheSavedCurrenciesReopensTheMapAndCountsUnreadMail()
+	{
+		StartServer();
+		UserData ud = Played();
+		ud.baseData.coinNum = 1234;
+		ud.baseData.sumDiamondNum = 56;
+		ud.RefreshBase();
+		server.Store.AddMail(GameServer.Instance.UserID, "2", "admin", "hello", "102", "10");
+		server.Store.AddMail(GameServer.Instance.UserID, "1", "friend", "hi", "", "");
+		server.Store.AddMail("someone-else", "2", "admin", "not yours", "", "");
+		GameState.S.mainmuenuState = MainMenuState.MAP;
+		Panels();
+
+		GameObject ui = MainMenuScene();
+		Until(() => MainMenuCommon.S.sysMessageArray.Count > 0);
+
+		Assert.Equal("1234", Label(ui, "Top/gold/bg/goldLabel"));
+		Assert.Equal("56", Label(ui, "Top/diamondLabel"));
+		Assert.True(PanelManager.S.ContainActive(PanelID.PANEL_LEVEL_MAP));
+		Assert.False(ui.transform.FindChild("Top/BASE").gameObject.activeSelf);
+		Assert.Equal("2", Label(ui, "Top/mailCntObj/Label"));
+	}
+
+	[Theory]
+	[InlineData("vip")]
+	[InlineData("sign")]
+	[InlineData("notice")]
+	public void TheDaysFirstPopUpFollowsTheCodesOrder(string expected)
+	{
+		UserData ud = Played();
+		ud.exData1.isGoldVip = expected == "vip";
+		ud.exData1.hasGetVipRwd = false;
+		ud.baseData.hasSigned = expected == "notice" ? 1 : 0;
+		ud.RefreshBase();
+		Panels();
+
+		MainMenuScene();
+		Engine.Frame();
+
+		Assert.Equal(expected == "vip", PanelManager.S.Contain(PanelID.PANEL_GOLDVIP));
+		Assert.Equal(expected == "sign", PanelManager.S.Contain(PanelID.PANEL_SIGN));
+		Assert.Equal(expected == "notice", PanelManager.S.Contain(PanelID.PANEL_NOTICEUI));
+	}
+
+	[Fact]
+	public void EndlessModeIsRefusedUntilItIsUnlocked()
+	{
+		Played();
+		Panels();
+		GameObject ui = MainMenuScene();
+		Engine.Frame();
+
+		Tap(ui.transform.FindChild("Base/BtnEndless").gameObject);
+
+		Assert.True(PanelManager.S.ContainActive(PanelID.PANEL_POPUP));
+		Assert.False(PanelManager.S.Contain(PanelID.PANEL_MAIN));
+		Assert.True(ui.transform.FindChild("Base/lockObj").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TopBarButtonsOpenTheirStoresAndTheSuperGiftComesFirst()
+	{
+		Played();
+		Panels();
+		GameObject ui = MainMenuScene();
+		Engine.Frame();
+		GameObject coin = Button(ui, UIBtnClick.BtnType.Btn_Coin);
+		GameObject crayon = Button(ui, UIBtnClick.BtnType.Btn_Crayon);
+		GameObject diamond = Button(ui, UIBtnClick.BtnType.Btn_Diamond);
+
+		Tap(coin);
+		Assert.True(PanelManager.S.ContainActive(PanelID.POPUP_STORE_COIN));
+		Tap(crayon);
+		Assert.True(PanelManager.S.ContainActive(PanelID.POPUP_STORE_POWER));
+		Assert.False(PanelManager.S.ContainActive(PanelID.POPUP_STORE_COIN));
+		Tap(diamond);
+		Engine.Frame();
+		Assert.True(PanelManager.S.ContainActive(PanelID.PANEL_SUPERGIFT));
+		Assert.False(PanelManager.S.ContainActive(PanelID.POPUP_STORE_DIAMOND));
+		Tap(PanelManager.S.GetPanel(PanelID.PANEL_SUPERGIFT).transform.FindChild("close").gameObject);
+		Assert.True(PanelManager.S.ContainActive(PanelID.POPUP_STORE_DIAMOND));
+		Assert.False(PanelManager.S.ContainActive(PanelID.PANEL_SUPERGIFT));
+
+		UserData.Instance.baseData.getSuperGift = 1;
+		Tap(diamond);
+		Assert.False(PanelManager.S.ContainActive(PanelID.PANEL_SUPERGIFT));
+		Assert.True(PanelManager.S.ContainActive(PanelID.POPUP_STORE_DIAMOND));
+	}
+
+	// ---- J8: endless setup
+
+	[Fact]
+	public void TheEndlessStartSpendsOneEnergyAppliesTheLuckyCardAndLoadsTheRun()
+	{
+		UserData ud = Played();
+		ud.baseData.crayonNum = 5;
+		ud.baseData.luckyrwd_endless = 2;
+		ud.RefreshBase();
+		ud.FindCharacter(PlayerCharacter.CHR_Masao).chrPos = 2;
+		ud.RefreshChrInfo(PlayerCharacter.CHR_Masao);
+
+		MainMenu menu = OpenEndless();
+		Assert.Equal(new[] { PlayerCharacter.CHR_DEFAULT, PlayerCharacter.NONE, PlayerCharacter.CHR_Masao }, Deck());
+		GameObject start = (GameObject)Get(menu, "startGameBtn");
+
+		Tap(start);
+		Assert.Equal(MainMenu.MenuState.ITEM, menu.menuState);
+		Assert.Equal(5, ud.baseData.crayonNum);
+		Tap(start);
+		Engine.Run(3f);
+
+		Assert.Equal("Loading", Application.loadedLevelName);
+		Assert.Equal("Main", Loading.next_load_scene);
+		BaseData saved = Saved();
+		Assert.Equal(4, saved.crayonNum);
+		Assert.Equal(0, saved.luckyrwd_endless);
+		Assert.Equal(1, Relaunch().playerItems[503].count);
+	}
+
+	[Fact]
+	public void WithoutEnergyTheSecondPressOpensTheEnergyStoreAndStartsNothing()
+	{
+		UserData ud = Played();
+		ud.baseData.crayonNum = 0;
+		ud.RefreshBase();
+		MainMenu menu = OpenEndless();
+		GameObject start = (GameObject)Get(menu, "startGameBtn");
+
+		Tap(start);
+		Tap(start);
+		Engine.Run(3f);
+
+		Assert.True(PanelManager.S.ContainActive(PanelID.POPUP_STORE_POWER));
+		Assert.False(PanelManager.S.Contain(PanelID.PANEL_LOADUI));
+		Assert.NotEqual("Loading", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void AnEmptyDeckRunsWithTheDefaultCharacter()
+	{
+		UserData ud = Played();
+		ud.FindCharacter(PlayerCharacter.CHR_DEFAULT).chrPos = -1;
+		ud.RefreshChrInfo(PlayerCharacter.CHR_DEFAULT);
+
+		OpenEndless();
+
+		Assert.Equal(new[] { PlayerCharacter.CHR_DEFAULT, PlayerCharacter.NONE, PlayerCharacter.NONE }, Deck());
+	}
+
+	[Fact]
+	public void TheBonusShownFollowsCharacterLevelsPetsAndVip()
+	{
+		UserData ud = Played();
+		CharacterData masao = ud.FindCharacter(PlayerCharacter.CHR_Masao);
+		masao.chrPos = 1;
+		masao.SetLv(3);
+		ud.RefreshChrInfo(PlayerCharacter.CHR_Masao);
+		ud.exData2.petIdRun = 1;
+		ud.RefreshBase();
+		MainMenu menu = OpenEndless();
+		UILabel score = (UILabel)Get(menu, "addScoreLabel");
+		UILabel coin = (UILabel)Get(menu, "addGoldLabel");
+
+		// Levels 1 and 3 add 5 and 15 per mille each; the run pet adds 5% to the score.
+		Assert.Contains("+7%", score.text);
+		Assert.Contains("+2%", coin.text);
+
+		ud.exData1.isGoldVip = true;
+		menu.Refresh();
+		Assert.Contains("+17%", score.text);
+		Assert.Contains("+12%", coin.text);
+	}
+
+	// ---- J9: the level map
+
+	[Fact]
+	public void TheMapOpensOnTheLevelAfterTheClearedOnesAndLocksTheLevelsPastIt()
+	{
+		UserData ud = Played();
+		Clear(ud, 3, 101, 102);
+
+		OpenMap();
+		Assert.Equal("level_general", Icon(103));
+		Assert.Equal("level_empty", Icon(104));
+
+		Tap(Point(104).gameObject);
+		Assert.Equal(TextResManager.instance.Get("UI_LOCKED"), PopupText());
+		Assert.False(PanelManager.S.Contain(PanelID.PANEL_LEVEL_READY));
+
+		Tap(Point(103).gameObject);
+		Assert.True(PanelManager.S.ContainActive(PanelID.PANEL_LEVEL_READY));
+		Assert.False(PanelManager.S.ContainActive(PanelID.PANEL_LEVEL_MAP));
+		Assert.Equal(103, GameApp.levelId);
+	}
+
+	[Theory]
+	[InlineData(25, true)]
+	[InlineData(5, false)]
+	public void AStarLockedLevelOpensForTenDiamonds(int diamonds, bool opens)
+	{
+		UserData ud = Played();
+		ud.baseData.sumDiamondNum = diamonds;
+		ud.RefreshBase();
+		Clear(ud, 1, 101, 102);
+		Clear(ud, 0, 103);
+		OpenMap();
+
+		// Level 104 needs 3 stars on the map (S_3); the cleared levels have 2.
+		Tap(Point(104).gameObject);
+		Assert.False(PanelManager.S.Contain(PanelID.PANEL_LEVEL_READY));
+		Call(MessagePopup.instance, "SendOkMessage");
+
+		Assert.Equal(opens, PanelManager.S.ContainActive(PanelID.PANEL_LEVEL_READY));
+		BaseData saved = Saved();
+		Assert.Equal(opens ? 15 : 5, saved.sumDiamondNum);
+		Assert.Equal(opens, saved.unLimitedLevels.Contains("104"));
+	}
+
+	[Theory]
+	[InlineData(1, 0, true, false)]
+	[InlineData(0, 30, true, false)]
+	[InlineData(0, 29, false, true)]
+	public void AChallengeLevelNeedsTheFreeEntryOrThirtyTicketsWhichAreOnlyChecked(int free, int tickets, bool opens, bool store)
+	{
+		UserData ud = Played();
+		ud.baseData.freeDayEntrance = free;
+		ud.baseData.entrainceNum = tickets;
+		Clear(ud, 3, 101, 102, 103, 104, 105);
+		GameMap map = OpenMap();
+		// The map opens on map 2 (current level 201); the player turns it back to map 1.
+		GameObject ball = ((UISprite)Get(map, "mapSpr")).gameObject;
+		Assert.Equal(2, GameMap.rotateMapID);
+		UIEventListener.Get(ball).onDrag(ball, new Vector2(500f, 0f));
+		UIEventListener.Get(ball).onPress(ball, false);
+		Assert.Equal(1, GameMap.rotateMapID);
+
+		Tap(Point(106).gameObject);
+		Engine.Frame();
+		Tap(PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_ENTRANCE).transform.FindChild("in").gameObject);
+
+		Assert.Equal(opens, PanelManager.S.ContainActive(PanelID.PANEL_LEVEL_READY));
+		Assert.Equal(store, PanelManager.S.ContainActive(PanelID.POPUP_STORE_ENTRANCE));
+		Assert.Equal(tickets, ud.baseData.entrainceNum);
+		Assert.Equal(free, ud.baseData.freeDayEntrance);
+	}
+
+	[Fact]
+	public void TheStarChestGivesTheStagesCharacterOnce()
+	{
+		UserData ud = Played();
+		Clear(ud, 2, 101);
+		Clear(ud, 3, 102, 103, 104);
+		GameMap map = OpenMap();
+		GameObject cage = ((UISprite)Get(map, "cageSpr")).gameObject;
+
+		// 11 stars of 15: the chest only tells what it holds.
+		Tap(cage);
+		Assert.False(PanelManager.S.Contain(PanelID.PANEL_LEVEL_RWD));
+		Assert.True(PanelManager.S.Contain(PanelID.PANEL_LEVEL_RWD_NOTICE));
+
+		Clear(ud, 3, 101, 105);
+		Tap(cage);
+		Engine.Frame();
+		GameObject rwd = PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_RWD);
+		Tap(rwd.transform.FindChild("ok").gameObject);
+		Assert.False(rwd.activeSelf);
+		Tap(cage);
+		Assert.False(rwd.activeSelf);
+
+		ud = Relaunch();
+		Assert.True(ud.FindCharacter((PlayerCharacter)StageManager.S.dic[1].giveChr).unlockCheck);
+		Assert.True(ud.GetMapRwd(1));
+	}
+
+	[Theory]
+	[InlineData(104, 0)]
+	[InlineData(105, 1)]
+	public void ClearingMapOnePositionFiveUnlocksEndless(int cleared, int unlocked)
+	{
+		UserData ud = Played();
+		Clear(ud, 3, 101, 102, 103, 104, cleared);
+
+		OpenMap();
+
+		Assert.Equal(unlocked, Saved().endlessUnlock);
+	}
+
+	// ---- J10: level ready and start
+
+	[Fact]
+	public void ALevelStartSpendsOneEnergyAppliesTheLuckyCardAndLoadsTheRun()
+	{
+		UserData ud = Played();
+		ud.baseData.crayonNum = 5;
+		ud.baseData.luckyrwd_level = 1;
+		ud.exData2.selChr_Level_General = (int)PlayerCharacter.CHR_Masao;
+		ud.RefreshBase();
+		Clear(ud, 3, 101, 102);
+		OpenMap();
+		Tap(Point(103).gameObject);
+		Engine.Frame();
+
+		Tap(ReadyButton("startGameBtn"));
+		Tap(ReadyButton("startGameBtn"));
+		Engine.Run(3f);
+
+		Assert.Equal("Loading", Application.loadedLevelName);
+		Assert.Equal("Main", Loading.next_load_scene);
+		Assert.Equal(new[] { PlayerCharacter.CHR_Masao, (PlayerCharacter)StageManager.S.dic[1].character }, Deck());
+		Assert.Equal(MainState.NORMAL, GameState.S.mainState);
+		Assert.Equal(10, GameApp.extScoreAdd);
+		BaseData saved = Saved();
+		Assert.Equal(4, saved.crayonNum);
+		Assert.Equal(0, saved.luckyrwd_level);
+	}
+
+	[Theory]
+	[InlineData(106, 1, 0, 30, 30)]
+	[InlineData(106, 0, 0, 45, 15)]
+	[InlineData(107, 0, 1, 20, 20)]
+	[InlineData(107, 0, 0, 25, 5)]
+	public void ChallengeAndGoldLevelsTakeTheirEntryOnceEvenOnADoubleTap(int level, int free, int pass, int tickets, int ticketsLeft)
+	{
+		UserData ud = Played();
+		ud.baseData.freeDayEntrance = free;
+		ud.exData.goldEntrance = pass;
+		ud.baseData.entrainceNum = tickets;
+		ud.RefreshBase();
+		OpenReady(level);
+
+		Tap(ReadyButton("startGameBtn"));
+		Tap(ReadyButton("startGameBtn"));
+		Engine.Run(3f);
+
+		Assert.Equal("Loading", Application.loadedLevelName);
+		BaseData saved = Saved();
+		Assert.Equal(ticketsLeft, saved.entrainceNum);
+		Assert.Equal(0, saved.freeDayEntrance);
+		Assert.Equal(0, ud.exData.goldEntrance);
+		// Gold levels are run alone.
+		Assert.Equal(level == 107 ? 1 : 2, GameApp.player_deck.Count);
+	}
+
+	[Theory]
+	[InlineData("energy")]
+	[InlineData("character level")]
+	[InlineData("tickets")]
+	[InlineData("gold tickets")]
+	public void AStartIsRefusedWithoutWhatTheLevelNeeds(string lacking)
+	{
+		UserData ud = Played();
+		ud.baseData.crayonNum = lacking == "energy" ? 0 : 5;
+		ud.baseData.freeDayEntrance = 0;
+		ud.exData.goldEntrance = 0;
+		ud.baseData.entrainceNum = lacking == "tickets" ? 29 : 19;
+		ud.exData2.selChr_Level_Diff = (int)PlayerCharacter.CHR_DEFAULT;
+		ud.exData2.selChr_Level_Diff2 = (int)PlayerCharacter.CHR_Masao;
+		ud.RefreshBase();
+		int level = lacking == "character level" ? 116 : lacking == "tickets" ? 106 : lacking == "gold tickets" ? 107 : 103;
+		OpenReady(level, lacking == "character level" ? LevelMode.Difficult : LevelMode.General);
+
+		Tap(ReadyButton("startGameBtn"));
+		Engine.Run(3f);
+
+		Assert.False(PanelManager.S.Contain(PanelID.PANEL_LOADUI));
+		Assert.NotEqual("Loading", Application.loadedLevelName);
+		Assert.Equal(lacking == "tickets" ? 29 : 19, ud.baseData.entrainceNum);
+		Assert.Equal(lacking == "energy", PanelManager.S.Contain(PanelID.POPUP_STORE_POWER));
+		Assert.Equal(lacking.Contains("tickets"), PanelManager.S.Contain(PanelID.PANEL_POPUP));
+		Assert.Equal(!lacking.Contains("tickets"), PanelManager.S.Contain(PanelID.POPUP_NOTICE));
+	}
+
+	[Fact]
+	public void HardLevelsRunTheTwoSavedPicksAndOneOfThemMeetingTheLevelIsEnough()
+	{
+		UserData ud = Played();
+		ud.exData2.selChr_Level_Diff = (int)PlayerCharacter.CHR_DEFAULT;
+		ud.exData2.selChr_Level_Diff2 = (int)PlayerCharacter.CHR_Masao;
+		ud.RefreshBase();
+		CharacterData masao = ud.FindCharacter(PlayerCharacter.CHR_Masao);
+		masao.SetLv(10);
+		ud.RefreshChrInfo(PlayerCharacter.CHR_Masao);
+		OpenReady(116, LevelMode.Difficult);
+
+		Tap(ReadyButton("startGameBtn"));
+		Engine.Run(3f);
+
+		Assert.Equal("Loading", Application.loadedLevelName);
+		Assert.Equal(new[] { PlayerCharacter.CHR_DEFAULT, PlayerCharacter.CHR_Masao }, Deck());
+	}
+
+	// ---- J12: pause, continue and quit
+
+	[Fact]
+	public void PauseStopsTheRunAndContinueResumesAfterTheCountdown()
+	{
+		Played();
+		GameApp.gameMode = GameMode.EndlessMode;
+		PauseMenu menu = RunScene();
+		GUI_Controller gui = GlobalObjects.GameManager.GetComponent<GUI_Controller>();
+		GameObject overlay = (GameObject)Get(menu, "offsetObj");
+
+		Call(gui, "OnPauseClick");
+		Engine.Frame();
+		Assert.True(GameApp.isPaused());
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(GamePlay.isEnableScroll());
+		Assert.True(overlay.activeSelf);
+
+		Tap((GameObject)Get(menu, "btnContinue"));
+		Engine.Frame();
+		Assert.False(overlay.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(gui.isPlayAni);
+		Engine.Run(1f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(GamePlay.isEnableScroll());
+		Assert.False(gui.isPlayAni);
+	}
+
+	[Theory]
+	[InlineData("tutorial")]
+	[InlineData("warp")]
+	[InlineData("skill banner")]
+	public void PauseIsBlockedWhereTheCodeBlocksIt(string during)
+	{
+		UserData ud = Played();
+		ud.baseData.tutorialProgress = during == "tutorial" ? 0 : 1;
+		RunScene();
+		if (during == "warp")
+		{
+			GlobalObjects.GameMain.playFSM.current_state = PlayCharacterFSM.PlayState.WarpToSpace;
+		}
+		if (during == "skill banner")
+		{
+			Panel(PanelID.GAME_ACTION);
+			PanelManager.S.Load(PanelID.GAME_ACTION);
+		}
+
+		Call(GlobalObjects.GameManager.GetComponent<GUI_Controller>(), "OnPauseClick");
+
+		Assert.False(GameApp.isPaused());
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Theory]
+	[InlineData("btnGoMainMenu", 103, MainMenuState.READY_ENDLESS_ITEMS)]
+	[InlineData("btnGoMainMenu2", 103, MainMenuState.MAP_READY)]
+	[InlineData("btnGoReady2", 103, MainMenuState.READY_LEVEL)]
+	[InlineData("btnGoReady", 107, MainMenuState.MAP_READY)]
+	public void QuitReturnsToTheMenuPanelTheButtonNames(string button, int level, MainMenuState state)
+	{
+		Played();
+		GameApp.gameMode = button.EndsWith("2") || level == 107 ? GameMode.LevelModel : GameMode.EndlessMode;
+		GameApp.levelId = level;
+		PauseMenu menu = RunScene();
+		Engine.SceneLoader = name =>
+		{
+			if (name == "Loading")
+			{
+				Child(new GameObject("LoadingUI_ROOT"), "Label").AddComponent<UILabel>().gameObject.AddComponent<Loading>();
+			}
+			else if (name == "MainMenu")
+			{
+				MainMenuScene();
+			}
+		};
+		Panels();
+
+		Tap((GameObject)Get(menu, button));
+		Engine.Run(2f);
+
+		Assert.Equal(state, GameState.S.mainmuenuState);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		string panel = state == MainMenuState.READY_ENDLESS_ITEMS ? PanelID.PANEL_MAIN : state == MainMenuState.MAP_READY ? PanelID.PANEL_LEVEL_READY : PanelID.PANEL_LEVEL_MAP;
+		Assert.True(PanelManager.S.ContainActive(panel));
+	}
+
+	// ---- J36: debug hooks
+
+	[Fact]
+	public void HoldingTheDebugWidgetOverThreeSecondsAddsThreeHundredDiamonds()
+	{
+		Played();
+		Panels();
+		GameObject ui = MainMenuScene();
+		GameObject widget = Child(ui, "debug");
+		widget.AddComponent<TestAddDia>();
+
+		widget.SendMessage("OnPress", true);
+		Engine.Run(2.5f);
+		widget.SendMessage("OnPress", false);
+		Assert.Equal(0, Saved().sumDiamondNum);
+
+		widget.SendMessage("OnPress", true);
+		Engine.Run(3.1f);
+		widget.SendMessage("OnPress", false);
+		Assert.Equal(300, Saved().sumDiamondNum);
+		Assert.Equal("300", Label(ui, "Top/diamondLabel"));
+	}
+
+	[Fact]
+	public void F4OnTheEndlessScreenPlaysTheSlotUnlockAndOpensTheCharacterPanel()
+	{
+		Played();
+		MainMenu menu = OpenEndless();
+		GameObject effect = ((UISpriteAnimation)Get(menu, "lockAni")).transform.parent.gameObject;
+
+		Input.keysUp.Add(KeyCode.F4);
+		Engine.Frame();
+		Input.keysUp.Remove(KeyCode.F4);
+		Assert.True(effect.activeSelf);
+		Engine.Run(0.5f);
+
+		Assert.False(effect.activeSelf);
+		Assert.True(PanelManager.S.ContainActive(PanelID.PANEL_LEVEL_CHAR));
+	}
+
+	// ---- helpers: the save, the scene and the panels
+
+	// A save past both tutorials, signed in today, as a returning player has it.
+	static UserData Played()
+	{
+		UserData ud = Launch();
+		ud.baseData.tutorialProgress = 1;
+		ud.baseData.uiTutorialProgress = 1;
+		ud.baseData.hasSigned = 1;
+		ud.RefreshBase();
+		// The title waits for the asset list and the notice images before it goes on.
+		Until(() => AssetsManager.S.download);
+		return ud;
+	}
+
+	// Runs frames until the condition holds (requests are real, so this may take real time).
+	static void Until(Func<bool> done)
+	{
+		DateTime end = DateTime.Now.AddSeconds(10);
+		while (!done() && DateTime.Now < end)
+		{
+			Engine.Frame();
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.True(done());
+	}
+
+	// The run scene's parts the pause code reaches: the GameManager (GamePlay, GameMainFSM with its
+	// runner, GUI_Controller, registered as GamePlay.Awake registers it), a PanelManager and the pause
+	// overlay's PauseMenu with its buttons.
+	static PauseMenu RunScene()
+	{
+		new GameObject("BGM").AddComponent<AudioSource>();
+		new GameObject("PanelManager").AddComponent<PanelManager>();
+		GameObject gm = new GameObject("GameManager");
+		gm.SetActive(false);
+		GamePlay play = gm.AddComponent<GamePlay>();
+		gm.AddComponent<GameMainFSM>();
+		gm.AddComponent<GUI_Controller>();
+		GlobalObjects.Init(play);
+		GameObject runner = Child(gm, "runner");
+		GlobalObjects.GameMain.playFSM = runner.AddComponent<PlayCharacterFSM>();
+		GamePlay.StartScroll();
+
+		GameObject go = new GameObject("PauseMenu");
+		go.SetActive(false);
+		PauseMenu menu = go.AddComponent<PauseMenu>();
+		foreach (string field in new string[] { "btnContinue", "btnGoMainMenu", "btnGoReady", "btnContinue2", "btnGoMainMenu2", "btnGoReady2", "endlessObj", "levelObj", "offsetObj" })
+		{
+			Set(menu, field, Child(go, field));
+		}
+		Set(menu, "timerAni", Animation(go, "timer"));
+		go.SetActive(true);
+		Engine.Frame();
+		return menu;
+	}
+
+	// Cleared levels with that many stars each, as the results screen saves them.
+	static void Clear(UserData ud, int stars, params int[] levels)
+	{
+		foreach (int id in levels)
+		{
+			ud.levelItems[id] = new LevelData(id, stars > 0 ? 1 : 0, stars > 1 ? 1 : 0, stars > 2 ? 1 : 0, 1000);
+		}
+		ud.RefreshLevel();
+	}
+
+	// The player taps the adventure button on the hub; Panel_LevelMap opens.
+	static GameMap OpenMap()
+	{
+		Panels();
+		GameObject ui = MainMenuScene();
+		Engine.Frame();
+		Tap(ui.transform.FindChild("Base/BtnLevel").gameObject);
+		Engine.Frame();
+		return PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_MAP).GetComponent<GameMap>();
+	}
+
+	// Back from a level run to its ready screen (MAP_READY), as the pause menu and results leave it.
+	static LevelReadyUI OpenReady(int level, LevelMode mode = LevelMode.General)
+	{
+		GameApp.levelMode = mode;
+		GameApp.levelId = level;
+		GameState.S.mainmuenuState = MainMenuState.MAP_READY;
+		Panels();
+		MainMenuScene();
+		Engine.Frame();
+		return PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_READY).GetComponent<LevelReadyUI>();
+	}
+
+	static GameObject ReadyButton(string field)
+	{
+		return (GameObject)Get(PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_READY).GetComponent<LevelReadyUI>(), field);
+	}
+
+	static MapItem Point(int level)
+	{
+		foreach (MapItem item in PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_MAP).transform.FindChild("levels").GetComponentsInChildren<MapItem>())
+		{
+			if (item.levelid == level)
+			{
+				return item;
+			}
+		}
+		throw new Exception("no map point " + level);
+	}
+
+	static string Icon(int level)
+	{
+		return ((UISprite)Get(Point(level), "iconSpr")).spriteName;
+	}
+
+	static string PopupText()
+	{
+		Assert.True(PanelManager.S.ContainActive(PanelID.PANEL_POPUP));
+		return ((UILabel)Get(MessagePopup.instance, "msg")).text;
+	}
+
+	// The player taps the endless button on the hub (endless unlocked); Panel_Main opens.
+	static MainMenu OpenEndless()
+	{
+		UserData.Instance.baseData.endlessUnlock = 1;
+		UserData.Instance.RefreshBase();
+		Panels();
+		GameObject ui = MainMenuScene();
+		Engine.Frame();
+		Tap(ui.transform.FindChild("Base/BtnEndless").gameObject);
+		Engine.Frame();
+		return PanelManager.S.GetPanel(PanelID.PANEL_MAIN).GetComponent<MainMenu>();
+	}
+
+	static BaseData Saved()
+	{
+		BaseData bd = new BaseData();
+		bd.readUserData(Database.S.Get(DataType.BASE));
+		return bd;
+	}
+
+	static PlayerCharacter[] Deck()
+	{
+		return GameApp.player_deck.ConvertAll(d => d.chr).ToArray();
+	}
+
+	static string Label(GameObject root, string path)
+	{
+		return root.transform.FindChild(path).GetComponent<UILabel>().text;
+	}
+
+	static GameObject Button(GameObject ui, UIBtnClick.BtnType type)
+	{
+		GameObject go = Child(ui, type.ToString());
+		go.AddComponent<UIBtnClick>().btnType = type;
+		return go;
+	}
+
+	// The main-menu scene's script objects, as the host builds them.
+	static GameObject MainMenuScene()
+	{
+		GameObject ui = new GameObject("UI Root");
+		ui.SetActive(false);
+		ui.AddComponent<PanelManager>();
+		ui.AddComponent<TextResManager>().csvFile = Text("Text/textres");
+		GameObject sound = Child(ui, "Sound");
+		sound.AddComponent<AudioSource>();
+		sound.AddComponent<SoundManager>();
+		GameObject chrSound = Child(ui, "ChrSound");
+		chrSound.AddComponent<AudioSource>();
+		chrSound.AddComponent<ChrSoundManager>();
+		Child(ui, "Camera");
+		Child(ui, "Sound_Start").AddComponent<AudioSource>();
+
+		GameObject top = Child(ui, "Top");
+		MainMenuCommon common = top.AddComponent<MainMenuCommon>();
+		foreach (string field in new string[] { "timeLabel", "crayonLabel", "diamondLabel", "entranceLabel" })
+		{
+			Set(common, field, Child(top, field).AddComponent<UILabel>());
+		}
+		Set(common, "goldLabel", Child(Child(Child(top, "gold"), "bg"), "goldLabel").AddComponent<UILabel>());
+		foreach (string field in new string[] { "closeBtn", "BASE", "LEFT_BOTTOM", "RIGHT_BOTTOM", "mailCntObj", "taskTip" })
+		{
+			Set(common, field, Child(top, field));
+		}
+		Child((GameObject)Get(common, "mailCntObj"), "Label").AddComponent<UILabel>();
+
+		GameObject home = Child(ui, "Base");
+		GameBaseUI gameBase = home.AddComponent<GameBaseUI>();
+		Set(gameBase, "BtnLevel", Child(home, "BtnLevel"));
+		Set(gameBase, "BtnEndless", Child(home, "BtnEndless"));
+		Set(gameBase, "ani", Child(home, "ani").AddComponent<tk2dSpriteAnimator>());
+		Set(gameBase, "base_ani", Child(home, "base_ani").AddComponent<tk2dSpriteAnimator>());
+		Set(gameBase, "lockObj", Child(home, "lockObj"));
+		Set(gameBase, "lockAni", Animation(home, "lockAni"));
+		foreach (CharacterModel chr in CharacterManager.S.dic.Values)
+		{
+			if (ui.transform.FindChild(chr.org) == null)
+			{
+				Child(ui, chr.org).AddComponent<tk2dSpriteAnimator>();
+			}
+		}
+		Child(ui, "UITutor").AddComponent<UITutor>();
+		ui.SetActive(true);
+		return ui;
+	}
+
+	// Panel_Main: the endless setup screen and the widgets MainMenu touches.
+	static void EndlessPanel(GameObject go)
+	{
+		MainMenu m = go.AddComponent<MainMenu>();
+		Set(m, "ranksObj", Child(go, "ranks").transform);
+		Set(m, "itemsObj", Child(go, "items").transform);
+		Set(m, "lucky", Lucky(go));
+		GameObject mail = Child(go, "mail");
+		Widget<UILabel>(mail, "Label");
+		Set(m, "mailCntObj", mail);
+		Set(m, "flyLucky", new UISprite[] { Widget<UISprite>(go, "fly0"), Widget<UISprite>(go, "fly1") });
+		LevelSelChrItem[] slots = new LevelSelChrItem[3];
+		for (int i = 0; i < 3; i++)
+		{
+			slots[i] = SlotItem(go, "chr" + i, i);
+		}
+		Set(m, "chrObj", slots);
+		foreach (string field in new string[] { "roleSelBtn", "petBtn", "rideBtn", "colli", "chrMaxObj", "itemTempObj", "itemsParentObj", "closeBtn" })
+		{
+			Set(m, field, Child(go, field));
+		}
+		GameObject startBtn = Child(go, "startGameBtn");
+		startBtn.AddComponent<UISprite>();
+		Set(m, "startGameBtn", startBtn);
+		Set(m, "startAni", Animation(go, "startAni"));
+		Set(m, "flyEnergy", Widget<UISprite>(go, "flyEnergy"));
+		Set(m, "roleRedPoint", Widget<UISprite>(go, "roleRedPoint"));
+		Set(m, "chrMaxPoint", Widget<UISprite>(go, "chrMaxPoint"));
+		Set(m, "addScoreLabel", Widget<UILabel>(go, "addScore"));
+		Set(m, "addGoldLabel", Widget<UILabel>(go, "addGold"));
+		Set(m, "lockAni", Animation(go, "lockAni"));
+	}
+
+	// A deck slot: LevelSelChrItem with its collider and the Body it shows.
+	static LevelSelChrItem SlotItem(GameObject parent, string name, int index)
+	{
+		GameObject go = Child(parent, name);
+		go.AddComponent<BoxCollider>();
+		LevelSelChrItem item = go.AddComponent<LevelSelChrItem>();
+		Set(item, "index", index);
+		item.body = BodyOf(Child(go, "body"));
+		return item;
+	}
+
+	static Body BodyOf(GameObject go)
+	{
+		Body body = go.AddComponent<Body>();
+		Set(body, "anima", Animation(go, "anima"));
+		Set(body, "roleSpr", Widget<UISprite>(go, "role"));
+		return body;
+	}
+
+	// A sprite animation on its own sprite, under a parent that the scripts show and hide.
+	static UISpriteAnimation Animation(GameObject parent, string name)
+	{
+		GameObject go = Child(Child(parent, name + "Root"), name);
+		go.AddComponent<UISprite>();
+		return go.AddComponent<UISpriteAnimation>();
+	}
+
+	// Panel_LevelMap: GameMap with its level point template (MapItem) and the widgets it touches.
+	static void MapPanel(GameObject go)
+	{
+		GameMap map = go.AddComponent<GameMap>();
+		GameObject ball = Child(go, "ball");
+		Set(map, "rotateBall", ball);
+		Set(map, "mapSpr", Widget<UISprite>(ball, "map"));
+		Set(map, "levelParent", Child(go, "levels"));
+		GameObject temp = Child(go, "temp");
+		MapItem item = temp.AddComponent<MapItem>();
+		Set(item, "iconSpr", Widget<UISprite>(temp, "icon"));
+		Set(item, "starSpr", new UISprite[] { Widget<UISprite>(temp, "s1"), Widget<UISprite>(temp, "s2"), Widget<UISprite>(temp, "s3") });
+		Set(item, "numLabel", Widget<UILabel>(temp, "num"));
+		Set(item, "freeSpr", Widget<UISprite>(temp, "free"));
+		Set(map, "tempLevel", temp);
+		Set(map, "cageSpr", Widget<UISprite>(go, "cage"));
+		Set(map, "cageLabel", Widget<UILabel>(go, "cageLabel"));
+		Set(map, "bxSlider", Widget<UISlider>(go, "slider"));
+		foreach (string field in new string[] { "chrObj", "NanaKoObj", "starObj", "goldEntranceBtn", "cloudLeftObj", "cloudRightObj" })
+		{
+			Set(map, field, Child(go, field));
+		}
+		Set(map, "flyStarEff", Animation(go, "flyStar"));
+		Set(map, "lockAni", Animation(go, "lock"));
+		foreach (string field in new string[] { "lvNormalBtn", "lvSpecialBtn" })
+		{
+			GameObject btn = Child(go, field);
+			Widget<UISprite>(btn, "bg");
+			Widget<UISprite>(btn, "Sprite");
+			Set(map, field, btn);
+		}
+	}
+
+	// Panel_LevelReady: LevelReadyUI and the widgets it touches.
+	static void ReadyPanel(GameObject go)
+	{
+		LevelReadyUI r = go.AddComponent<LevelReadyUI>();
+		Set(r, "starSprs", new UISprite[] { Widget<UISprite>(go, "s1"), Widget<UISprite>(go, "s2"), Widget<UISprite>(go, "s3") });
+		foreach (string field in new string[] { "itemTempObj", "itemsParentObj", "roleSelBtn", "petBtn", "rideBtn", "startGameBtn", "questBtn", "superGiftBtn", "chrMaxObj", "chrAddObj" })
+		{
+			Set(r, field, Child(go, field));
+		}
+		Set(r, "startAni", Animation(go, "startAni"));
+		Set(r, "flyEnergy", Widget<UISprite>(go, "flyEnergy"));
+		Set(r, "flyLucky", new UISprite[] { Widget<UISprite>(go, "fly0"), Widget<UISprite>(go, "fly1") });
+		Set(r, "chrObj2", SlotItem(go, "chr", 0));
+		Set(r, "lucky", Lucky(go));
+		Set(r, "addScoreLabel", Widget<UILabel>(go, "addScore"));
+		Set(r, "addGoldLabel", Widget<UILabel>(go, "addGold"));
+		Set(r, "roleRedPoint", Widget<UISprite>(go, "roleRedPoint"));
+		Set(r, "sceneSpr", Widget<UISprite>(go, "scene"));
+		Set(r, "chrMaxPoint", Widget<UISprite>(go, "chrMaxPoint"));
+		Set(r, "chrAddSprite", Widget<UISprite>(go, "chrAdd"));
+	}
+
+	static LuckyBtnUI Lucky(GameObject parent)
+	{
+		GameObject go = Child(parent, "lucky");
+		LuckyBtnUI lucky = go.AddComponent<LuckyBtnUI>();
+		Set(lucky, "chr_icon", Widget<UISprite>(go, "chr"));
+		Set(lucky, "item_icon", Widget<UISprite>(go, "item"));
+		Set(lucky, "label", Widget<UILabel>(go, "label"));
+		return lucky;
+	}
+
+	// Registers a panel prefab; the builder runs in asset mode and adds what the panel's code touches.
+	static void Panel(string name, Action<GameObject> build = null)
+	{
+		Engine.Prefabs["Prefabs/" + name] = () =>
+		{
+			GameObject go = new GameObject(name);
+			if (build != null)
+			{
+				build(go);
+			}
+			return go;
+		};
+	}
+
+	static T Widget<T>(GameObject parent, string name) where T : Component
+	{
+		return Child(parent, name).AddComponent<T>();
+	}
+
+	// The panels the hub and its buttons open, with the widgets their scripts touch.
+	static void Panels()
+	{
+		Panel(PanelID.PANEL_POPUP, go =>
+		{
+			MessagePopup p = go.AddComponent<MessagePopup>();
+			Set(p, "msg", Widget<UILabel>(go, "msg"));
+			Set(p, "bg1", Widget<UISprite>(go, "bg1"));
+			Set(p, "bg2", Widget<UISprite>(go, "bg2"));
+			Set(p, "bg3", Widget<UISprite>(go, "bg3"));
+			Set(p, "certainSpr", Widget<UISprite>(go, "certain"));
+			Set(p, "btn_ok", Child(go, "ok"));
+			Set(p, "btn_cancel", Child(go, "cancel"));
+		});
+		Panel(PanelID.POPUP_NOTICE, go =>
+		{
+			go.AddComponent<UIPanel>();
+			GameAlert a = go.AddComponent<GameAlert>();
+			a.label = Widget<UILabel>(go, "label");
+			a.spr = Widget<UISprite>(go, "spr");
+		});
+		Panel(PanelID.PANEL_SIGN, go =>
+		{
+			SignUI s = go.AddComponent<SignUI>();
+			Set(s, "inBtn", Child(go, "in"));
+			Set(s, "items", new SignItem[0]);
+		});
+		Panel(PanelID.PANEL_GOLDVIP);
+		Panel(PanelID.PANEL_NOTICEUI, go =>
+		{
+			NoticeUI n = go.AddComponent<NoticeUI>();
+			Set(n, "txture", Widget<UITexture>(go, "tex"));
+			Set(n, "collider", Widget<BoxCollider>(go, "collider"));
+		});
+		Panel(PanelID.PANEL_LEVEL_MAP, MapPanel);
+		Panel(PanelID.PANEL_LEVEL_READY, ReadyPanel);
+		Panel(PanelID.PANEL_LEVEL_RWD_NOTICE);
+		Panel(PanelID.PANEL_LEVEL_CHAR);
+		Panel(PanelID.PANEL_LEVEL_ENTRANCE, go =>
+		{
+			LevelEntranceUI e = go.AddComponent<LevelEntranceUI>();
+			Set(e, "btn_in", Child(go, "in"));
+			Set(e, "spr_in", Widget<UISprite>(go, "spr"));
+			Set(e, "btn_cancel", Child(go, "cancel"));
+			Set(e, "label", Widget<UILabel>(go, "label"));
+		});
+		Panel(PanelID.PANEL_LEVEL_RWD, go =>
+		{
+			MapRwdUI r = go.AddComponent<MapRwdUI>();
+			Set(r, "btn_ok", Child(go, "ok"));
+			Set(r, "btn_share", Child(go, "share"));
+			Set(r, "label", Widget<UISprite>(go, "label"));
+			Set(r, "body", BodyOf(Child(go, "body")));
+		});
+		foreach (string store in new string[] { PanelID.POPUP_STORE_COIN, PanelID.POPUP_STORE_DIAMOND, PanelID.POPUP_STORE_POWER, PanelID.POPUP_STORE_ENTRANCE })
+		{
+			Panel(store);
+		}
+		Panel(PanelID.PANEL_ITEMGIFT);
+		Panel(PanelID.PANEL_LOADUI, go => Set(go.AddComponent<PopLoadUI>(), "descLabel", Widget<UILabel>(go, "desc")));
+		Panel(PanelID.PANEL_MAIN, EndlessPanel);
+		Panel(PanelID.PANEL_SUPERGIFT, go =>
+		{
+			SuperGiftUI g = go.AddComponent<SuperGiftUI>();
+			Set(g, "closeBtn", Child(go, "close"));
+			Set(g, "buyBtn", Child(go, "buy"));
+		});
+	}
+}
