@@ -33,7 +33,9 @@ public static class Program
 		return 0;
 	}
 
-	static void BuildScene(string name)
+	// The script objects of a scene, with the inspector values that are not art (the tests build
+	// scenes with it too).
+	public static void BuildScene(string name)
 	{
 		Console.WriteLine("[Host] scene " + name);
 		switch (name)
@@ -85,13 +87,16 @@ public static class Program
 		GameObject chrSound = Child(ui, "ChrSound");
 		chrSound.AddComponent<AudioSource>();
 		chrSound.AddComponent<ChrSoundManager>();
-		Child(ui, "Camera");
+		// The UI camera holds the menu's panels, as in an NGUI scene.
+		GameObject cam = Child(ui, "Camera");
+		cam.AddComponent<Camera>();
+		cam.AddComponent<UICamera>();
 		Child(ui, "Sound_Start").AddComponent<AudioSource>();
 		GameObject bgm = Child(ui, "MusicPlayer");
 		bgm.AddComponent<AudioSource>();
 		Music(bgm);
 
-		GameObject top = Child(ui, "Top");
+		GameObject top = Child(cam, "Top");
 		MainMenuCommon common = top.AddComponent<MainMenuCommon>();
 		foreach (string field in new string[] { "timeLabel", "crayonLabel", "diamondLabel", "entranceLabel" })
 		{
@@ -104,14 +109,16 @@ public static class Program
 		}
 		Child(common.Get<GameObject>("mailCntObj"), "Label").AddComponent<UILabel>();
 
-		GameObject home = Child(ui, "Base");
+		GameObject home = Child(cam, "Base");
 		GameBaseUI gameBase = home.AddComponent<GameBaseUI>();
 		Set(gameBase, "BtnLevel", Child(home, "BtnLevel"));
 		Set(gameBase, "BtnEndless", Child(home, "BtnEndless"));
 		Set(gameBase, "ani", Child(home, "ani").AddComponent<tk2dSpriteAnimator>());
 		Set(gameBase, "base_ani", Child(home, "base_ani").AddComponent<tk2dSpriteAnimator>());
 		Set(gameBase, "lockObj", Child(home, "lockObj"));
-		Set(gameBase, "lockAni", Child(home, "lockAni").AddComponent<UISpriteAnimation>());
+		GameObject lockEff = Child(home, "lockEff");
+		lockEff.SetActive(false);
+		Set(gameBase, "lockAni", Child(lockEff, "lockAni").AddComponent<UISpriteAnimation>());
 		// The stage characters the home screen copies its animation from, found by their org name.
 		foreach (CharacterModel chr in CharacterManager.S.dic.Values)
 		{

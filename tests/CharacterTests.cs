@@ -209,9 +209,9 @@ public class CharacterTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(1, 19, "1-0-0", 19)]
+	[InlineData(1, 19, "1-0-0", 19)]	// the second slot costs 20: short, top-up unpaid
 	[InlineData(1, 20, "1-1-0", 0)]
-	[InlineData(2, 119, "1-0-0", 119)]
+	[InlineData(2, 119, "1-0-0", 119)]	// the third slot costs 120
 	[InlineData(2, 130, "1-0-1", 10)]
 	public void ASlotCostsItsDiamondsAndStaysLockedUnpaid(int slot, int diamonds, string slots, int diamondsLeft)
 	{

@@ -345,69 +345,22 @@ public class LaunchTests : GameTest
 
 	// ---- the engine's part
 
-	// The title scene as the engine loads it (as host/Program.cs builds it), then the loading scene
-	// and the main menu when the game loads them; other scenes are only recorded.
+	// The title scene as the engine loads it, and every scene the game loads, as the host builds them.
 	void StartTitle()
 	{
 		Engine.SceneLoader = name =>
 		{
 			scenes.Add(name);
-			if (name == "Loading")
-			{
-				Child(new GameObject("LoadingUI_ROOT"), "Label").AddComponent<UILabel>().gameObject.AddComponent<Loading>();
-			}
-			else if (name == "MainMenu")
-			{
-				MainMenu();
-			}
+			Program.BuildScene(name);
 		};
-		GameObject title = new GameObject("TitleBG");
-		title.SetActive(false);
-		TitleBGScript script = title.AddComponent<TitleBGScript>();
-		Set(script, "sp_shin", Child(title, "sp_shin").AddComponent<UISprite>());
-		Set(script, "sp_rotate", Child(title, "sp_rotate").AddComponent<UISprite>());
-		Set(script, "lab_state", Child(title, "lab_state").AddComponent<UILabel>());
-		GameObject logo = Child(title, "ShowLogo");
-		logo.AddComponent<SpriteRenderer>();
-		Set(logo.AddComponent<ShowLogo>(), "tc", logo.AddComponent<TweenColor>());
-		title.SetActive(true);
+		Program.BuildScene("Title");
 	}
 
-	// The main-menu scene's script objects that these jobs touch.
+	// The main-menu scene as the engine loads it.
 	static GameObject MainMenu()
 	{
-		GameObject ui = new GameObject("UI Root");
-		ui.SetActive(false);
-		ui.AddComponent<PanelManager>();
-		GameObject top = Child(ui, "Top");
-		MainMenuCommon common = top.AddComponent<MainMenuCommon>();
-		foreach (string field in new string[] { "timeLabel", "crayonLabel", "diamondLabel", "entranceLabel" })
-		{
-			Set(common, field, Child(top, field).AddComponent<UILabel>());
-		}
-		Set(common, "goldLabel", Child(Child(Child(top, "gold"), "bg"), "goldLabel").AddComponent<UILabel>());
-		foreach (string field in new string[] { "closeBtn", "BASE", "LEFT_BOTTOM", "RIGHT_BOTTOM", "mailCntObj", "taskTip" })
-		{
-			Set(common, field, Child(top, field));
-		}
-		GameObject home = Child(ui, "Base");
-		GameBaseUI gameBase = home.AddComponent<GameBaseUI>();
-		foreach (string field in new string[] { "BtnLevel", "BtnEndless", "lockObj" })
-		{
-			Set(gameBase, field, Child(home, field));
-		}
-		Set(gameBase, "ani", Child(home, "ani").AddComponent<tk2dSpriteAnimator>());
-		Set(gameBase, "base_ani", Child(home, "base_ani").AddComponent<tk2dSpriteAnimator>());
-		Set(gameBase, "lockAni", Child(home, "lockAni").AddComponent<UISpriteAnimation>());
-		foreach (CharacterModel chr in CharacterManager.S.dic.Values)
-		{
-			if (ui.transform.FindChild(chr.org) == null)
-			{
-				Child(ui, chr.org).AddComponent<tk2dSpriteAnimator>();
-			}
-		}
-		ui.SetActive(true);
-		return ui;
+		Program.BuildScene("MainMenu");
+		return GameObject.Find("UI Root");
 	}
 
 	// The sign-in panel's prefab: the button and the seven day cells.

@@ -227,13 +227,17 @@ public class MenuTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(1, 0, true, false)]
-	[InlineData(0, 30, true, false)]
-	[InlineData(0, 29, false, true)]
-	public void AChallengeLevelNeedsTheFreeEntryOrThirtyTicketsWhichAreOnlyChecked(int free, int tickets, bool opens, bool store)
+	[InlineData(106, 1, 0, true)]
+	[InlineData(106, 0, 30, true)]
+	[InlineData(106, 0, 29, false)]
+	[InlineData(107, 1, 0, true)]
+	[InlineData(107, 0, 20, true)]
+	[InlineData(107, 0, 19, false)]
+	public void ChallengeAndGoldEntriesNeedAFreePassOrTicketsWhichAreOnlyChecked(int level, int free, int tickets, bool opens)
 	{
 		UserData ud = Played();
-		ud.baseData.freeDayEntrance = free;
+		ud.baseData.freeDayEntrance = level == 106 ? free : 0;
+		ud.exData.goldEntrance = level == 107 ? free : 0;
 		ud.baseData.entrainceNum = tickets;
 		Clear(ud, 3, 101, 102, 103, 104, 105);
 		GameMap map = OpenMap();
@@ -244,14 +248,15 @@ public class MenuTests : GameTest
 		UIEventListener.Get(ball).onPress(ball, false);
 		Assert.Equal(1, GameMap.rotateMapID);
 
-		Tap(Point(106).gameObject);
+		Tap(level == 106 ? Point(106).gameObject : (GameObject)Get(map, "goldEntranceBtn"));
 		Engine.Frame();
-		Tap(PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_ENTRANCE).transform.FindChild("in").gameObject);
+		Tap(PanelManager.S.GetPanel(level == 106 ? PanelID.PANEL_LEVEL_ENTRANCE : PanelID.PANEL_GOLD_ENTRANCE).transform.FindChild("in").gameObject);
 
 		Assert.Equal(opens, PanelManager.S.ContainActive(PanelID.PANEL_LEVEL_READY));
-		Assert.Equal(store, PanelManager.S.ContainActive(PanelID.POPUP_STORE_ENTRANCE));
+		Assert.Equal(opens ? level : 101, GameApp.levelId);
+		Assert.Equal(!opens, PanelManager.S.ContainActive(PanelID.POPUP_STORE_ENTRANCE));
 		Assert.Equal(tickets, ud.baseData.entrainceNum);
-		Assert.Equal(free, ud.baseData.freeDayEntrance);
+		Assert.Equal(free, level == 106 ? ud.baseData.freeDayEntrance : ud.exData.goldEntrance);
 	}
 
 	[Fact]
@@ -464,17 +469,7 @@ public class MenuTests : GameTest
 		GameApp.gameMode = button.EndsWith("2") || level == 107 ? GameMode.LevelModel : GameMode.EndlessMode;
 		GameApp.levelId = level;
 		PauseMenu menu = RunScene();
-		Engine.SceneLoader = name =>
-		{
-			if (name == "Loading")
-			{
-				Child(new GameObject("LoadingUI_ROOT"), "Label").AddComponent<UILabel>().gameObject.AddComponent<Loading>();
-			}
-			else if (name == "MainMenu")
-			{
-				MainMenuScene();
-			}
-		};
+		Engine.SceneLoader = Program.BuildScene;
 		Panels();
 
 		Tap((GameObject)Get(menu, button));
@@ -684,50 +679,8 @@ public class MenuTests : GameTest
 	// The main-menu scene's script objects, as the host builds them.
 	static GameObject MainMenuScene()
 	{
-		GameObject ui = new GameObject("UI Root");
-		ui.SetActive(false);
-		ui.AddComponent<PanelManager>();
-		ui.AddComponent<TextResManager>().csvFile = Text("Text/textres");
-		GameObject sound = Child(ui, "Sound");
-		sound.AddComponent<AudioSource>();
-		sound.AddComponent<SoundManager>();
-		GameObject chrSound = Child(ui, "ChrSound");
-		chrSound.AddComponent<AudioSource>();
-		chrSound.AddComponent<ChrSoundManager>();
-		Child(ui, "Camera");
-		Child(ui, "Sound_Start").AddComponent<AudioSource>();
-
-		GameObject top = Child(ui, "Top");
-		MainMenuCommon common = top.AddComponent<MainMenuCommon>();
-		foreach (string field in new string[] { "timeLabel", "crayonLabel", "diamondLabel", "entranceLabel" })
-		{
-			Set(common, field, Child(top, field).AddComponent<UILabel>());
-		}
-		Set(common, "goldLabel", Child(Child(Child(top, "gold"), "bg"), "goldLabel").AddComponent<UILabel>());
-		foreach (string field in new string[] { "closeBtn", "BASE", "LEFT_BOTTOM", "RIGHT_BOTTOM", "mailCntObj", "taskTip" })
-		{
-			Set(common, field, Child(top, field));
-		}
-		Child((GameObject)Get(common, "mailCntObj"), "Label").AddComponent<UILabel>();
-
-		GameObject home = Child(ui, "Base");
-		GameBaseUI gameBase = home.AddComponent<GameBaseUI>();
-		Set(gameBase, "BtnLevel", Child(home, "BtnLevel"));
-		Set(gameBase, "BtnEndless", Child(home, "BtnEndless"));
-		Set(gameBase, "ani", Child(home, "ani").AddComponent<tk2dSpriteAnimator>());
-		Set(gameBase, "base_ani", Child(home, "base_ani").AddComponent<tk2dSpriteAnimator>());
-		Set(gameBase, "lockObj", Child(home, "lockObj"));
-		Set(gameBase, "lockAni", Animation(home, "lockAni"));
-		foreach (CharacterModel chr in CharacterManager.S.dic.Values)
-		{
-			if (ui.transform.FindChild(chr.org) == null)
-			{
-				Child(ui, chr.org).AddComponent<tk2dSpriteAnimator>();
-			}
-		}
-		Child(ui, "UITutor").AddComponent<UITutor>();
-		ui.SetActive(true);
-		return ui;
+		Program.BuildScene("MainMenu");
+		return GameObject.Find("UI Root/Camera");
 	}
 
 	// Panel_Main: the endless setup screen and the widgets MainMenu touches.
@@ -823,6 +776,16 @@ public class MenuTests : GameTest
 		}
 	}
 
+	// Panel_Entrance and Panel_GoldEntrance: the same widgets for two scripts.
+	static void EntrancePanel<T>(GameObject go) where T : MonoBehaviour
+	{
+		T e = go.AddComponent<T>();
+		Set(e, "btn_in", Child(go, "in"));
+		Set(e, "spr_in", Widget<UISprite>(go, "spr"));
+		Set(e, "btn_cancel", Child(go, "cancel"));
+		Set(e, "label", Widget<UILabel>(go, "label"));
+	}
+
 	// Panel_LevelReady: LevelReadyUI and the widgets it touches.
 	static void ReadyPanel(GameObject go)
 	{
@@ -912,14 +875,8 @@ public class MenuTests : GameTest
 		Panel(PanelID.PANEL_LEVEL_READY, ReadyPanel);
 		Panel(PanelID.PANEL_LEVEL_RWD_NOTICE);
 		Panel(PanelID.PANEL_LEVEL_CHAR);
-		Panel(PanelID.PANEL_LEVEL_ENTRANCE, go =>
-		{
-			LevelEntranceUI e = go.AddComponent<LevelEntranceUI>();
-			Set(e, "btn_in", Child(go, "in"));
-			Set(e, "spr_in", Widget<UISprite>(go, "spr"));
-			Set(e, "btn_cancel", Child(go, "cancel"));
-			Set(e, "label", Widget<UILabel>(go, "label"));
-		});
+		Panel(PanelID.PANEL_LEVEL_ENTRANCE, EntrancePanel<LevelEntranceUI>);
+		Panel(PanelID.PANEL_GOLD_ENTRANCE, EntrancePanel<LevelGoldEntrance>);
 		Panel(PanelID.PANEL_LEVEL_RWD, go =>
 		{
 			MapRwdUI r = go.AddComponent<MapRwdUI>();

@@ -460,30 +460,12 @@ public class StoreTests : GameTest
 		return go.AddComponent<GameMap>();
 	}
 
-	// The menu's home base (GameBaseUI with what its Start touches), started.
+	// The menu scene as the host builds it, started; its home base.
 	static GameBaseUI Home()
 	{
-		GameObject home = new GameObject("Base");
-		home.SetActive(false);
-		GameBaseUI bui = home.AddComponent<GameBaseUI>();
-		Set(bui, "BtnLevel", Child(home, "BtnLevel"));
-		Set(bui, "BtnEndless", Child(home, "BtnEndless"));
-		Set(bui, "ani", Child(home, "ani").AddComponent<tk2dSpriteAnimator>());
-		Set(bui, "base_ani", Child(home, "base_ani").AddComponent<tk2dSpriteAnimator>());
-		Set(bui, "lockObj", Child(home, "lockObj"));
-		GameObject lockEff = Child(home, "lockEff");
-		lockEff.SetActive(false);
-		Set(bui, "lockAni", Child(lockEff, "lockAni").AddComponent<UISpriteAnimation>());
-		foreach (CharacterModel chr in CharacterManager.S.dic.Values)
-		{
-			if (GameObject.Find(chr.org) == null)
-			{
-				new GameObject(chr.org).AddComponent<tk2dSpriteAnimator>();
-			}
-		}
-		home.SetActive(true);
+		Program.BuildScene("MainMenu");
 		Engine.Frame();
-		return bui;
+		return GameObject.Find("Base").GetComponent<GameBaseUI>();
 	}
 
 	static void Store(string name, params B[] items)

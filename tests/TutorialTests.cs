@@ -287,21 +287,13 @@ public class TutorialTests : GameTest
 
 	// ---- helpers
 
-	// The main menu's part the menu tutorial touches: the UI root with its PanelManager and UITutor,
-	// the UI camera with the Adventure button under it, and the tutorial panel's prefab.
+	// The main menu as the host builds it (the Adventure button under the UI camera), with the
+	// tutorial panel's prefab.
 	GameObject Menu()
 	{
 		Engine.Prefabs["Prefabs/Panel_Tutorial"] = TutorialPanel;
-		GameObject ui = new GameObject("UI Root");
-		ui.SetActive(false);
-		ui.AddComponent<PanelManager>();
-		GameObject cam = Child(ui, "Camera");
-		cam.AddComponent<Camera>();
-		cam.AddComponent<UICamera>();
-		GameObject button = Child(Child(cam, "Base"), "BtnLevel");
-		Child(ui, "UITutor").AddComponent<UITutor>();
-		ui.SetActive(true);
-		return button;
+		Program.BuildScene("MainMenu");
+		return GameObject.Find("Camera/Base/BtnLevel");
 	}
 
 	static GameObject TutorialPanel()
@@ -394,17 +386,12 @@ public class TutorialTests : GameTest
 		Input.buttonsDown.Clear();
 	}
 
+	// The opening scene as the host builds it, with this script.
 	ShowOpening Opening(TextAsset script)
 	{
-		GameObject go = new GameObject("Opening");
-		go.SetActive(false);
-		ShowOpening opening = go.AddComponent<ShowOpening>();
+		Program.BuildScene("Opening");
+		ShowOpening opening = GameObject.Find("Opening").GetComponent<ShowOpening>();
 		opening.scene_script = script;
-		Child(go, "SceneBG").AddComponent<SpriteRenderer>();
-		GameObject music = Child(go, "MusicPlayer");
-		music.AddComponent<AudioSource>();
-		music.AddComponent<MusicPlayer>().stage_ids = new int[0];
-		go.SetActive(true);
 		return opening;
 	}
 
