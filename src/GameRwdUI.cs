@@ -7,7 +7,7 @@ using UnityEngine;
 
 /// <summary>
 /// Picks one reward at random for the current level, shows it on the chosen card and fills the
-/// other cards with the rest, then credits it after a delay.
+/// other cards with the rest, then closes after a delay.
 /// </summary>
 public class GameRwdUI : GameWindow {
 	public delegate void Close();
@@ -118,12 +118,11 @@ public class GameRwdUI : GameWindow {
     }
 	
 	/// <summary>
-	/// Waits 2 seconds so the revealed cards stay visible before the reward is credited and the
-	/// panel closes.
+	/// Waits 2 seconds so the revealed cards stay visible before the panel closes. The tapped card
+	/// has already credited the reward (GameRwdItem.OnClick).
 	/// </summary>
 	IEnumerator YieldToBack() {
 		yield return new WaitForSeconds(2f);
-		RefreshDB();
 		close();
 
         PanelManager.S.Remove(PanelID.GAME_REWARD);

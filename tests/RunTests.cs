@@ -11,8 +11,9 @@ using Xunit;
 
 public class RunTests : GameTest
 {
-	StringWriter log = new StringWriter();
-	TextWriter stdout = Console.Out;
+	// The engine's log, where the calls to the phone's billing side show.
+	readonly StringWriter log = new StringWriter();
+	readonly TextWriter stdout = Console.Out;
 
 	public RunTests()
 	{
@@ -22,7 +23,6 @@ public class RunTests : GameTest
 	public override void Dispose()
 	{
 		Console.SetOut(stdout);
-		File.AppendAllText("/tmp/jobs10/all.log", "=== TEST\n" + log.ToString());
 		base.Dispose();
 	}
 
@@ -94,6 +94,308 @@ public class RunTests : GameTest
 		Assert.Equal(GamePlay.FEVER_GAUGE_MAX, GlobalObjects.GamePlayer.GetFeverPoint());
 	}
 
+	[Fact]
+	public void TheLastRunnerDownIsRevivedForTenDiamondsThenTwentyAndShortOfThemTheCountdownEndsTheRun()
+	{
+		UserData ud = Launch();
+		ud.baseData.sumDiamondNum = 25;
+		StartRun(GameMode.EndlessMode, 101, PlayerCharacter.CHR_DEFAULT);
+		Play(2f);
+		GameObject first = GlobalObjects.GameMain.playChrObj;
+
+		Pickup(StageObjectType.TRAP1);
+		Play(0.5f);
+		GameRecoveryUI revive = UnityEngine.Object.FindObjectOfType<GameRecoveryUI>();
+		Assert.Equal("10", ((UILabel)Get(revive, "diaLabel")).text);
+		Tap(Widget<GameRecoveryUI>("okBtn"));
+		Play(2f);
+		Assert.Equal(15, ud.baseData.sumDiamondNum);
+		Assert.False(revive.gameObject.activeSelf);
+		// A new runner has come in and the run goes on.
+		Assert.True(first == null && GlobalObjects.GameMain.playChrObj != null);
+		Assert.True(GamePlay.isEnableScroll());
+		WaitForRun();
+
+		Pickup(StageObjectType.TRAP1);
+		Play(0.5f);
+		Assert.True(revive.gameObject.activeSelf);
+		Assert.Equal("20", ((UILabel)Get(revive, "diaLabel")).text);
+		Tap(Widget<GameRecoveryUI>("okBtn"));
+		Assert.Contains("dkPayClicked", log.ToString());
+		Play(6f);
+		Assert.Equal(15, ud.baseData.sumDiamondNum);
+		Assert.True(UnityEngine.Object.FindObjectOfType<GameQuasetEndUI>() != null);
+		Assert.False((bool)Get(GlobalObjects.GameMain.GetComponent<Quest>().currMission, "isSuccess"));
+	}
+
+	[Fact]
+	public void AFallenTeammateIsBroughtBackForFiveDiamondsThenTen()
+	{
+		UserData ud = Launch();
+		ud.baseData.sumDiamondNum = 12;
+		StartRun(GameMode.EndlessMode, 101, PlayerCharacter.CHR_DEFAULT, PlayerCharacter.CHR_Nene);
+		Play(2f);
+		SwitchGauge slot = UnityEngine.Object.FindObjectOfType<SwitchGauge>();
+
+		for (int revive = 1; revive <= 2; revive++)
+		{
+			Pickup(StageObjectType.TRAP1);
+			WaitForRun();
+			Assert.Equal(1, GlobalObjects.GameMain.play_deck.Count());
+			Tap(slot.gameObject);
+			Engine.Frame();
+			GameChrRecoveryUI panel = UnityEngine.Object.FindObjectOfType<GameChrRecoveryUI>();
+			Assert.Equal((5 * revive).ToString(), ((UILabel)Get(panel, "diaLabel")).text);
+			Tap(Widget<GameChrRecoveryUI>("buyObj"));
+			WaitForRun();
+		}
+		// The first came back for 5; 7 diamonds were short of the second's 10.
+		Assert.Equal(7, ud.baseData.sumDiamondNum);
+		Assert.Contains("dkPayClicked", log.ToString());
+	}
+
+	[Fact]
+	public void TheLastRunnerDownIsOfferedTheRelayAndTheEndDashEachSpendingItsItem()
+	{
+		UserData ud = Launch();
+		ud.AddItemCnt(509, 1);
+		ud.AddItemCnt(511, 1);
+		StartRun(GameMode.EndlessMode, 101, PlayerCharacter.CHR_DEFAULT);
+		Play(2f);
+		GameObject first = GlobalObjects.GameMain.playChrObj;
+
+		Pickup(StageObjectType.TRAP1);
+		Play(0.5f);
+		GameSprintUI offer = UnityEngine.Object.FindObjectOfType<GameSprintUI>();
+		Assert.Equal(SprintUIState.DOUBLE, offer.state);
+		TapInFrame(Widget<GameSprintUI>("selBox2"));
+		Play(0.5f);
+		Assert.False(ud.playerItems.ContainsKey(511));
+		Assert.True(first == null && GlobalObjects.GameMain.playChrObj != null);
+
+		WaitForRun();
+		Pickup(StageObjectType.TRAP1);
+		Play(0.5f);
+		Assert.True(offer.gameObject.activeSelf);
+		Assert.Equal(SprintUIState.SINGLE, offer.state);
+		Tap(Widget<GameSprintUI>("selBox1"));
+		Play(0.5f);
+		Assert.Equal(PlayCharacterFSM.PlayState.BuriburiRun, GlobalObjects.GameMain.playFSM.state);
+		Assert.Equal(ActionType.ACTION_END_300, GlobalObjects.GameMain.actiontype);
+
+		ud = Relaunch();
+		Assert.False(ud.playerItems.ContainsKey(509) || ud.playerItems.ContainsKey(511));
+	}
+
+	[Fact]
+	public void ALevelRunToTheFlagSavesStarsAndHighScoreAndCreditsTheCoinsAndTheFirstClearOnce()
+	{
+		UserData ud = Launch();
+		StartRun(GameMode.LevelModel, 101, PlayerCharacter.CHR_DEFAULT);
+		GameQuasetEndUI results = RunToResults();
+
+		// Level 101: finish (S_0), 10 coins (102_10), a score of 500 (S_500); the map gives 12 coins.
+		CurrMission missions = GlobalObjects.GameMain.GetComponent<Quest>().currMission;
+		Assert.True(missions.isSuccess);
+		Assert.Equal(12, missions.prograss2);
+		int score = RunningRecorder.S.GetBasicScore();
+		LevelData record = ud.levelItems[101];
+		Assert.Equal(new int[] { 1, 1, 0, score }, new int[] { record.star1, record.star2, record.star3, record.highscore });
+		int coins = GameTools.GetTotalCoin();
+		Assert.Equal(coins, ud.baseData.coinNum);
+		// The current task (Config/singletask 1) is to clear level 101.
+		Assert.Equal(TaskType.LEVEL_PASS, TaskMgr.S.taskModel.type);
+		Assert.Equal(1, ud.exData.taskDoneCnt);
+
+		// After the count-up the first-clear reward (503_1) is offered; the coins are not credited again.
+		Play(3f);
+		Assert.Equal(coins, ud.baseData.coinNum);
+		Tap(Widget<GameLevelRwd>("btn_OK"));
+		Assert.Equal(1, ud.playerItems[503].count);
+		Tap(Widget<GameQuasetEndUI>("backObj"));
+		Assert.Equal(MainMenuState.MAP, GameState.S.mainmuenuState);
+		Assert.Equal("MainMenu", Loading.next_load_scene);
+
+		ud = Relaunch();
+		Assert.Equal(coins, ud.baseData.coinNum);
+		Assert.Equal(1, ud.levelItems[101].star2);
+		Assert.Equal(score, ud.levelItems[101].highscore);
+		Assert.Equal(1, ud.playerItems[503].count);
+	}
+
+	[Fact]
+	public void AThreeStarClearCreditsThePickedCardOnceForItsItemDoubledForVip()
+	{
+		UserData ud = Launch();
+		ud.exData1.isGoldVip = true;
+		StartRun(GameMode.LevelModel, 101, PlayerCharacter.CHR_DEFAULT);
+		Play(1f);
+		for (int i = 0; i < 25; i++)
+		{
+			Pickup(StageObjectType.SCORE10_2);
+		}
+		RunToResults();
+		Play(3f);
+
+		GameRwdUI cards = UnityEngine.Object.FindObjectOfType<GameRwdUI>();
+		RewardModel pick = (RewardModel)Get(cards, "sel");
+		Assert.Equal(101, pick.levelid);
+		Assert.InRange(cards.selCount, (int)(pick.number * pick.percent_min / 100f) * 2, (int)(pick.number * pick.percent_max / 100f) * 2);
+		int[] before = { ud.baseData.coinNum, ud.baseData.sumDiamondNum, ud.playerItems.ContainsKey(503) ? ud.playerItems[503].count : 0 };
+		List<int> items = new List<int>(ud.playerItems.Keys);
+		Tap(((GameRwdItem[])Get(cards, "items"))[1].gameObject);
+		Play(3f);
+
+		int[] expected = (int[])before.Clone();
+		expected[pick.item == 102 ? 0 : pick.item == 791 ? 1 : 2] += cards.selCount;
+		ud = Relaunch();
+		Assert.Equal(expected, new int[] { ud.baseData.coinNum, ud.baseData.sumDiamondNum, ud.playerItems.ContainsKey(503) ? ud.playerItems[503].count : 0 });
+		// Nothing else was credited (the reward row's id is no item).
+		items.Remove(503);
+		Assert.Equal(items, new List<int>(ud.playerItems.Keys).FindAll(id => id != 503));
+	}
+
+	[Fact]
+	public void EndlessResultsSavePetChipsAndUploadTheScoreAndABetterScoreMovesTheRank()
+	{
+		StartServer();
+		UserData ud = Launch();
+		LoginUtils.Instance.IsGoRegister();
+		LoginUtils.Instance.OnGoRegister();
+		Engine.Run(0.5f);
+		string me = ud.baseData.userId;
+		server.Store.Scores["others-1"] = new StandInServer.ScoreRecord { UserId = "others-1", Score = 3000 };
+		server.Store.Scores["others-2"] = new StandInServer.ScoreRecord { UserId = "others-2", Score = 10 };
+
+		StartRun(GameMode.EndlessMode, 101, PlayerCharacter.CHR_DEFAULT);
+		Play(2f);
+		Pickup(StageObjectType.PETCHIP);
+		Pickup(StageObjectType.PETCHIP);
+		GameRankUI rank = EndlessRunToRank();
+		int score = GameTools.GetTotalScore();
+		Assert.Equal(score, server.Store.Scores[me].Score);
+		Assert.Equal("100|1", server.Store.Scores[me].Information);
+		Assert.Equal("2", ((UILabel)Get(Get(rank, "worldObj"), "upCntLabel")).text);
+		Assert.Equal(2, ud.baseData.lastWorldRank);
+		Assert.Equal(score, ud.baseData.lastWorldScore);
+		Assert.Equal(score, ud.baseData.todayWorldScore);
+		Assert.True(UnityEngine.Object.FindObjectOfType<GamePetRwd>() != null);
+
+		StartRun(GameMode.EndlessMode, 101, PlayerCharacter.CHR_DEFAULT);
+		Play(2f);
+		for (int i = 0; i < 150; i++)
+		{
+			Pickup(StageObjectType.SCORE10_2);
+		}
+		rank = EndlessRunToRank();
+		Assert.Equal("1", ((UILabel)Get(Get(rank, "worldObj"), "upCntLabel")).text);
+
+		ud = Relaunch();
+		Assert.Equal(1, ud.baseData.lastWorldRank);
+		int chips = 0;
+		foreach (PetData pet in ud.petItems.Values)
+		{
+			Assert.True(PetManager.S.dic[pet.petid].collect > 0);
+			chips += pet.count;
+		}
+		Assert.Equal(2, chips);
+	}
+
+	[Fact]
+	public void OfflineTheEndlessResultsGoBackToTheMenu()
+	{
+		Launch();
+		Application.internetReachability = NetworkReachability.NotReachable;
+		StartRun(GameMode.EndlessMode, 101, PlayerCharacter.CHR_DEFAULT);
+		Play(2f);
+		Pickup(StageObjectType.TRAP1);
+		RunToResults();
+		Play(3f);
+		Tap(Widget<GameQuasetEndUI>("backObj"));
+		Assert.Equal(MainMenuState.READY_ENDLESS, GameState.S.mainmuenuState);
+		Assert.Equal("MainMenu", Loading.next_load_scene);
+		Assert.Null(PanelManager.S.GetPanel(PanelID.GAME_RANK));
+	}
+
+	[Fact]
+	public void SpeedLevelsAndStageObjectClasses()
+	{
+		Assert.Equal(new float[] { 8f, 8.8f, 9.6f, 10.4f, 11.2f, 11.2f }, new float[] { GamePlay.GetSpeedByLv(0), GamePlay.GetSpeedByLv(1), GamePlay.GetSpeedByLv(2), GamePlay.GetSpeedByLv(3), GamePlay.GetSpeedByLv(4), GamePlay.GetSpeedByLv(9) });
+		GamePlay.run_speed = 29f;
+		Assert.Equal(GamePlay.SPEED_MAX, GamePlay.AddRunSpeedInLoop(1f));
+
+		Assert.True(GamePlay.isCoinItem(StageObjectType.COIN5) && GamePlay.isRecycleItem(StageObjectType.COIN5) && !GamePlay.isRecycleItem(StageObjectType.COIN15));
+		Assert.True(GamePlay.isCandyItem(StageObjectType.SCORE10_5) && GamePlay.isScoreItem(StageObjectType.SCORE10_5));
+		Assert.True(GamePlay.isLetterItem(StageObjectType.LETTERB) && GamePlay.isDestroyableItem(StageObjectType.LETTERB));
+		Assert.True(GamePlay.isTrap(StageObjectType.TRAP1) && !GamePlay.isPlayerItem(StageObjectType.TRAP1));
+		Assert.True(GamePlay.isSkillItem(StageObjectType.ITEM_MAGNETIC) && GamePlay.isPlayerItem(StageObjectType.ITEM_MAGNETIC));
+		Assert.True(GamePlay.CheckNotDestroy(StageObjectType.FLAG) && !GamePlay.isDestroyableItem(StageObjectType.FLAG));
+	}
+
+	[Theory]
+	[InlineData("102_10", 10, 0, 0, true)]
+	[InlineData("102_10", 9, 0, 0, false)]
+	[InlineData("D_200", 0, 200, 0, true)]
+	[InlineData("D_200", 0, 201, 0, false)]
+	[InlineData("1000_3_200", 0, 0, 3, true)]
+	[InlineData("1000_3_N200", 0, 0, 3, false)]
+	public void AMissionIsAGoalOrForDistanceALimitCountedForItsCharacter(string mission, int coins, int metres, int neneCandies, bool cleared)
+	{
+		Launch();
+		GameObject gm = new GameObject("GameManager");
+		RunningRecorder run = gm.AddComponent<RunningRecorder>();
+		Quest quest = gm.AddComponent<Quest>();
+		for (int i = 0; i < coins; i++)
+		{
+			run.AddCoins(1);
+		}
+		Set(run, "sum_dist", metres * 48);
+		run.AddCandy(PlayerCharacter.CHR_Nene, neneCandies);
+
+		MissionNode node = (MissionNode)Call(quest, "ParseMission", mission);
+		string[] parts = mission.Split('_');
+		Assert.Equal(parts[0], node.type);
+		Assert.Equal(int.Parse(parts[1]), node.count);
+		Assert.Equal(parts.Length > 2 ? 200 : 0, node.characterId);
+		Assert.Equal(mission.EndsWith("N200"), node.except);
+		Assert.Equal(cleared, (bool)Call(quest, "JudgeRwd", node));
+	}
+
+	[Fact]
+	public void TheStarCardIsPickedByTheRewardWeights()
+	{
+		Launch();
+		GameApp.levelId = 101;
+		GameRwdUI cards = new GameObject("cards").AddComponent<GameRwdUI>();
+		Dictionary<int, int> picks = new Dictionary<int, int>();
+		for (int i = 0; i < 2000; i++)
+		{
+			cards.Refresh();
+			int item = ((RewardModel)Get(cards, "sel")).item;
+			picks[item] = (picks.ContainsKey(item) ? picks[item] : 0) + 1;
+		}
+		// Config/reward for level 101: coins 50, barrier 30, diamonds 20.
+		Assert.InRange(picks[102], 900, 1100);
+		Assert.InRange(picks[503], 500, 700);
+		Assert.InRange(picks[791], 300, 500);
+	}
+
+	[Theory]
+	[InlineData(false, 110)]
+	[InlineData(true, 121)]
+	public void RunCoinsAreTheCoinsWithTheLevelBonusPlusOneTwoHundredthOfTheScore(bool vip, int expected)
+	{
+		UserData ud = Launch();
+		ud.exData1.isGoldVip = vip;
+		GameApp.gameMode = GameMode.LevelModel;
+		GameApp.player_deck.Add(new PlayDeckData(PlayerCharacter.CHR_DEFAULT));
+		RunningRecorder run = new GameObject("GameManager").AddComponent<RunningRecorder>();
+		Set(run, "basic_score", 2000);
+		Set(run, "coin_cnt", 100);
+		// Level 1 adds 0.5 % to the score and to the coins (Config/addcharacter); VIP 10 % more to each.
+		Assert.Equal(expected, GameTools.GetTotalCoin());
+	}
+
 	// The player has been through the tutorials and starts a run from the menu: the loading scene
 	// loads "Main", whose objects the engine builds.
 	static void StartRun(GameMode mode, int levelId, params PlayerCharacter[] deck)
@@ -127,32 +429,88 @@ public class RunTests : GameTest
 		if (mode == GameMode.LevelModel)
 		{
 			// The mission preview holds the run until it is tapped away.
-			Engine.Frame();
+			Engine.Run(0.1f);
 			Tap(Widget<GameQuestUI>("backBg"));
+		}
+	}
+
+	// Runs until the results panel is up.
+	static GameQuasetEndUI RunToResults()
+	{
+		for (int i = 0; i < 60 && UnityEngine.Object.FindObjectOfType<GameQuasetEndUI>() == null; i++)
+		{
+			Play(0.5f);
+		}
+		Engine.Frame();
+		return UnityEngine.Object.FindObjectOfType<GameQuasetEndUI>();
+	}
+
+	// The last runner falls, the revive countdown runs out, the results count up and their back
+	// button opens the world rank card, which waits for the server.
+	static GameRankUI EndlessRunToRank()
+	{
+		Pickup(StageObjectType.TRAP1);
+		RunToResults();
+		Play(3f);
+		Tap(Widget<GameQuasetEndUI>("backObj"));
+		Play(0.5f);
+		return UnityEngine.Object.FindObjectOfType<GameRankUI>();
+	}
+
+	// A runner that comes in plays its skill first; then it runs.
+	static void WaitForRun()
+	{
+		Play(0.5f);
+		for (int i = 0; i < 40 && (GlobalObjects.GameMain.playFSM.state != PlayCharacterFSM.PlayState.Run || GlobalObjects.GameMain.playFSM.in_personal_fadein); i++)
+		{
+			Play(0.5f);
+		}
+	}
+
+	// NGUI delivers a tap in the Update of a frame, so what the tap destroys is gone before the next
+	// frame's physics step (Tap fires between frames).
+	static void TapInFrame(GameObject button)
+	{
+		new GameObject("Touch").AddComponent<Finger>().button = button;
+		Engine.Frame();
+	}
+
+	// Plays NGUI's camera for one tap.
+	class Finger : MonoBehaviour
+	{
+		public GameObject button;
+
+		void Update()
+		{
+			if (button != null)
+			{
+				Tap(button);
+				button = null;
+				Destroy(gameObject);
+			}
 		}
 	}
 
 	static GameObject Widget<T>(string field) where T : Component
 	{
-		return ((Component)Get(UnityEngine.Object.FindObjectOfType<T>(), field)).gameObject;
+		object widget = Get(UnityEngine.Object.FindObjectOfType<T>(), field);
+		return widget as GameObject ?? ((Component)widget).gameObject;
 	}
 
-	// A stage object of that type, taken as the stage takes one, touched by the runner.
-	static StageObject Pickup(StageObjectType type, bool core = false)
+	// A stage object of that type, taken as the stage takes one, put where the runner touches it.
+	static void Pickup(StageObjectType type)
 	{
 		PlayCharacterFSM runner = GlobalObjects.GameMain.playFSM;
 		StageObject item = (GamePlay.isTrap(type) ? GameObjPool.S.GetTrapObj(type) : GameObjPool.S.GetStageObj()).GetComponent<StageObject>();
 		item.objType = type;
+		item.tag = "Item";
 		item.transform.position = runner.transform.position;
 		item.collider.enabled = true;
-		Engine.Frame();
-		Call(item, "OnTriggerEnter", GamePlay.isTrap(type) ? runner.GetCoreCollider() : runner.collider);
-		Engine.Frame();
-		return item;
+		Play(2f / 60);
 	}
 
 	// The run scene ("Main") as the engine loads it: named objects, singletons, then the GameManager.
-	static GameObject BuildRun()
+	static void BuildRun()
 	{
 		foreach (KeyValuePair<int, CharacterModel> chr in CharacterManager.S.dic)
 		{
@@ -160,6 +518,7 @@ public class RunTests : GameTest
 			Engine.Prefabs["Items/CHR/" + chr.Value.original] = () => Character(code);
 		}
 		Panels();
+		Engine.Prefabs["Items/EFF/TORNADO_ANI"] = () => Animated(new GameObject("tornado"));
 		GameObject cam = new GameObject("Camera_Main");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
@@ -198,7 +557,6 @@ public class RunTests : GameTest
 			Set(gauges[i], "gaugeType", (SwitchGauge.GaugeType)i);
 		}
 		Set(ui, "swithGauges", gauges);
-		hud.SetActive(true);
 		GameObject fever = Inactive("Fever");
 		fever.AddComponent<FeverFireAnimation>().fireSprite = Child(fever, "fire").AddComponent<UISprite>();
 		fever.SetActive(true);
@@ -213,14 +571,12 @@ public class RunTests : GameTest
 		{
 			Engine.Prefabs["Items/SCENE/Skin_" + skin + "_trap"] = () => StageItem(new GameObject("trap"));
 		}
-		GameObject fx = new GameObject("EFFECT_ANI");
-		fx.AddComponent<tk2dSprite>();
-		fx.AddComponent<tk2dSpriteAnimator>();
-		fx.AddComponent<Effect>();
+		Animated(new GameObject("EFFECT_ANI")).AddComponent<Effect>();
 		new GameObject("UI_Fade").AddComponent<TweenAlpha>();
 		new GameObject("TEXT_Distance").AddComponent<UILabel>();
 		new GameObject("TEXT_SCORE").AddComponent<UILabel>();
 		new GameObject("ActionG").AddComponent<Gravity>();
+		Animated(new GameObject("BuriBuriSan"));
 		new GameObject("PanelManager").AddComponent<PanelManager>();
 		GameObject pool = new GameObject("GameObjPool");
 		pool.AddComponent<GameObjPool>().groundMat = new PhysicMaterial();
@@ -233,55 +589,72 @@ public class RunTests : GameTest
 		gm.AddComponent<RunningRecorder>();
 		gm.AddComponent<GUI_Controller>();
 		gm.SetActive(true);
-		return gm;
+		// The HUD starts after the run has built its deck (script execution order).
+		hud.SetActive(true);
 	}
 
-	// Frames with the physics engine's part the run needs: the runner moves by its velocity, lands
-	// on the ground under it and triggers the stage objects it touches.
+	// Frames with the physics engine's part the run needs: the runner moves by its velocity under
+	// gravity, stands on (or is pushed up onto) the ground cells (79.7 wide, top at their centre) and
+	// triggers the stage objects it touches.
 	static void Play(float seconds)
 	{
 		HashSet<(StageObject, Collider)> touching = new HashSet<(StageObject, Collider)>();
 		for (int i = 0; i < (int)(seconds * 60); i++)
 		{
 			Engine.Frame();
-			PlayCharacterFSM runner = GlobalObjects.GameMain.playFSM;
+			PlayCharacterFSM runner = GlobalObjects.GameMain == null ? null : GlobalObjects.GameMain.playFSM;
 			if (runner == null)
 			{
 				continue;
 			}
-			if (!runner.rigidbody.isKinematic)
+			Rigidbody body = runner.rigidbody;
+			if (!body.isKinematic)
 			{
-				runner.transform.position += new Vector3(runner.rigidbody.velocity.x * Time.deltaTime, 0, 0);
-			}
-			if (!runner.isLanding)
-			{
-				// Lands on the ground block under the runner.
+				Vector3 v = body.velocity;
+				if (body.useGravity)
+				{
+					v.y += Physics.gravity.y * Time.deltaTime;
+				}
+				float bottom = runner.collider.bounds.min.y;
+				Vector3 p = runner.transform.position + v * Time.deltaTime;
 				foreach (GameObject block in GameObject.FindGameObjectsWithTag("Block"))
 				{
-					Bounds b = block.collider.bounds;
-					if (block.collider.enabled && b.min.x <= runner.transform.position.x && b.max.x >= runner.transform.position.x && b.max.y <= runner.transform.position.y)
+					float top = block.collider.bounds.center.y;
+					if (block.collider.enabled && runner.collider.enabled && !runner.collider.isTrigger && v.y <= 0 && Mathf.Abs(block.transform.position.x - p.x) <= 40f
+						&& bottom + v.y * Time.deltaTime <= top && runner.collider.bounds.center.y + v.y * Time.deltaTime >= top)
 					{
+						p.y += top - (bottom + v.y * Time.deltaTime);
+						v.y = 0;
 						Call(runner, "OnCollisionEnter", new Collision(block.collider));
 						break;
 					}
 				}
+				body.velocity = v;
+				runner.transform.position = p;
 			}
 			foreach (StageObject item in GameObject.FindObjectsOfType<StageObject>())
 			{
-				foreach (Collider body in new Collider[] { runner.collider, runner.GetCoreCollider() })
+				foreach (Collider part in new Collider[] { runner.collider, runner.GetCoreCollider() })
 				{
-					bool touch = body != null && item.collider.enabled && item.collider.bounds.Intersects(body.bounds);
-					if (touch && touching.Add((item, body)))
+					bool touch = part != null && part.enabled && item.collider.enabled && item.collider.bounds.Intersects(part.bounds);
+					if (touch && touching.Add((item, part)))
 					{
-						Call(item, "OnTriggerEnter", body);
+						Call(item, "OnTriggerEnter", part);
 					}
 					else if (!touch)
 					{
-						touching.Remove((item, body));
+						touching.Remove((item, part));
 					}
 				}
 			}
 		}
+	}
+
+	static GameObject Animated(GameObject go)
+	{
+		go.AddComponent<tk2dSprite>();
+		go.AddComponent<tk2dSpriteAnimator>();
+		return go;
 	}
 
 	static GameObject Inactive(string name)
@@ -316,7 +689,7 @@ public class RunTests : GameTest
 		Panel<GameRecoveryUI>("Game_Recovery", "okBtn", "descLabel", "starSpr", "slider", "diaLabel", "distLabel");
 		Panel<GameChrRecoveryUI>("Game_CHR_Recovery", "buyObj", "closeObj", "diaLabel");
 		Panel<GameSprintUI>("Game_SPRINT", "selBox1", "selBox2", "slider1", "slider2", "itemSpr1");
-		Panel<GameActionUI>("Game_Action");
+		Panel<GameActionUI>("Game_Action", "uiTexture");
 		Panel<GameAlert>("Popup_Notice", "label", "spr");
 		Panel<GameRwdUI>("Game_Lottery", "blackBg", "items");
 		Panel<GameLevelRwd>("Panel_GetRwd", "btn_OK", "label", "titleLabel", "iconSpr");
@@ -396,6 +769,16 @@ public class RunTests : GameTest
 		return parts.TryGetValue(type, out inner) ? Wire(widget, inner) : widget;
 	}
 
+	static readonly Dictionary<PlayerCharacter, Type> skills = new Dictionary<PlayerCharacter, Type>
+	{
+		{ PlayerCharacter.CHR_DEFAULT, typeof(Action_ShinChan) }, { PlayerCharacter.CHR_Nene, typeof(Action_Nene) },
+		{ PlayerCharacter.CHR_Kazama, typeof(Action_Kazama) }, { PlayerCharacter.CHR_Himawari, typeof(Action_Himawari) },
+		{ PlayerCharacter.CHR_Bochan, typeof(Action_Bochan) }, { PlayerCharacter.CHR_Masao, typeof(Action_Masao) },
+		{ PlayerCharacter.CHR_Shin_Astronaut, typeof(Action_ShinChan_Astronaut) },
+	};
+
+	// A character prefab (Items/CHR/<original>): the components CreatePlayerCharacter and the
+	// runner's states read, with the character's own skill script.
 	static GameObject Character(PlayerCharacter chr)
 	{
 		GameObject go = new GameObject("chr");
@@ -403,11 +786,11 @@ public class RunTests : GameTest
 		go.AddComponent<tk2dSprite>();
 		go.AddComponent<tk2dSpriteAnimator>();
 		go.AddComponent<ChrInfo>().chr_code = chr;
-		go.AddComponent<Action_ShinChan>();
+		go.AddComponent(skills[chr]);
 		go.AddComponent<BuffEffectManager>();
 		go.AddComponent<BlinkSprite>();
 		go.AddComponent<Rigidbody>();
-		go.AddComponent<BoxCollider>().size = new Vector3(60, 100, 30);
+		go.AddComponent<BoxCollider>().size = new Vector3(60, 58, 30);
 		return go;
 	}
 }
