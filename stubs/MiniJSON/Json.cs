@@ -1,5 +1,4 @@
 // Stand-in for MiniJSON (Json.Deserialize / Json.Serialize); parsing is handed to System.Text.Json; not MiniJSON's code.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;

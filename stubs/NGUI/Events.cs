@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Holds the delegates a tap fires. NGUI's camera sends OnClick/OnPress/OnDrag/OnSubmit messages
-/// to the touched object; a host or test does the same with SendMessage, or invokes a delegate.
+/// Holds the delegates a tap fires. NGUI's camera sends OnClick/OnPress messages to the touched
+/// object; a host or test does the same with SendMessage, or invokes a delegate.
 /// </summary>
 public class UIEventListener : MonoBehaviour
 {
@@ -18,9 +18,7 @@ public class UIEventListener : MonoBehaviour
 	public VectorDelegate onDrag;
 
 	void OnClick() { if (onClick != null) onClick(gameObject); }
-	void OnSubmit() { if (onSubmit != null) onSubmit(gameObject); }
 	void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
-	void OnDrag(Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
 
 	/// <summary>Returns the listener on go, adding one first if there is none.</summary>
 	public static UIEventListener Get(GameObject go)

@@ -5,9 +5,6 @@ using UnityEngine;
 public class IgnoreTimeScale : MonoBehaviour
 {
 	float mLastTime = -1f;
-	float mDelta;
-
-	protected float realTimeDelta { get { return mDelta; } }
 
 	protected void ResetRealTime()
 	{
@@ -17,21 +14,20 @@ public class IgnoreTimeScale : MonoBehaviour
 	protected float UpdateRealTimeDelta()
 	{
 		float now = Time.realtimeSinceStartup;
-		mDelta = mLastTime < 0f ? 0f : System.Math.Max(0f, now - mLastTime);
+		float delta = mLastTime < 0f ? 0f : System.Math.Max(0f, now - mLastTime);
 		mLastTime = now;
-		return mDelta;
+		return delta;
 	}
 }
 
 /// <summary>
 /// Moves a factor from 0 to 1 over "duration" seconds (after "delay") while enabled and hands the
-/// eased value to the subclass. A Once tween disables itself at the end, then calls onFinished and
-/// sends callWhenFinished to eventReceiver.
+/// eased value to the subclass. A Once tween disables itself at the end, then calls onFinished.
 /// </summary>
 public abstract class UITweener : IgnoreTimeScale
 {
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn }
-	public enum Style { Once, Loop, PingPong }
+	public enum Style { Once, PingPong }
 	public delegate void OnFinished(UITweener tween);
 
 	public Method method = Method.Linear;
@@ -39,16 +35,12 @@ public abstract class UITweener : IgnoreTimeScale
 	public float delay;
 	public float duration = 1f;
 	public bool ignoreTimeScale = true;
-	public GameObject eventReceiver;
-	public string callWhenFinished;
 	public OnFinished onFinished;
 
 	bool mStarted;
 	float mDelayLeft;
 	float mFactor;
 	bool mForward = true;
-
-	public float factor { get { return mFactor; } }
 
 	protected void OnEnable()
 	{
@@ -73,11 +65,7 @@ public abstract class UITweener : IgnoreTimeScale
 		float step = duration > 0f ? delta / duration : 1f;
 		mFactor += mForward ? step : -step;
 
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f || mFactor < 0f) mFactor -= (float)System.Math.Floor(mFactor);
-		}
-		else if (style == Style.PingPong)
+		if (style == Style.PingPong)
 		{
 			if (mFactor > 1f) { mFactor = Mathf.Clamp01(2f - mFactor); mForward = false; }
 			else if (mFactor < 0f) { mFactor = Mathf.Clamp01(-mFactor); mForward = true; }
@@ -88,8 +76,6 @@ public abstract class UITweener : IgnoreTimeScale
 			Sample(mFactor, true);
 			enabled = false;
 			if (onFinished != null) onFinished(this);
-			if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-				eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
 			return;
 		}
 		Sample(mFactor, false);
@@ -146,8 +132,6 @@ public abstract class UITweener : IgnoreTimeScale
 		comp.duration = duration;
 		comp.style = Style.Once;
 		comp.onFinished = null;
-		comp.eventReceiver = null;
-		comp.callWhenFinished = null;
 		comp.enabled = true;
 		return comp;
 	}

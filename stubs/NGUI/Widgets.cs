@@ -15,8 +15,6 @@ public class UIWidget : MonoBehaviour
 	public Color color { get { return mColor; } set { mColor = value; } }
 	public float alpha { get { return mColor.a; } set { Color c = mColor; c.a = value; mColor = c; } }
 	public int depth { get { return mDepth; } set { mDepth = value; } }
-	public virtual Material material { get; set; }
-	public virtual Texture mainTexture { get; set; }
 
 	/// <summary>Sizes the widget to its image; there are no images here.</summary>
 	public virtual void MakePixelPerfect()
@@ -51,10 +49,10 @@ public class UITexture : UIWidget
 	[SerializeField] Shader mShader;
 
 	public Shader shader { get { return mShader; } set { mShader = value; } }
-	public override Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
+	public Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
 
 	/// <summary>Like NGUI's dynamic material, one is made on first use when none was assigned.</summary>
-	public override Material material
+	public Material material
 	{
 		get
 		{
@@ -76,7 +74,6 @@ public class UIPanel : MonoBehaviour
 
 public class UISlider : MonoBehaviour
 {
-	public Transform foreground;
 	public Transform thumb;
 	[SerializeField] float rawValue = 1f;
 
@@ -90,10 +87,9 @@ public class UIInput : MonoBehaviour
 	public string text { get { return mText; } set { mText = value ?? ""; } }
 }
 
-/// <summary>Button whose target sprite shows the normal or disabled image; enabled state lives in its collider.</summary>
+/// <summary>Button whose enabled state lives in its collider (no scene gives it a target sprite here).</summary>
 public class UIImageButton : MonoBehaviour
 {
-	public UISprite target;
 	public string normalSprite;
 	public string hoverSprite;
 	public string pressedSprite;
@@ -108,7 +104,6 @@ public class UIImageButton : MonoBehaviour
 			mEnabled = value;
 			Collider c = collider;
 			if (c != null) c.enabled = value;
-			if (target != null) target.spriteName = value ? normalSprite : disabledSprite;
 		}
 	}
 }
@@ -120,10 +115,9 @@ public class UIImageButton : MonoBehaviour
 public class UISpriteAnimation : MonoBehaviour
 {
 	const int FrameCount = 1;
+	const int FPS = 30;
 
-	[SerializeField] int mFPS = 30;
 	[SerializeField] string mPrefix = "";
-	[SerializeField] bool mLoop = true;
 	public int wait;
 	public bool justFirstFrame;
 	public Action playComeEnd;
@@ -135,24 +129,15 @@ public class UISpriteAnimation : MonoBehaviour
 	bool mSingle;
 	float mLastTime = -1f;
 
-	public int framesPerSecond { get { return mFPS; } set { mFPS = value; } }
 	public string namePrefix { get { return mPrefix; } set { mPrefix = value; mIndex = 0; } }
-	public bool loop { get { return mLoop; } set { mLoop = value; } }
-	public bool isPlaying { get { return mActive; } }
-
-	public void Play()
-	{
-		mActive = true;
-		mSingle = false;
-		mIndex = 0;
-		mDelta = 0f;
-		ShowFrame();
-	}
 
 	public void PlaySingle()
 	{
-		Play();
+		mActive = true;
 		mSingle = true;
+		mIndex = 0;
+		mDelta = 0f;
+		ShowFrame();
 	}
 
 	protected void OnEnable()
@@ -166,7 +151,7 @@ public class UISpriteAnimation : MonoBehaviour
 		float now = Time.realtimeSinceStartup;
 		float delta = mLastTime < 0f ? 0f : System.Math.Max(0f, now - mLastTime);
 		mLastTime = now;
-		if (!mActive || mFPS <= 0) return;
+		if (!mActive) return;
 		if (justFirstFrame)
 		{
 			mIndex = 0;
@@ -174,14 +159,14 @@ public class UISpriteAnimation : MonoBehaviour
 			return;
 		}
 		mDelta += delta;
-		float rate = 1f / mFPS;
+		float rate = 1f / FPS;
 		// A looping animation holds its last frame for "wait" extra frames.
-		int length = FrameCount + (mSingle || !mLoop ? 0 : Mathf.Max(0, wait));
+		int length = FrameCount + (mSingle ? 0 : Mathf.Max(0, wait));
 		while (mActive && mDelta >= rate)
 		{
 			mDelta -= rate;
 			if (++mIndex < length) continue;
-			if (mSingle || !mLoop)
+			if (mSingle)
 			{
 				mActive = false;
 				mIndex = FrameCount - 1;

@@ -6,8 +6,6 @@ namespace UnityEngine
 	// Placeholders: nothing is drawn or played, so an asset only holds the values set on it.
 	public class Texture : Object
 	{
-		public int width { get; set; }
-		public int height { get; set; }
 	}
 
 	public class Texture2D : Texture

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's Component, Behaviour and MonoBehaviour (UnityEngine); not the engine's code.
-using System;
 using System.Collections;
 using System.Reflection;
 

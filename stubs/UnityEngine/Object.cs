@@ -49,11 +49,6 @@ namespace UnityEngine
 			return base.GetHashCode();
 		}
 
-		public override string ToString()
-		{
-			return name + " (" + GetType().FullName + ")";
-		}
-
 		// Takes effect at the end of the frame.
 		public static void Destroy(Object obj)
 		{

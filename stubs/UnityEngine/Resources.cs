@@ -7,11 +7,6 @@ namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		public TextAsset()
-		{
-			text = "";
-		}
-
 		public TextAsset(string text)
 		{
 			this.text = text;

@@ -138,11 +138,6 @@ namespace UnityEngine
 			m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? string.Empty));
 		}
 
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString());
-		}
-
 		public byte[] data
 		{
 			get

@@ -60,7 +60,6 @@ public class tk2dSpriteAnimation : UnityEngine.Object
 public class tk2dSpriteAnimator : MonoBehaviour
 {
 	[SerializeField] tk2dSpriteAnimation library;
-	public int defaultClipId;
 
 	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
 	public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip, int> AnimationEventTriggered;
@@ -80,25 +79,16 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	public tk2dSpriteAnimationClip CurrentClip { get { return currentClip; } }
 	public tk2dBaseSprite Sprite { get { return GetComponent<tk2dBaseSprite>(); } }
 
-	/// <summary>The clip at defaultClipId, or one named "default" when the library has none there.</summary>
-	public tk2dSpriteAnimationClip DefaultClip
-	{
-		get
-		{
-			tk2dSpriteAnimationClip clip = Library.GetClipById(defaultClipId);
-			return clip != null ? clip : Library.GetClipByName("default");
-		}
-	}
-
 	public int GetClipIdByName(string name)
 	{
 		return Library.GetClipIdByName(name);
 	}
 
-	/// <summary>Plays the current clip again, or the default clip.</summary>
+	/// <summary>Plays the current clip again, or the default clip: the first one, else one named "default".</summary>
 	public void Play()
 	{
-		Play(currentClip != null ? currentClip : DefaultClip);
+		tk2dSpriteAnimationClip clip = currentClip != null ? currentClip : Library.GetClipById(0);
+		Play(clip != null ? clip : Library.GetClipByName("default"));
 	}
 
 	public void Play(string name)

@@ -34,18 +34,8 @@ public class tk2dBaseSprite : MonoBehaviour
 	public BoxCollider boxCollider;
 
 	public tk2dSpriteCollectionData Collection { get { return collection; } set { collection = value; } }
-	public int spriteId { get { return _spriteId; } set { _spriteId = value; } }
 	public Color color { get { return _color; } set { _color = value; } }
 	public Vector3 scale { get { return _scale; } set { _scale = value; } }
-
-	public tk2dSpriteDefinition CurrentSprite
-	{
-		get
-		{
-			if (collection == null || _spriteId < 0 || _spriteId >= collection.spriteDefinitions.Count) return null;
-			return collection.spriteDefinitions[_spriteId];
-		}
-	}
 
 	protected void Awake()
 	{
