@@ -1,7 +1,7 @@
-// J11 the run, J13 revive and relay, J14 missions and results, J15 run rewards, J16 score upload.
-// The run scene ("Main") and its panels are built here with the scripts and widgets their code
-// touches; the physics engine's part (the runner moving, landing and touching stage objects) is
-// played between frames.
+// J11 the run, J13 revive and relay, J14 missions and results (with level 105's street boss), J15
+// run rewards, J16 score upload. The run scene ("Main") and its panels are built here with the
+// scripts and widgets their code touches; the physics engine's part (the runner and the boss's
+// birds moving, landing and touching stage objects and each other) is played between frames.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -318,6 +318,80 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
+	public void TheStreetBossFallsToKickedBirdsAndItsFirstClearUnlocksTheSecondSlotAndStartsTheSpaceTutorial()
+	{
+		UserData ud = Launch();
+		StartRun(GameMode.LevelModel, 105, PlayerCharacter.CHR_DEFAULT);
+		Play(2f);
+		Assert.True(StreetBossAI.S != null && BloodUI.S.GetPercent() == 1f);
+		// The player taps jump when the nearest bird is 150-250 ahead, to come down on it.
+		for (int i = 0; i < 60 * 40 && UnityEngine.Object.FindObjectOfType<GameQuasetEndUI>() == null; i++)
+		{
+			PlayCharacterFSM runner = GlobalObjects.GameMain.playFSM;
+			float near = float.MaxValue;
+			foreach (StreetBirdAI bird in UnityEngine.Object.FindObjectsOfType<StreetBirdAI>())
+			{
+				float dx = bird.transform.position.x - runner.transform.position.x;
+				near = bird.collider.enabled && dx > 0 ? Math.Min(near, dx) : near;
+			}
+			if (runner.isLanding && near > 150 && near < 250)
+			{
+				Input.keysDown.Add(KeyCode.Space);
+			}
+			Play(1.5f / 60);
+			Input.keysDown.Clear();
+		}
+		RunToResults();
+		// Ten birds (10 % each, Config/level damage) brought the boss down; the record keeps the
+		// score as it stood when the last bird hit.
+		Assert.Equal(10, RunningRecorder.S.get_score_item_cnt);
+		CurrMission missions = GlobalObjects.GameMain.GetComponent<Quest>().currMission;
+		Assert.True(missions.isSuccess && missions.prograss2 < 30 && missions.prograss3 >= 1000);
+		LevelData record = ud.levelItems[105];
+		Assert.Equal(new int[] { 1, 0, 1, RunningRecorder.S.GetBasicScore() - 200 }, new int[] { record.star1, record.star2, record.star3, record.highscore });
+		Assert.Equal(GameTools.GetTotalCoin(), ud.baseData.coinNum);
+		// The boss level leads to the next map: the second endless card slot opens.
+		Assert.Equal("1-1-0", ud.baseData.unlockSlot);
+		Assert.Equal("无尽跑酷模式下第二卡槽已解锁！", ((UILabel)Get(MessagePopup.instance, "msg")).text);
+		Assert.Equal(0, ud.baseData.firToBossLevel);
+
+		Play(3f);
+		Tap(Widget<GameLevelRwd>("btn_OK"));
+		Assert.Equal(1, ud.playerItems[507].count);
+		// Back starts the space-boss tutorial run with the astronaut.
+		Tap(Widget<GameQuasetEndUI>("backObj"));
+		Assert.Equal("MainSip", Loading.next_load_scene);
+		Assert.True(GameApp.comeSpaceTutor && GameApp.gameMode == GameMode.EndlessMode && GameState.S.mainState == MainState.SPACE);
+		Assert.Equal(PlayerCharacter.CHR_Shin_Astronaut, GameApp.player_deck[1].chr);
+
+		ud = Relaunch();
+		Assert.Equal(new int[] { 1, 0, 1 }, new int[] { ud.levelItems[105].star1, ud.levelItems[105].star2, ud.levelItems[105].star3 });
+		Assert.Equal("1-1-0", ud.baseData.unlockSlot);
+		Assert.Equal(1, ud.playerItems[507].count);
+		// The map now opens on map 2, which unlocks the endless mode when it loads.
+		int map, level;
+		GlobalFunctions.GetCurrLevel(out map, out level);
+		Assert.Equal(new int[] { 2, 201 }, new int[] { map, level });
+		Call(Inactive("Map").AddComponent<GameMap>(), "JudgeEndLessUnlock", map, level);
+		Assert.Equal(1, ud.baseData.endlessUnlock);
+	}
+
+	[Fact]
+	public void AHitThatLeavesTheBossAtZeroSparesItAndOnlyOneBelowZeroWinsTheLevel()
+	{
+		Launch();
+		StartRun(GameMode.LevelModel, 105, PlayerCharacter.CHR_DEFAULT);
+		Play(2f);
+		BloodUI.S.ChangeSliderTo(0.1f);
+		StreetBossAI.S.Damage();
+		Play(1f);
+		Assert.Equal(0f, BloodUI.S.GetPercent());
+		Assert.Null(UnityEngine.Object.FindObjectOfType<GameQuasetEndUI>());
+		StreetBossAI.S.Damage();
+		Assert.True(RunToResults() != null && GlobalObjects.GameMain.GetComponent<Quest>().currMission.isSuccess);
+	}
+
+	[Fact]
 	public void SpeedLevelsAndStageObjectClasses()
 	{
 		Assert.Equal(new float[] { 8f, 8.8f, 9.6f, 10.4f, 11.2f, 11.2f }, new float[] { GamePlay.GetSpeedByLv(0), GamePlay.GetSpeedByLv(1), GamePlay.GetSpeedByLv(2), GamePlay.GetSpeedByLv(3), GamePlay.GetSpeedByLv(4), GamePlay.GetSpeedByLv(9) });
@@ -578,6 +652,26 @@ public class RunTests : GameTest
 		new GameObject("ActionG").AddComponent<Gravity>();
 		Animated(new GameObject("BuriBuriSan"));
 		new GameObject("PanelManager").AddComponent<PanelManager>();
+		new GameObject("BossManager").AddComponent<BossManager>();
+		GameObject blood = Inactive("BloodUI");
+		Wire(blood.AddComponent<BloodUI>(), "bloodSlider", "others");
+		blood.SetActive(true);
+		Engine.Prefabs["Items/BOSS/STREET/Boss"] = () =>
+		{
+			GameObject boss = Animated(new GameObject("Boss"));
+			boss.AddComponent<MeshRenderer>();
+			boss.AddComponent<BlinkSprite>();
+			boss.AddComponent<StreetBossAI>();
+			return boss;
+		};
+		Engine.Prefabs["Items/BOSS/STREET/Bird"] = () =>
+		{
+			GameObject bird = Animated(new GameObject("Bird"));
+			bird.AddComponent<Rigidbody>();
+			bird.AddComponent<BoxCollider>().size = new Vector3(60, 60, 30);
+			Wire(bird.AddComponent<StreetBirdAI>(), "pointObj").ani = bird.GetComponent<tk2dSpriteAnimator>();
+			return bird;
+		};
 		GameObject pool = new GameObject("GameObjPool");
 		pool.AddComponent<GameObjPool>().groundMat = new PhysicMaterial();
 		GameObject gm = Inactive("GameManager");
@@ -593,12 +687,12 @@ public class RunTests : GameTest
 		hud.SetActive(true);
 	}
 
-	// Frames with the physics engine's part the run needs: the runner moves by its velocity under
-	// gravity, stands on (or is pushed up onto) the ground cells (79.7 wide, top at their centre) and
-	// triggers the stage objects it touches.
+	// Frames with the physics engine's part the run needs: the runner (and the street boss's birds)
+	// move by their velocity under gravity, stand on (or are pushed up onto) the ground cells (79.7
+	// wide, top at their centre); the runner triggers the stage objects and bumps the birds it touches.
 	static void Play(float seconds)
 	{
-		HashSet<(StageObject, Collider)> touching = new HashSet<(StageObject, Collider)>();
+		HashSet<(Component, Collider)> touching = new HashSet<(Component, Collider)>();
 		for (int i = 0; i < (int)(seconds * 60); i++)
 		{
 			Engine.Frame();
@@ -607,46 +701,66 @@ public class RunTests : GameTest
 			{
 				continue;
 			}
-			Rigidbody body = runner.rigidbody;
-			if (!body.isKinematic)
+			Fall(runner);
+			foreach (StreetBirdAI bird in GameObject.FindObjectsOfType<StreetBirdAI>())
 			{
-				Vector3 v = body.velocity;
-				if (body.useGravity)
-				{
-					v.y += Physics.gravity.y * Time.deltaTime;
-				}
-				float bottom = runner.collider.bounds.min.y;
-				Vector3 p = runner.transform.position + v * Time.deltaTime;
-				foreach (GameObject block in GameObject.FindGameObjectsWithTag("Block"))
-				{
-					float top = block.collider.bounds.center.y;
-					if (block.collider.enabled && runner.collider.enabled && !runner.collider.isTrigger && v.y <= 0 && Mathf.Abs(block.transform.position.x - p.x) <= 40f
-						&& bottom + v.y * Time.deltaTime <= top && runner.collider.bounds.center.y + v.y * Time.deltaTime >= top)
-					{
-						p.y += top - (bottom + v.y * Time.deltaTime);
-						v.y = 0;
-						Call(runner, "OnCollisionEnter", new Collision(block.collider));
-						break;
-					}
-				}
-				body.velocity = v;
-				runner.transform.position = p;
+				Fall(bird);
+				Touch(touching, bird, runner.collider);
 			}
 			foreach (StageObject item in GameObject.FindObjectsOfType<StageObject>())
 			{
-				foreach (Collider part in new Collider[] { runner.collider, runner.GetCoreCollider() })
-				{
-					bool touch = part != null && part.enabled && item.collider.enabled && item.collider.bounds.Intersects(part.bounds);
-					if (touch && touching.Add((item, part)))
-					{
-						Call(item, "OnTriggerEnter", part);
-					}
-					else if (!touch)
-					{
-						touching.Remove((item, part));
-					}
-				}
+				Touch(touching, item, runner.collider);
+				Touch(touching, item, runner.GetCoreCollider());
 			}
+		}
+	}
+
+	static void Fall(Component who)
+	{
+		Rigidbody body = who.rigidbody;
+		if (body.isKinematic)
+		{
+			return;
+		}
+		Vector3 v = body.velocity;
+		if (body.useGravity)
+		{
+			v.y += Physics.gravity.y * Time.deltaTime;
+		}
+		Collider self = who.collider;
+		float bottom = self.bounds.min.y;
+		Vector3 p = who.transform.position + v * Time.deltaTime;
+		foreach (GameObject block in GameObject.FindGameObjectsWithTag("Block"))
+		{
+			float top = block.collider.bounds.center.y;
+			if (block.collider.enabled && self.enabled && !self.isTrigger && v.y <= 0 && Mathf.Abs(block.transform.position.x - p.x) <= 40f
+				&& bottom + v.y * Time.deltaTime <= top && self.bounds.center.y + v.y * Time.deltaTime >= top)
+			{
+				p.y += top - (bottom + v.y * Time.deltaTime);
+				v.y = 0;
+				body.velocity = v;
+				Call(who, "OnCollisionEnter", new Collision(block.collider));
+				v = body.velocity;
+				break;
+			}
+		}
+		body.velocity = v;
+		who.transform.position = p;
+	}
+
+	// A contact begins when the colliders first overlap: a trigger on either side makes it a trigger
+	// event, else a collision.
+	static void Touch(HashSet<(Component, Collider)> touching, Component who, Collider part)
+	{
+		bool touch = part != null && part.enabled && who.collider.enabled && who.collider.bounds.Intersects(part.bounds);
+		if (touch && touching.Add((who, part)))
+		{
+			bool trigger = part.isTrigger || who.collider.isTrigger;
+			who.gameObject.SendMessage(trigger ? "OnTriggerEnter" : "OnCollisionEnter", trigger ? (object)part : new Collision(part), SendMessageOptions.DontRequireReceiver);
+		}
+		else if (!touch)
+		{
+			touching.Remove((who, part));
 		}
 	}
 
@@ -695,6 +809,7 @@ public class RunTests : GameTest
 		Panel<GameLevelRwd>("Panel_GetRwd", "btn_OK", "label", "titleLabel", "iconSpr");
 		Panel<GameRankUI>("Game_Rank", "worldObj", "friendObj", "rotateSpr");
 		Panel<GamePetRwd>("Game_PetRwd", "tempItem", "shareObj", "certainObj", "group");
+		Panel<MessagePopup>("Panel_Popup", "msg", "bg1", "bg2", "bg3", "certainSpr", "btn_ok", "btn_cancel");
 		Panel<GameQuasetEndUI>("Game_QuestEnd", "questLabels", "questStateLabels", "questBgs2", "starSprs", "scoreLabel",
 			"backObj", "shareObj", "goldLabel", "highLabel", "rightBody", "levelDescLabel", "titleImg", "titleImgBg", "leftBg", "blackBg",
 			"rankIcon", "rotateEffSpr", "snd_success", "snd_fail");
