@@ -129,6 +129,46 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
+	public void InALevelTheLastRunnerDownBringsTheTeamBackForTenDiamondsThenTwentyAndShortOfThemTheLevelFails()
+	{
+		UserData ud = Launch();
+		ud.baseData.sumDiamondNum = 25;
+		StartRun(GameMode.LevelModel, 101, PlayerCharacter.CHR_DEFAULT);
+		Play(1f);
+		GameObject first = GlobalObjects.GameMain.playChrObj;
+
+		Pickup(StageObjectType.TRAP1);
+		Play(0.5f);
+		GameTeamRecoveryUI revive = UnityEngine.Object.FindObjectOfType<GameTeamRecoveryUI>();
+		Assert.Equal("10", ((UILabel)Get(revive, "diaLabel")).text);
+		Tap(Widget<GameTeamRecoveryUI>("okBtn"));
+		Play(0.5f);
+		Assert.Equal(15, ud.baseData.sumDiamondNum);
+		Assert.False(revive.gameObject.activeSelf);
+		// A new runner has come in and the run goes on (its entry skill carries it over traps).
+		Assert.True(first == null && GlobalObjects.GameMain.playChrObj != null);
+		int dist = RunningRecorder.S.GetDisplayDist();
+		Play(1f);
+		Assert.True(GamePlay.isEnableScroll() && RunningRecorder.S.GetDisplayDist() > dist);
+
+		// It drops into a hole.
+		Transform runner = GlobalObjects.GameMain.playFSM.transform;
+		runner.position = new Vector3(runner.position.x, Stage.limit_min_y - 100f, runner.position.z);
+		Play(1f);
+		Assert.True(revive.gameObject.activeSelf);
+		Assert.Equal("20", ((UILabel)Get(revive, "diaLabel")).text);
+		Tap(Widget<GameTeamRecoveryUI>("okBtn"));
+		Assert.Contains("dkPayClicked", log.ToString());
+		Play(6f);
+		Assert.Equal(15, ud.baseData.sumDiamondNum);
+		Assert.False(revive.gameObject.activeSelf);
+		Assert.True(UnityEngine.Object.FindObjectOfType<GameQuasetEndUI>() != null);
+		Assert.False((bool)Get(GlobalObjects.GameMain.GetComponent<Quest>().currMission, "isSuccess"));
+		// A failed level saves no record.
+		Assert.False(ud.levelItems.ContainsKey(101));
+	}
+
+	[Fact]
 	public void AFallenTeammateIsBroughtBackForFiveDiamondsThenTen()
 	{
 		UserData ud = Launch();
@@ -802,6 +842,7 @@ public class RunTests : GameTest
 		Panel<GameQuestUI>("Game_Quest", "backBg", "questLabels", "starSprs", "rwdSpr", "rwdLbl", "signSpr");
 		Panel<GameRecoveryUI>("Game_Recovery", "okBtn", "descLabel", "starSpr", "slider", "diaLabel", "distLabel");
 		Panel<GameChrRecoveryUI>("Game_CHR_Recovery", "buyObj", "closeObj", "diaLabel");
+		Panel<GameTeamRecoveryUI>("Game_TEAM_Recovery", "slider", "diaLabel", "okBtn");
 		Panel<GameSprintUI>("Game_SPRINT", "selBox1", "selBox2", "slider1", "slider2", "itemSpr1");
 		Panel<GameActionUI>("Game_Action", "uiTexture");
 		Panel<GameAlert>("Popup_Notice", "label", "spr");
