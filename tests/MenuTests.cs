@@ -227,19 +227,19 @@ public class MenuTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(106, 1, 0, true)]
-	[InlineData(106, 0, 30, true)]
-	[InlineData(106, 0, 29, false)]
-	[InlineData(107, 1, 0, true)]
-	[InlineData(107, 0, 20, true)]
-	[InlineData(107, 0, 19, false)]
+	[InlineData(108, 1, 0, true)]
+	[InlineData(108, 0, 30, true)]
+	[InlineData(108, 0, 29, false)]
+	[InlineData(109, 1, 0, true)]
+	[InlineData(109, 0, 20, true)]
+	[InlineData(109, 0, 19, false)]
 	public void ChallengeAndGoldEntriesNeedAFreePassOrTicketsWhichAreOnlyChecked(int level, int free, int tickets, bool opens)
 	{
 		UserData ud = Played();
-		ud.baseData.freeDayEntrance = level == 106 ? free : 0;
-		ud.exData.goldEntrance = level == 107 ? free : 0;
+		ud.baseData.freeDayEntrance = level == 108 ? free : 0;
+		ud.exData.goldEntrance = level == 109 ? free : 0;
 		ud.baseData.entrainceNum = tickets;
-		Clear(ud, 3, 101, 102, 103, 104, 105);
+		Clear(ud, 3, 101, 102, 103, 104, 105, 106, 107);
 		GameMap map = OpenMap();
 		// The map opens on map 2 (current level 201); the player turns it back to map 1.
 		GameObject ball = ((UISprite)Get(map, "mapSpr")).gameObject;
@@ -248,15 +248,15 @@ public class MenuTests : GameTest
 		UIEventListener.Get(ball).onPress(ball, false);
 		Assert.Equal(1, GameMap.rotateMapID);
 
-		Tap(level == 106 ? Point(106).gameObject : (GameObject)Get(map, "goldEntranceBtn"));
+		Tap(level == 108 ? Point(108).gameObject : (GameObject)Get(map, "goldEntranceBtn"));
 		Engine.Frame();
-		Tap(PanelManager.S.GetPanel(level == 106 ? PanelID.PANEL_LEVEL_ENTRANCE : PanelID.PANEL_GOLD_ENTRANCE).transform.FindChild("in").gameObject);
+		Tap(PanelManager.S.GetPanel(level == 108 ? PanelID.PANEL_LEVEL_ENTRANCE : PanelID.PANEL_GOLD_ENTRANCE).transform.FindChild("in").gameObject);
 
 		Assert.Equal(opens, PanelManager.S.ContainActive(PanelID.PANEL_LEVEL_READY));
 		Assert.Equal(opens ? level : 101, GameApp.levelId);
 		Assert.Equal(!opens, PanelManager.S.ContainActive(PanelID.POPUP_STORE_ENTRANCE));
 		Assert.Equal(tickets, ud.baseData.entrainceNum);
-		Assert.Equal(free, level == 106 ? ud.baseData.freeDayEntrance : ud.exData.goldEntrance);
+		Assert.Equal(free, level == 108 ? ud.baseData.freeDayEntrance : ud.exData.goldEntrance);
 	}
 
 	[Fact]
@@ -330,10 +330,10 @@ public class MenuTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(106, 1, 0, 30, 30)]
-	[InlineData(106, 0, 0, 45, 15)]
-	[InlineData(107, 0, 1, 20, 20)]
-	[InlineData(107, 0, 0, 25, 5)]
+	[InlineData(108, 1, 0, 30, 30)]
+	[InlineData(108, 0, 0, 45, 15)]
+	[InlineData(109, 0, 1, 20, 20)]
+	[InlineData(109, 0, 0, 25, 5)]
 	public void ChallengeAndGoldLevelsTakeTheirEntryOnceEvenOnADoubleTap(int level, int free, int pass, int tickets, int ticketsLeft)
 	{
 		UserData ud = Played();
@@ -353,7 +353,7 @@ public class MenuTests : GameTest
 		Assert.Equal(0, saved.freeDayEntrance);
 		Assert.Equal(0, ud.exData.goldEntrance);
 		// Gold levels are run alone.
-		Assert.Equal(level == 107 ? 1 : 2, GameApp.player_deck.Count);
+		Assert.Equal(level == 109 ? 1 : 2, GameApp.player_deck.Count);
 	}
 
 	[Theory]
@@ -371,7 +371,7 @@ public class MenuTests : GameTest
 		ud.exData2.selChr_Level_Diff = (int)PlayerCharacter.CHR_DEFAULT;
 		ud.exData2.selChr_Level_Diff2 = (int)PlayerCharacter.CHR_Masao;
 		ud.RefreshBase();
-		int level = lacking == "character level" ? 116 : lacking == "tickets" ? 106 : lacking == "gold tickets" ? 107 : 103;
+		int level = lacking == "character level" ? 116 : lacking == "tickets" ? 108 : lacking == "gold tickets" ? 109 : 103;
 		OpenReady(level, lacking == "character level" ? LevelMode.Difficult : LevelMode.General);
 
 		Tap(ReadyButton("startGameBtn"));
@@ -462,11 +462,11 @@ public class MenuTests : GameTest
 	[InlineData("btnGoMainMenu", 103, MainMenuState.READY_ENDLESS_ITEMS)]
 	[InlineData("btnGoMainMenu2", 103, MainMenuState.MAP_READY)]
 	[InlineData("btnGoReady2", 103, MainMenuState.READY_LEVEL)]
-	[InlineData("btnGoReady", 107, MainMenuState.MAP_READY)]
+	[InlineData("btnGoReady", 109, MainMenuState.MAP_READY)]
 	public void QuitReturnsToTheMenuPanelTheButtonNames(string button, int level, MainMenuState state)
 	{
 		Played();
-		GameApp.gameMode = button.EndsWith("2") || level == 107 ? GameMode.LevelModel : GameMode.EndlessMode;
+		GameApp.gameMode = button.EndsWith("2") || level == 109 ? GameMode.LevelModel : GameMode.EndlessMode;
 		GameApp.levelId = level;
 		PauseMenu menu = RunScene();
 		Engine.SceneLoader = Program.BuildScene;

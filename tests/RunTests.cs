@@ -358,13 +358,57 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void TheStreetBossFallsToKickedBirdsAndItsFirstClearUnlocksTheSecondSlotAndStartsTheSpaceTutorial()
+	public void TheStreetBossesFallToKickedBirdsTheFirstStartsTheSpaceTutorialTheMapsLastUnlocksTheSecondSlot()
 	{
 		UserData ud = Launch();
-		StartRun(GameMode.LevelModel, 105, PlayerCharacter.CHR_DEFAULT);
+		BeatTheStreetBoss(105);
+		// Ten birds (10 % each, Config/level damage) brought the boss down; the record keeps the
+		// score as it stood when the last bird hit.
+		Assert.Equal(10, RunningRecorder.S.get_score_item_cnt);
+		CurrMission missions = GlobalObjects.GameMain.GetComponent<Quest>().currMission;
+		Assert.True(missions.isSuccess && missions.prograss2 < 30 && missions.prograss3 >= 1000);
+		LevelData record = ud.levelItems[105];
+		Assert.Equal(new int[] { 1, 0, 1, RunningRecorder.S.GetBasicScore() - 200 }, new int[] { record.star1, record.star2, record.star3, record.highscore });
+		Assert.Equal(GameTools.GetTotalCoin(), ud.baseData.coinNum);
+		// A boss in the middle of the map opens no card slot.
+		Assert.Equal("1-0-0", ud.baseData.unlockSlot);
+		Assert.Equal(0, ud.baseData.firToBossLevel);
+
+		Play(3f);
+		Tap(Widget<GameLevelRwd>("btn_OK"));
+		Assert.Equal(1, ud.playerItems[507].count);
+		// Back starts the space-boss tutorial run with the astronaut.
+		Tap(Widget<GameQuasetEndUI>("backObj"));
+		Assert.Equal("MainSip", Loading.next_load_scene);
+		Assert.True(GameApp.comeSpaceTutor && GameApp.gameMode == GameMode.EndlessMode && GameState.S.mainState == MainState.SPACE);
+		Assert.Equal(PlayerCharacter.CHR_Shin_Astronaut, GameApp.player_deck[1].chr);
+
+		ud = Relaunch();
+		Assert.Equal(new int[] { 1, 0, 1 }, new int[] { ud.levelItems[105].star1, ud.levelItems[105].star2, ud.levelItems[105].star3 });
+		Assert.Equal(1, ud.playerItems[507].count);
+		// The map now opens on map 1's sixth level, which unlocks the endless mode when it loads.
+		int map, level;
+		GlobalFunctions.GetCurrLevel(out map, out level);
+		Assert.Equal(new int[] { 1, 106 }, new int[] { map, level });
+		Program.BuildScene("MainMenu");
+		Panels();
+		Call(Inactive("Map").AddComponent<GameMap>(), "JudgeEndLessUnlock", map, level);
+		Assert.Equal(1, ud.baseData.endlessUnlock);
+		Assert.Equal("无尽跑酷模式已解锁！", ((UILabel)Get(MessagePopup.instance, "msg")).text);
+
+		// The map's last boss leads to the next map: the second endless card slot opens, once.
+		BeatTheStreetBoss(107);
+		Assert.Equal("1-1-0", UserData.Instance.baseData.unlockSlot);
+		Assert.Equal("无尽跑酷模式下第二卡槽已解锁！", ((UILabel)Get(MessagePopup.instance, "msg")).text);
+	}
+
+	// A street-boss level to its results: the player taps jump when the nearest bird is 150-250
+	// ahead, to come down on it and kick it into the boss.
+	static void BeatTheStreetBoss(int levelId)
+	{
+		StartRun(GameMode.LevelModel, levelId, PlayerCharacter.CHR_DEFAULT);
 		Play(2f);
 		Assert.True(StreetBossAI.S != null && BloodUI.S.GetPercent() == 1f);
-		// The player taps jump when the nearest bird is 150-250 ahead, to come down on it.
 		for (int i = 0; i < 60 * 40 && UnityEngine.Object.FindObjectOfType<GameQuasetEndUI>() == null; i++)
 		{
 			PlayCharacterFSM runner = GlobalObjects.GameMain.playFSM;
@@ -382,38 +426,6 @@ public class RunTests : GameTest
 			Input.keysDown.Clear();
 		}
 		RunToResults();
-		// Ten birds (10 % each, Config/level damage) brought the boss down; the record keeps the
-		// score as it stood when the last bird hit.
-		Assert.Equal(10, RunningRecorder.S.get_score_item_cnt);
-		CurrMission missions = GlobalObjects.GameMain.GetComponent<Quest>().currMission;
-		Assert.True(missions.isSuccess && missions.prograss2 < 30 && missions.prograss3 >= 1000);
-		LevelData record = ud.levelItems[105];
-		Assert.Equal(new int[] { 1, 0, 1, RunningRecorder.S.GetBasicScore() - 200 }, new int[] { record.star1, record.star2, record.star3, record.highscore });
-		Assert.Equal(GameTools.GetTotalCoin(), ud.baseData.coinNum);
-		// The boss level leads to the next map: the second endless card slot opens.
-		Assert.Equal("1-1-0", ud.baseData.unlockSlot);
-		Assert.Equal("无尽跑酷模式下第二卡槽已解锁！", ((UILabel)Get(MessagePopup.instance, "msg")).text);
-		Assert.Equal(0, ud.baseData.firToBossLevel);
-
-		Play(3f);
-		Tap(Widget<GameLevelRwd>("btn_OK"));
-		Assert.Equal(1, ud.playerItems[507].count);
-		// Back starts the space-boss tutorial run with the astronaut.
-		Tap(Widget<GameQuasetEndUI>("backObj"));
-		Assert.Equal("MainSip", Loading.next_load_scene);
-		Assert.True(GameApp.comeSpaceTutor && GameApp.gameMode == GameMode.EndlessMode && GameState.S.mainState == MainState.SPACE);
-		Assert.Equal(PlayerCharacter.CHR_Shin_Astronaut, GameApp.player_deck[1].chr);
-
-		ud = Relaunch();
-		Assert.Equal(new int[] { 1, 0, 1 }, new int[] { ud.levelItems[105].star1, ud.levelItems[105].star2, ud.levelItems[105].star3 });
-		Assert.Equal("1-1-0", ud.baseData.unlockSlot);
-		Assert.Equal(1, ud.playerItems[507].count);
-		// The map now opens on map 2, which unlocks the endless mode when it loads.
-		int map, level;
-		GlobalFunctions.GetCurrLevel(out map, out level);
-		Assert.Equal(new int[] { 2, 201 }, new int[] { map, level });
-		Call(Inactive("Map").AddComponent<GameMap>(), "JudgeEndLessUnlock", map, level);
-		Assert.Equal(1, ud.baseData.endlessUnlock);
 	}
 
 	[Fact]
