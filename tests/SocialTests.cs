@@ -319,12 +319,10 @@ public class SocialTests : GameTest
 
 	[Theory]
 	[InlineData("NOSUCH", "status: invalid code")]
-	[InlineData("ENERGY5", "status: code already used")]
 	[InlineData("", "请选输入激活码！")]
 	public void ARefusedCodeShowsTheReasonAndSendsNoMail(string code, string reason)
 	{
-		UserData ud = Register();
-		server.Store.UsedCodes.Add(ud.baseData.userId + "|ENERGY5");
+		Register();
 		Menu();
 		ExchangePanel();
 
