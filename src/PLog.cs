@@ -7,8 +7,8 @@ using MiniJSON;
 /// Play log for the game server. The builders make a record body
 /// ("{serverzone}@{userid}|action|key=value&..."), Write keeps it with its time and type, the zone
 /// and user filled in by GlobalFunctions.ReplaceLog, and Send posts the pending records to
-/// BASE_URL + "log/add" (fields userID, zone, logs = JSON array of {time, type, body}, sign) and
-/// drops them once the server accepts them.
+/// BASE_URL + "log/add" through GameServer.HttpPost (fields userID, zone, logs = JSON array of
+/// {time, type, body}, signed as every post) and drops them once the server accepts them.
 /// </summary>
 public static class PLog
 {
@@ -45,28 +45,22 @@ public static class PLog
 		}
 		isSending = true;
 		int count = records.Count;
-		string userId = GameServer.Instance.UserID;
-		string logs = Json.Serialize(records.GetRange(0, count));
-
-		WWWForm form = new WWWForm();
-		form.AddField("userID", userId);
-		form.AddField("zone", serverzone);
-		form.AddField("logs", logs);
-		form.AddField("sign", GlobalFunctions.GetMD5(userId + serverzone + logs + "SIGN_SALT_PLACEHOLDER"));
-		WWW www = new WWW(GameServer.BASE_URL + SEND_PATH, form);
-
-		yield return www;
-
-		if (www.error == null && IsAccepted(www.text))
+		Dictionary<string, string> param = new Dictionary<string, string>();
+		param.Add("userID", GameServer.Instance.UserID);
+		param.Add("zone", serverzone);
+		param.Add("logs", Json.Serialize(records.GetRange(0, count)));
+		GameServer.Instance.HttpPost(SEND_PATH, param, delegate(WWW www)
 		{
-			records.RemoveRange(0, count);
-		}
-		else
+			if (www.error == null && IsAccepted(www.text))
+			{
+				records.RemoveRange(0, count);
+			}
+			isSending = false;
+		});
+		while (isSending)
 		{
-			Debug.LogWarning("PLog send failed: " + www.error);
+			yield return null;
 		}
-		www.Dispose();
-		isSending = false;
 	}
 
 	private static bool IsAccepted(string text)
