@@ -1,5 +1,5 @@
-// The start: plays the engine's part for the game's scripts. It builds the script objects of each
-// scene the game loads (no art, no prefabs), runs frames and prints the game's log.
+// The start: plays the engine's part for the game's scripts. It registers the prefabs (Layouts),
+// builds the script objects of each scene the game loads (no art), runs frames and prints the log.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -8,10 +8,12 @@ public static class Program
 {
 	static bool stop;
 	static int menuFrames = -1;
+	static int runFrames = -1;
 
 	public static int Main(string[] args)
 	{
 		float limit = args.Length > 0 ? float.Parse(args[0]) : 180f;
+		Layouts.Register();
 		Engine.SceneLoader = BuildScene;
 		Application.LoadLevel("Title");
 		int frames = 0;
@@ -22,6 +24,12 @@ public static class Program
 			if (Application.loadedLevelName == "MainMenu" && ++menuFrames >= 120)
 			{
 				Console.WriteLine("[Host] the main menu is up");
+				stop = true;
+			}
+			// The stand-in simulates no physics: the run is not played here.
+			if (Application.loadedLevelName.StartsWith("Main") && Application.loadedLevelName != "MainMenu" && ++runFrames >= 120)
+			{
+				Console.WriteLine("[Host] the run scene " + Application.loadedLevelName + " is up; the stand-in engine simulates no physics, so the host ends here");
 				stop = true;
 			}
 		}
@@ -70,8 +78,7 @@ public static class Program
 				BuildMainMenu();
 				break;
 			default:
-				Console.WriteLine("[Host] scene " + name + " needs the run's prefabs and art, which are not built here; the host ends here");
-				stop = true;
+				Layouts.BuildRun(name);
 				break;
 		}
 	}
@@ -79,6 +86,7 @@ public static class Program
 	static void BuildMainMenu()
 	{
 		GameObject ui = Inactive("UI Root");
+		ui.AddComponent<UIRoot>();
 		ui.AddComponent<PanelManager>();
 		TextResManager text = ui.AddComponent<TextResManager>();
 		text.csvFile = Resources.Load("Text/textres") as TextAsset;
@@ -128,6 +136,30 @@ public static class Program
 			}
 		}
 		Child(ui, "UITutor").AddComponent<UITutor>();
+		// The buttons of the top bar and the home screen, named after what they open.
+		foreach (UIBtnClick.BtnType type in new UIBtnClick.BtnType[] { UIBtnClick.BtnType.Btn_Coin, UIBtnClick.BtnType.Btn_Crayon, UIBtnClick.BtnType.Btn_Entrance, UIBtnClick.BtnType.Btn_Diamond, UIBtnClick.BtnType.Btn_Setting })
+		{
+			Child(top, type.ToString()).AddComponent<UIBtnClick>().btnType = type;
+		}
+		foreach (UIBtnClick.BtnType type in new UIBtnClick.BtnType[] { UIBtnClick.BtnType.Btn_Char, UIBtnClick.BtnType.Btn_Mail, UIBtnClick.BtnType.Btn_Task, UIBtnClick.BtnType.Btn_Active, UIBtnClick.BtnType.Btn_Message, UIBtnClick.BtnType.Btn_SuperGift, UIBtnClick.BtnType.Btn_vip, UIBtnClick.BtnType.Btn_discount, UIBtnClick.BtnType.Btn_pet })
+		{
+			Child(home, type.ToString()).AddComponent<UIBtnClick>().btnType = type;
+		}
+		foreach (PetFSM.PetType type in new PetFSM.PetType[] { PetFSM.PetType.RUN, PetFSM.PetType.FLY })
+		{
+			GameObject pet = Child(home, "PetItem_" + type);
+			Child(pet, "pet").AddComponent<UISprite>().gameObject.AddComponent<TweenPosition>();
+			pet.AddComponent<BoxCollider>();
+			pet.AddComponent<PetItem>().pettype = type;
+		}
+		Child(home, "TestAddDia").AddComponent<TestAddDia>();
+		GameObject limit = Child(home, "LimitTimePay_android");
+		Layouts.Fill(limit.AddComponent<LimitTimePayUI>());
+		((GameObject)Layouts.Get(limit.GetComponent<LimitTimePayUI>(), "timeLabel")).AddComponent<UILabel>();
+		GameObject banner = Child(home, "Banner");
+		banner.AddComponent<BoxCollider>();
+		Layouts.Fill(banner.AddComponent<BannerItemUI>());
+		Layouts.MenuScene(ui);
 		ui.SetActive(true);
 	}
 

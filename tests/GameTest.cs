@@ -22,6 +22,7 @@ public abstract class GameTest : IDisposable
 	{
 		Engine.Reset();
 		ResetStatics();
+		Layouts.Register();
 		Directory.CreateDirectory(dir);
 		PlayerPrefs.FilePath = Path.Combine(dir, "playerprefs.json");
 		// No request leaves this machine: without a server every request is refused.
@@ -66,6 +67,7 @@ public abstract class GameTest : IDisposable
 		PlayerPrefs.Save();
 		Engine.Reset();
 		ResetStatics();
+		Layouts.Register();
 		PlayerPrefs.FilePath = PlayerPrefs.FilePath;
 		return Launch();
 	}
