@@ -171,7 +171,7 @@ public class SocialTests : GameTest
 		UserData ud = Register();
 		string me = ud.baseData.userId;
 		server.Store.AddMail(me, "1", "Nene", "hi", "C_0", "100");
-		server.Store.AddMail(me, "2", "系统", "gift", "D_0;C_0", "3;50");   // with the new-user mail "E_0;I_503" "5;1"
+		server.Store.AddMail(me, "2", "系统", "gift", "D_0;C_0", "3;50").Time -= 3 * 86400000L;   // sent 3 days ago; with the new-user mail "E_0;I_503" "5;1"
 		MainMenuCommon menu = Menu();
 		GameObject badge = (GameObject)Get(menu, "mailCntObj");
 		Pump(() => badge.activeSelf && badge.GetComponentInChildren<UILabel>().text == "3", "the unread count");
@@ -180,6 +180,7 @@ public class SocialTests : GameTest
 		UIMailUI ui = Open<UIMailUI>(UIBtnClick.BtnType.Btn_Mail);
 		GameObject grid = (GameObject)Get(ui, "grid");
 		Pump(() => Rows(grid).Length == 1, "the friend list");
+		Assert.Equal("当天", ((UILabel)Get(Rows(grid)[0], "timeLabel")).text);
 		Tap(Rows(grid)[0].gameObject);
 		Pump(() => ud.baseData.coinNum == 100, "the claim");
 		Assert.Empty(Rows(grid));
@@ -188,7 +189,7 @@ public class SocialTests : GameTest
 		UITab[] tabs = (UITab[])Get(ui, "tabs");
 		Tap(tabs[1].gameObject);
 		Engine.Frame();
-		Assert.Equal(2, Rows(grid).Length);
+		Assert.Equal(new[] { "当天", "3天前" }, Rows(grid).Select(r => ((UILabel)Get(r, "timeLabel")).text));
 		Tap((GameObject)Get(ui, "allBtn"));
 		Pump(() => server.Store.Mails.All(m => m.Taken), "take all");
 		Assert.Equal(150, ud.baseData.coinNum);
@@ -200,6 +201,7 @@ public class SocialTests : GameTest
 		Tap(tabs[2].gameObject);
 		Pump(() => Rows(grid).Length == 2, "the valid notices");
 		Assert.Equal(new[] { "欢迎来到游戏", "无尽模式周排行奖励" }, Rows(grid).Select(r => ((UILabel)Get(r, "titleLabel")).text));
+		Assert.All(Rows(grid), r => Assert.Equal("当天", ((UILabel)Get(r, "timeLabel")).text));
 
 		ud = Relaunch();
 		Assert.Equal(150, ud.baseData.coinNum);
@@ -261,29 +263,39 @@ public class SocialTests : GameTest
 	// ---- J17 leaderboards and rank rewards
 
 	[Fact]
-	public void TheWorldBoardShowsTheTopTheWindowAroundThePlayerAndPendingRankPrizes()
+	public void APlayerRankedSecondIsOfferedThatRanksPrizeOnceAndFindsItInTheMail()
 	{
 		UserData ud = Register();
-		Board(ud.baseData.userId, 25, 12);
+		Board(ud.baseData.userId, 5, 2);
 		PlayerRankView view = RankView();
-		Pump(() => view.curUserInfo != null && server.Store.Prizes.All(p => p.Taken), "the board and the prize");
-		Engine.Frame();
+		Pump(() => server.Store.Prizes.Any(p => p.Taken), "the prize");
 
-		Assert.Equal(new[] { 1, 2, 3, 4, 5, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17 }, RankRows(view));
-		Assert.Equal(12, view.curUserInfo.rankNum);
-		Assert.Equal(ud.baseData.userName, view.curUserInfo.nickName);
-		Assert.Equal(97900, view.curUserInfo.recordScore);
 		GameObject prize = PanelManager.S.GetPanel(PanelID.PANEL_WORLDRANK_REWARD);
 		Assert.True(prize.activeSelf);
-		Assert.Equal("金币 x500", prize.transform.FindChild("rewardLabel").GetComponent<UILabel>().text);
-		Assert.Equal("第10名！", prize.transform.FindChild("RankNum").GetComponent<UILabel>().text);
-
+		Assert.Equal("第2名！", prize.transform.FindChild("RankNum").GetComponent<UILabel>().text);
+		Assert.Equal("钻石 x50", prize.transform.FindChild("rewardLabel").GetComponent<UILabel>().text);
 		Tap(Scene("Btn_WorldReward_Close", r => r.AddComponent<UIBtnClick>().btnType = UIBtnClick.BtnType.Btn_WorldReward_Close));
 		Assert.False(prize.activeSelf);
+
+		List<RankRewardInfo> shown = view.worldRankRewardList;
+		view.ShowRankListView();   // the board reloads, as the world tab does after a new score
+		Pump(() => view.worldRankRewardList != shown, "the second prize search");
+		Assert.False(prize.activeSelf);
+
+		MailPanel();
+		Menu();
+		UIMailUI ui = Open<UIMailUI>(UIBtnClick.BtnType.Btn_Mail);
+		Tap(((UITab[])Get(ui, "tabs"))[1].gameObject);
+		GameObject grid = (GameObject)Get(ui, "grid");
+		Pump(() => Rows(grid).Length == 2, "the system mail");   // with the new-user mail
+		Tap(Rows(grid).Single(r => ((UILabel)Get(r, "descLabel")).text == "世界排行第2名奖励").gameObject);
+		Pump(() => ud.baseData.sumDiamondNum == 50, "the claim");
+		Assert.Equal(50, Relaunch().baseData.sumDiamondNum);
 	}
 
 	[Theory]
 	[InlineData(3, new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 })]
+	[InlineData(12, new[] { 1, 2, 3, 4, 5, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17 })]
 	[InlineData(20, new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 0, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25 })]
 	public void ThePlayersRankDecidesTheTopListAndTheWindow(int rank, int[] rows)
 	{
@@ -295,6 +307,8 @@ public class SocialTests : GameTest
 
 		Assert.Equal(rows, RankRows(view));
 		Assert.Equal(rank, view.curUserInfo.rankNum);
+		Assert.Equal(ud.baseData.userName, view.curUserInfo.nickName);
+		Assert.Equal(99000 - (rank - 1) * 100, view.curUserInfo.recordScore);
 	}
 
 	// ---- J31 exchange codes

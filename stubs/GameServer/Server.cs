@@ -25,7 +25,7 @@ namespace StandInServer
 		TcpListener listener;
 		readonly ConcurrentDictionary<TcpClient, bool> clients = new ConcurrentDictionary<TcpClient, bool>();
 
-		/// <param name="dataDir">folder of notices.json, codes.json and newuser.json (default: found next to the binary or in stubs/GameServer/data)</param>
+		/// <param name="dataDir">folder of notices.json, codes.json, newuser.json and prizes.json (default: found next to the binary or in stubs/GameServer/data)</param>
 		/// <param name="resourcesDir">the repo's Resources folder (default: found next to the binary or in a parent folder)</param>
 		public Server(string dataDir = null, string resourcesDir = null)
 		{

@@ -52,7 +52,6 @@ namespace StandInServer
 	/// <summary>What a new user is given: data/newuser.json.</summary>
 	public class NewUserGifts
 	{
-		public List<Prize> Prizes = new List<Prize>();
 		public List<Mail> Mails = new List<Mail>();
 	}
 
@@ -72,6 +71,7 @@ namespace StandInServer
 		public HashSet<string> UsedCodes { get; } = new HashSet<string>();   // "userId|code"
 		public List<Dictionary<string, string>> Logs { get; } = new List<Dictionary<string, string>>();
 		readonly NewUserGifts gifts;
+		readonly List<Prize> rankPrizes;   // data/prizes.json: the prize of each world rank
 		int nextId = 1;
 
 		public Store(string dataDir)
@@ -79,6 +79,7 @@ namespace StandInServer
 			Notices = Load<List<NoticeEntry>>(dataDir, "notices.json") ?? new List<NoticeEntry>();
 			Codes = Load<List<ExchangeCode>>(dataDir, "codes.json") ?? new List<ExchangeCode>();
 			gifts = Load<NewUserGifts>(dataDir, "newuser.json") ?? new NewUserGifts();
+			rankPrizes = Load<List<Prize>>(dataDir, "prizes.json") ?? new List<Prize>();
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			foreach (NoticeEntry n in Notices)
 			{
@@ -115,7 +116,7 @@ namespace StandInServer
 					case "score/searchRedis": r = TopList(f); break;
 					case "score/getScopeRedis": r = Window(f); break;
 					case "score/friendList": r = FriendList(f); break;
-					case "prize/search": r = Ok(); r["data"] = Prizes.Where(p => p.UserId == Get(f, "userId") && !p.Taken).Select(PrizeJson).ToList(); break;
+					case "prize/search": r = Ok(); r["data"] = PendingPrizes(Get(f, "userId")).Select(PrizeJson).ToList(); break;
 					case "prize/update": r = TakePrizes(f); break;
 					case "message/get": r = MailReply(Get(f, "userId")); break;
 					case "message/updateandget": r = TakeMail(f, ref status); break;
@@ -152,8 +153,6 @@ namespace StandInServer
 				u = new User { Id = id, DevId = dev, WeiboId = Get(f, "weibo_id"), Name = Get(f, "username").Length > 0 ? Get(f, "username") : "玩家" + id };
 				u.WeiboFriends = SplitIds(Get(f, "weiboList"));
 				Users.Add(u);
-				foreach (Prize p in gifts.Prizes)
-					Prizes.Add(new Prize { Id = NewId("p"), UserId = id, Score = p.Score, Rank = p.Rank, Items = p.Items, Amount = p.Amount });
 				foreach (Mail m in gifts.Mails)
 					AddMail(id, m.Type, m.Username, m.Message, m.Items, m.Amount);
 			}
@@ -306,10 +305,24 @@ namespace StandInServer
 			return new Dictionary<string, object> { { "_id", p.Id }, { "score", p.Score }, { "rank", p.Rank }, { "items", p.Items }, { "amount", p.Amount } };
 		}
 
+		/// <summary>The user's untaken prize. With none, the seeded prize of the user's rank on the board becomes pending, unless one was given for their best score already.</summary>
+		IEnumerable<Prize> PendingPrizes(string userId)
+		{
+			Prize seed = rankPrizes.FirstOrDefault(p => p.Rank == RankOf(userId));   // no score: rank 0, no prize
+			if (seed != null && !Prizes.Any(p => p.UserId == userId && (!p.Taken || p.Score == Scores[userId].Score)))
+				Prizes.Add(new Prize { Id = NewId("p"), UserId = userId, Score = Scores[userId].Score, Rank = seed.Rank, Items = seed.Items, Amount = seed.Amount });
+			return Prizes.Where(p => p.UserId == userId && !p.Taken);
+		}
+
+		/// <summary>Takes the user's pending prize; its items arrive as a system mail, where the mail panel credits them.</summary>
 		Dictionary<string, object> TakePrizes(Dictionary<string, string> f)
 		{
 			int n = 0;
-			foreach (Prize p in Prizes.Where(p => p.UserId == Get(f, "userId") && !p.Taken)) { p.Taken = true; n++; }
+			foreach (Prize p in Prizes.Where(p => p.UserId == Get(f, "userId") && !p.Taken))
+			{
+				p.Taken = true; n++;
+				AddMail(p.UserId, "2", "系统", "世界排行第" + p.Rank + "名奖励", p.Items, p.Amount.ToString());
+			}
 			var r = Ok(); r["number"] = n;
 			return r;
 		}
@@ -324,10 +337,11 @@ namespace StandInServer
 		Dictionary<string, object> MailReply(string userId)
 		{
 			var r = Ok();
-			// Every field is a string, as Message.readMessageItemData reads them ("time" is parsed as a long).
+			// Every field is a string, as Message.readMessageItemData reads them ("time" is parsed as a long):
+			// whole days since the mail was sent, which UIMailDragItem shows (0 is "当天").
 			r["data"] = Mails.Where(m => m.UserId == userId && !m.Taken).Select(m => (object)new Dictionary<string, object> {
 				{ "_id", m.Id }, { "userId", m.UserId }, { "type", m.Type }, { "message", m.Message }, { "valid", "1" },
-				{ "time", m.Time.ToString() }, { "username", m.Username }, { "items", m.Items }, { "amount", m.Amount } }).ToList();
+				{ "time", ((NowMs() - m.Time) / 86400000).ToString() }, { "username", m.Username }, { "items", m.Items }, { "amount", m.Amount } }).ToList();
 			return r;
 		}
 
@@ -356,8 +370,9 @@ namespace StandInServer
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			bool onlyValid = Get(f, "valid") != "0";
 			var r = Ok();
+			// "time": whole days since the notice was published, as UIMailDragItem shows it.
 			r["data"] = Notices.Where(n => !onlyValid || (n.Valid && (n.End == 0 || n.End > now))).Select(n => (object)new Dictionary<string, object> {
-				{ "_id", n.Id }, { "noticeName", n.NoticeName }, { "url", n.Url }, { "time", n.Time }, { "title", n.Title } }).ToList();
+				{ "_id", n.Id }, { "noticeName", n.NoticeName }, { "url", n.Url }, { "time", (now - n.Time) / 86400 }, { "title", n.Title } }).ToList();
 			return r;
 		}
 
