@@ -661,8 +661,9 @@ public class PanelCharacterList : MonoBehaviour
         foreach (PlayerCharacter tmp in deck_edit_list)
         {
             GameApp.player_deck.Add(new PlayDeckData(tmp));
-            // One saved entry is dropped per new pick. A deck_edit_list longer than the old deck
-            // makes RemoveAt(0) throw on the empty list.
+            // Each new pick takes its slot's saved action. A deck_edit_list longer than the old deck
+            // makes cosTmp[0] throw on the empty list.
+            GameApp.player_deck[GameApp.player_deck.Count - 1].equiped_action_no = cosTmp[0];
             cosTmp.RemoveAt(0);
         }
     }

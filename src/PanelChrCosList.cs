@@ -329,7 +329,7 @@ public class PanelChrCosList : MonoBehaviour {
 			chrList.selectCheck = true;
 	
 			// On the last deck slot, the choice is confirmed through a popup. Otherwise the panel
-			// moves to the next slot and stores the action there.
+			// stores the action in this slot and moves to the next slot.
 			if(chrList.slot_no >= GameApp.player_deck.Count - 1)
 			{
 				// equiped_action_no is 0 when the first action toggle is checked and 1 otherwise.
@@ -339,9 +339,8 @@ public class PanelChrCosList : MonoBehaviour {
 			}
 			else
 			{
-				chrList.setSlot(chrList.slot_no+1);
-				// setSlot has already advanced slot_no, so the action is written to the new slot.
 				GameApp.player_deck[chrList.slot_no].equiped_action_no = action1.flag == true ? 0 : 1;
+				chrList.setSlot(chrList.slot_no+1);
 				
 				buttonHide();
 				

@@ -154,45 +154,49 @@ public class PetDataHelper
 	}
 
 	/// <summary>
-	/// Merges the slots. The result's rate is the materials' mean rate level (C 0 .. S 3), one
-	/// level higher with a chance equal to the mean's fraction; the pet is picked by weight among
-	/// that rate's rows (the nearest rate below, else above, when it has none). The materials are
-	/// taken from the save, the result is added (10 pieces for a fragment) and the slots emptied.
+	/// Merges the slots. The materials' basicrare add up, the materials are taken from the save and
+	/// the pet is picked by weight among the rows whose minrare..maxrare holds the sum. As in the
+	/// lottery, a whole pet already owned is picked again and on the third clash becomes its
+	/// collectid entry. The result is added (10 pieces for a fragment) and the slots emptied.
 	/// </summary>
 	public int GetMergePet()
 	{
 		int sum = 0;
-		int n = 0;
 		int first = -1;
 		for (int i = 0; i < SLOT_COUNT; i++)
 		{
 			PetModel m = PetManager.S.Get(selMergePets[i]);
 			if (m != null)
 			{
-				sum += RateLevel(m.rate);
-				n++;
+				sum += m.basicrare;
 				if (first == -1)
 				{
 					first = m.id;
 				}
 			}
 		}
-		if (n == 0)
+		if (first == -1)
 		{
 			return first;
 		}
-		int level = sum / n;
-		if (Random.Range(0, n) < sum % n)
+		ConsumeMaterials();
+		int failCnt = 0;
+		int petId = PickInRange(sum);
+		while (petId != -1 && PetManager.S.dic[petId].collect == 0 && UserData.Instance.petItems.ContainsKey(petId))
 		{
-			level++;
+			failCnt++;
+			if (failCnt >= 3)
+			{
+				petId = PetManager.S.dic[petId].collectid;
+				break;
+			}
+			petId = PickInRange(sum);
 		}
-		int petId = PickByRate(level);
 		if (petId == -1)
 		{
 			petId = first;
 		}
 
-		ConsumeMaterials();
 		PetModel result = PetManager.S.Get(petId);
 		GlobalFunctions.SavePetsData(petId, result.collect > 0 ? FRAGMENT_REWARD : 1);
 		Reset();
@@ -271,39 +275,17 @@ public class PetDataHelper
 		ud.RefreshPet();
 	}
 
-	private int PickByRate(int level)
-	{
-		level = Mathf.Min(Mathf.Max(level, 0), RATES.Length - 1);
-		for (int l = level; l >= 0; l--)
-		{
-			int id = PickInRate(RATES[l]);
-			if (id != -1)
-			{
-				return id;
-			}
-		}
-		for (int l = level + 1; l < RATES.Length; l++)
-		{
-			int id = PickInRate(RATES[l]);
-			if (id != -1)
-			{
-				return id;
-			}
-		}
-		return -1;
-	}
-
 	/// <summary>
-	/// Weighted pick among the rows of one rate (even odds when their weights are all 0);
-	/// -1 when the rate has no row.
+	/// Weighted pick among the rows whose minrare..maxrare holds sum (even odds when their weights
+	/// are all 0); -1 when no row holds it.
 	/// </summary>
-	private int PickInRate(string rate)
+	private int PickInRange(int sum)
 	{
 		List<PetModel> rows = new List<PetModel>();
 		int total = 0;
 		foreach (PetModel m in PetManager.S.dic.Values)
 		{
-			if (m.rate == rate)
+			if (m.minrare <= sum && sum <= m.maxrare)
 			{
 				rows.Add(m);
 				total += Mathf.Max(m.weight, 0);

@@ -264,11 +264,12 @@ public class CharacterTests : GameTest
 	// ---- J21 legacy character list, costume and action picker
 
 	[Fact]
-	public void TheLegacyEditorSetsTheDeckInPickOrder()
+	public void TheLegacyEditorSetsTheDeckInPickOrderWithEachSlotsPickedAction()
 	{
 		UserData ud = Menu();
 		Own(ud, PlayerCharacter.CHR_Nene, -1);
-		Own(ud, PlayerCharacter.CHR_Bochan, -1);
+		ud.FindCharacter(PlayerCharacter.CHR_Masao).characterLevel = 10;
+		Own(ud, PlayerCharacter.CHR_Masao, -1);
 		Legacy();
 		GameApp.player_deck.AddRange(new PlayDeckData[] { new PlayDeckData(PlayerCharacter.CHR_DEFAULT), new PlayDeckData(), new PlayDeckData() });
 		GameObject btn = new GameObject("Btn_Char");
@@ -276,15 +277,21 @@ public class CharacterTests : GameTest
 
 		Tap(btn);
 		Engine.Frame();
-		foreach (PlayerCharacter chr in new PlayerCharacter[] { PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Bochan, PlayerCharacter.CHR_DEFAULT })
+		foreach (PlayerCharacter chr in new PlayerCharacter[] { PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Masao, PlayerCharacter.CHR_DEFAULT })
 		{
 			Call(LegacyButton(chr), "ChangeListButton");
 			Engine.Frame();
+			if (chr == PlayerCharacter.CHR_Masao)
+			{
+				Cos().action2.TryCheck();	// Masao's second action
+				Engine.Frame();
+			}
 			Call(Cos(), "CosSelectOk");
 		}
 		Call(MessagePopup.instance, "SendOkMessage");
 
-		Assert.Equal(new PlayerCharacter[] { PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Bochan, PlayerCharacter.CHR_DEFAULT }, GameApp.player_deck.ConvertAll(d => d.chr).ToArray());
+		Assert.Equal(new PlayerCharacter[] { PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Masao, PlayerCharacter.CHR_DEFAULT }, GameApp.player_deck.ConvertAll(d => d.chr).ToArray());
+		Assert.Equal(new int[] { 0, 1, 0 }, GameApp.player_deck.ConvertAll(d => d.equiped_action_no).ToArray());
 	}
 
 	[Fact]

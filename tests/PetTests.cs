@@ -265,24 +265,23 @@ public class PetTests : GameTest
 	}
 
 	[Fact]
-	public void AMergeGivesTheMeanRateOfItsMaterialsRaisedByChance()
+	public void AMergeDrawsFromTheRowsWhoseRangeHoldsItsMaterialsSumButNeverAnOwnedWholePet()
 	{
 		Launch();
-		Dictionary<string, int> rates = new Dictionary<string, int>();
-		for (int i = 0; i < 60; i++)
+		HashSet<int> got = new HashSet<int>();
+		for (int i = 0; i < 100; i++)
 		{
 			UD.petItems.Clear();
-			GlobalFunctions.SavePetsData(new[] { 1, 2, 3, 4, 9 });
+			GlobalFunctions.SavePetsData(new[] { 2, 3, 4, 5, 8, 10 });
 			UD.exData2.petIdFly = 2;
 			PetDataHelper helper = PetDataHelper.Instance;
-			helper.selMergePets = new[] { 1, 2, 3, 4, 9 };
-			string rate = PetManager.S.dic[helper.GetMergePet()].rate;
-			rates[rate] = (rates.ContainsKey(rate) ? rates[rate] : 0) + 1;
+			helper.selMergePets = new[] { 2, 3, 4, 8, 10 };
+			got.Add(helper.GetMergePet());
+			Assert.Equal(1, UD.petItems[5].count);
 			Assert.Equal(0, UD.exData2.petIdFly);
 		}
-		// C,C,C,C,S: levels 0,0,0,0,3 make a mean of 0.6, so C with 2/5 and B with 3/5.
-		Assert.Equal(new[] { "B", "C" }, rates.Keys.OrderBy(k => k).ToArray());
-		Assert.InRange(rates["B"], 27, 45);
+		// basicrare 1+1+1+3+4 = 10, held by B's 8..11 and A's 10..15; the owned pet 5 comes only as its shard 19.
+		Assert.Equal(new[] { 6, 7, 8, 11, 12, 19, 20 }, got.OrderBy(id => id).ToArray());
 	}
 
 	[Fact]
