@@ -1,6 +1,5 @@
 // J18-J22: characters (buy, level-up, skills, max level, deck and slots, costume picker) and pre-run items.
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -52,7 +51,7 @@ public class CharacterTests : GameTest
 	{
 		UserData ud = Menu();
 		ud.baseData.sumDiamondNum = 500;
-		ChrCard card = Card(PlayerCharacter.CHR_Kazama, null, "Item6_kazama");
+		ChrCard card = Card(PlayerCharacter.CHR_Kazama);
 
 		Tap(BuyButton(card));
 		Engine.Run(0.1f);
@@ -70,7 +69,6 @@ public class CharacterTests : GameTest
 	public void TheInfoButtonOpensTheCharactersInfoWhoseDownloadedPictureIsMissingHere()
 	{
 		Menu();
-		Panel<CharInfoUI>("Panel_CharacterInfo");
 		ChrCard card = Card(PlayerCharacter.CHR_Nene);
 
 		Tap((GameObject)Get(card, "infoBtn"));
@@ -249,7 +247,6 @@ public class CharacterTests : GameTest
 		Own(ud, PlayerCharacter.CHR_Nene, -1);
 		Own(ud, PlayerCharacter.CHR_Bochan, -1);
 		GameMap.rotateMapID = 1;
-		Characters();
 		PanelManager.S.Load(PanelID.PANEL_LEVEL_CHAR);
 		Engine.Frame();
 
@@ -269,12 +266,9 @@ public class CharacterTests : GameTest
 		UserData ud = Menu();
 		Own(ud, PlayerCharacter.CHR_Nene, -1);
 		Own(ud, PlayerCharacter.CHR_Bochan, -1);
-		Legacy();
 		GameApp.player_deck.AddRange(new PlayDeckData[] { new PlayDeckData(PlayerCharacter.CHR_DEFAULT), new PlayDeckData(), new PlayDeckData() });
-		GameObject btn = new GameObject("Btn_Char");
-		btn.AddComponent<UIBtnClick>().btnType = UIBtnClick.BtnType.Btn_Char;
 
-		Tap(btn);
+		Tap(GameObject.Find("UI Root/Camera/Base/Btn_Char"));
 		Engine.Frame();
 		foreach (PlayerCharacter chr in new PlayerCharacter[] { PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Bochan, PlayerCharacter.CHR_DEFAULT })
 		{
@@ -292,7 +286,6 @@ public class CharacterTests : GameTest
 	{
 		UserData ud = Menu();
 		Own(ud, PlayerCharacter.CHR_Nene, -1);
-		Legacy();
 		GameApp.player_deck.AddRange(new PlayDeckData[] { new PlayDeckData(PlayerCharacter.CHR_DEFAULT), new PlayDeckData(PlayerCharacter.CHR_Nene), new PlayDeckData() });
 		PanelManager.S.Load(PanelID.PANEL_CHAR).GetComponent<PanelCharacterSelectPopUp>().ShowCharaSelect();
 		Engine.Frame();
@@ -311,12 +304,7 @@ public class CharacterTests : GameTest
 	public void TheSlotPopupFillsTheDeckSlotBySlotAndALeaderPickSwapsOrReplaces()
 	{
 		Menu();
-		GameObject go = new GameObject("Popup_ChangeSlotChr");
-		go.SetActive(false);
-		go.AddComponent<PopupDlg>();
-		W<UILabel>(go, "Label_Title");
-		PopupChangeSlotChr popup = go.AddComponent<PopupChangeSlotChr>();
-		go.SetActive(true);
+		PopupChangeSlotChr popup = PanelManager.S.Load("Popup_ChangeSlotChr").GetComponent<PopupChangeSlotChr>();
 		Engine.Frame();
 		GameApp.player_deck.AddRange(new PlayDeckData[] { new PlayDeckData(PlayerCharacter.CHR_DEFAULT), new PlayDeckData(), new PlayDeckData() });
 
@@ -444,22 +432,16 @@ public class CharacterTests : GameTest
 
 	// ---- the scene and prefab parts the jobs need
 
-	// The menu scene's script objects (panel manager, sounds) and the panels the jobs open.
+	// The menu scene as the host builds it, started, for a player past the menu tutorial with the
+	// endless mode open.
 	UserData Menu()
 	{
 		UserData ud = Launch();
-		GameObject ui = new GameObject("UI Root");
-		ui.SetActive(false);
-		ui.AddComponent<PanelManager>();
-		ui.AddComponent<TextResManager>().csvFile = Text("Text/textres");
-		Fill(Child(ui, "Top").AddComponent<MainMenuCommon>());
-		W<AudioSource>(ui, "Sound").gameObject.AddComponent<SoundManager>();
-		W<AudioSource>(ui, "ChrSound").gameObject.AddComponent<ChrSoundManager>();
-		ui.SetActive(true);
-		Panel<GameAlert>("Popup_Notice", a => a.gameObject.AddComponent<UIPanel>());
-		Panel<MessagePopup>("Panel_Popup");
-		Panel<MapRwdUI>("Panel_LevelRwd");
-		Panel<CultureUI>("Panel_LevelCulture");
+		ud.baseData.uiTutorialProgress = 1;
+		ud.baseData.endlessUnlock = 1;
+		ud.RefreshBase();
+		Program.BuildScene("MainMenu");
+		Engine.Frame();
 		return ud;
 	}
 
@@ -483,95 +465,25 @@ public class CharacterTests : GameTest
 		Engine.Frame();
 	}
 
-	// A character card; on its own (live) or inside a panel prefab being built.
-	static ChrCard Card(PlayerCharacter chr, GameObject parent = null, string name = "card")
+	// A character's card, as the player reaches it: the endless screen's first slot opens the picker.
+	ChrCard Card(PlayerCharacter chr)
 	{
-		GameObject go = new GameObject(name);
-		if (parent == null)
-		{
-			go.SetActive(false);
-		}
-		else
-		{
-			go.transform.parent = parent.transform;
-		}
-		ChrCard card = go.AddComponent<ChrCard>();
-		card.playercharacter = chr;
-		Fill(card);
-		W<UILabel>(((UISlider)Get(card, "slider")).gameObject, "label");
-		Fill(go.AddComponent<ChrCardStyle>());
-		if (parent == null)
-		{
-			go.SetActive(true);
-			Engine.Frame();
-		}
-		return card;
+		Tap(Slot(Main(), 0).gameObject);
+		Engine.Frame();
+		return CardOf(chr);
 	}
 
-	// The endless setup panel (Panel_Main) with its three deck slots and item shelf, and the
-	// character panel its slots open.
+	// The endless setup panel (Panel_Main) that the home screen's endless button opens.
 	MainMenu Main()
 	{
-		GameApp.gameMode = GameMode.EndlessMode;
-		Panel<MainMenu>("Panel_Main", m =>
-		{
-			LevelSelChrItem[] slots = (LevelSelChrItem[])Get(m, "chrObj");
-			for (int i = 0; i < slots.Length; i++)
-			{
-				Set(slots[i], "index", i);
-				Set((LockUI)Get(slots[i], "lockUI"), "index", i);
-				slots[i].gameObject.AddComponent<BoxCollider>();
-			}
-			((GameObject)Get(m, "startGameBtn")).AddComponent<UISprite>();
-			GameObject row = new GameObject("ItemSlot");
-			Fill(row.AddComponent<ItemSlot>());
-			Set(m, "itemTempObj", row);
-		});
-		Characters();
-		MainMenu menu = PanelManager.S.Load(PanelID.PANEL_MAIN).GetComponent<MainMenu>();
+		Tap(GameObject.Find("UI Root/Camera/Base/BtnEndless"));
 		Engine.Frame();
-		return menu;
-	}
-
-	// The character panel (Panel_LevelCharacters) that a deck slot opens.
-	static void Characters()
-	{
-		Panel<ChrSelUI>("Panel_LevelCharacters", ui =>
-		{
-			GameObject grid = Child(ui.gameObject, "grid");
-			foreach (PlayerCharacter chr in new PlayerCharacter[] { PlayerCharacter.CHR_DEFAULT, PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Bochan })
-			{
-				Card(chr, grid, "card_" + chr);
-			}
-		});
+		return PanelManager.S.GetPanel(PanelID.PANEL_MAIN).GetComponent<MainMenu>();
 	}
 
 	static ChrCard CardOf(PlayerCharacter chr)
 	{
-		return PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_CHAR).transform.FindChild("grid/card_" + chr).GetComponent<ChrCard>();
-	}
-
-	// The legacy editor (Panel_PopUpCharaSelect): the picker, its character list with the button
-	// template that the list copies, and the costume list with the two action toggles.
-	void Legacy()
-	{
-		Panel<PanelCharacterSelectPopUp>("Panel_PopUpCharaSelect", popup =>
-		{
-			PanelCharacterList list = Fill(Child(popup.gameObject, "list").AddComponent<PanelCharacterList>());
-			PanelChrCosList cos = Fill(Child(list.gameObject, "cos").AddComponent<PanelChrCosList>());
-			popup.chrList = cos.chrList = list;
-			list.dlg = popup;
-			list.chrCosList = cos;
-			list.action1.other = list.action2;
-			list.action2.other = list.action1;
-			cos.action1.other = cos.action2;
-			cos.action2.other = cos.action1;
-			GameObject b = Child(list.gameObject, "CHR_SELECT_BUTTON");
-			b.AddComponent<UIImageButton>();
-			b.AddComponent<BoxCollider>();
-			W<UISprite>(b, "Background");
-			Fill(b.AddComponent<ChrSelectButton>()).charaList = list;
-		});
+		return Array.Find(PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_CHAR).GetComponentsInChildren<ChrCard>(), c => c.playercharacter == chr);
 	}
 
 	static PanelChrCosList Cos()
@@ -622,95 +534,5 @@ public class CharacterTests : GameTest
 	static GameObject BuyButton(ChrCard card)
 	{
 		return ((ChrCardBuyBtn)Get(card, "moneyObj")).gameObject;
-	}
-
-	// Registers a panel prefab holding the script T with its widgets filled.
-	static void Panel<T>(string name, Action<T> more = null) where T : Component
-	{
-		Engine.Prefabs["Prefabs/" + name] = () =>
-		{
-			GameObject p = new GameObject(name);
-			T script = Fill(p.AddComponent<T>());
-			if (more != null)
-			{
-				more(script);
-			}
-			return p;
-		};
-	}
-
-	// Gives every empty serialized widget, object and own UI part of a script its own object, as the
-	// prefab holds them (each widget under a holder, so hiding a widget's parent hides no script).
-	static T Fill<T>(T script) where T : Component
-	{
-		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-		{
-			if (!f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(HideInInspector)))
-			{
-				continue;
-			}
-			if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
-			{
-				// Unity loads a serialized list as an empty list, never null.
-				if (f.GetValue(script) == null)
-				{
-					f.SetValue(script, Activator.CreateInstance(f.FieldType));
-				}
-				continue;
-			}
-			Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-			if (t != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(t) && (t.Assembly == typeof(UILabel).Assembly || Array.IndexOf(Parts, t) >= 0)))
-			{
-				continue;
-			}
-			object v = f.GetValue(script);
-			if (f.FieldType.IsArray ? v != null && ((Array)v).Length > 0 : !ReferenceEquals(v, null))
-			{
-				continue;
-			}
-			Array many = Array.CreateInstance(t, f.FieldType.IsArray ? 5 : 1);
-			for (int i = 0; i < many.Length; i++)
-			{
-				many.SetValue(Widget(script.gameObject, f.Name + i, t), i);
-			}
-			f.SetValue(script, f.FieldType.IsArray ? many : many.GetValue(0));
-		}
-		return script;
-	}
-
-	// The game's own UI parts that prefabs nest inside the panels.
-	static readonly Type[] Parts = { typeof(Body), typeof(ChrCardBuyBtn), typeof(LuckyBtnUI), typeof(LevelSelChrItem), typeof(LockUI), typeof(ToggleCheck_PAction) };
-
-	static object Widget(GameObject parent, string name, Type t)
-	{
-		if (t == typeof(GameObject) || t == typeof(Transform))
-		{
-			GameObject o = Child(parent, name);
-			return t == typeof(Transform) ? (object)o.transform : o;
-		}
-		GameObject go = Child(Child(parent, name), name);
-		Component c = go.AddComponent(t);
-		if (c is UISpriteAnimation || c is ToggleCheck_PAction)
-		{
-			go.AddComponent<UISprite>();
-		}
-		if (c is UIImageButton || c is ToggleCheck_PAction)
-		{
-			go.AddComponent<BoxCollider>();
-		}
-		if (c is UIImageButton)
-		{
-			W<UISprite>(go, "Background");
-		}
-		if (t.Assembly != typeof(UILabel).Assembly && !(c is ToggleCheck_PAction))
-		{
-			Fill(c);
-		}
-		return c;
-	}
-
-	static T W<T>(GameObject parent, string name) where T : Component
-	{
-		return Child(parent, name).AddComponent<T>();
 	}
 }

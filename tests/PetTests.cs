@@ -1,8 +1,6 @@
 // J23: pets — equip, lottery, merge, shards, sell, book, timed gifts, run bonuses.
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -317,9 +315,9 @@ public class PetTests : GameTest
 		Assert.Equal(10, GameTools.GetPetsAddCoin());
 	}
 
-	// ---- the scene and prefab part
+	// ---- the scene part
 
-	// The main menu with its pet shortcut (PetItem) and the panel prefabs; the tap opens Panel_PetUI.
+	// The main menu as the host builds it; the tap on its pet shortcut (PetItem) opens Panel_PetUI.
 	UIPetPanel Begin(params int[] owned)
 	{
 		OpenScene();
@@ -327,11 +325,7 @@ public class PetTests : GameTest
 		{
 			GlobalFunctions.SavePetsData(owned);
 		}
-		GameObject item = new GameObject("PetItem");
-		Child(item, "pet").AddComponent<UISprite>().gameObject.AddComponent<TweenPosition>();
-		item.AddComponent<PetItem>();
-		Engine.Frame();
-		Tap(item);
+		Tap(GameObject.Find("UI Root/Camera/Base/PetItem_RUN"));
 		Engine.Frame();
 		Engine.Frame();
 		return Panel<UIPetPanel>("Panel_PetUI");
@@ -350,132 +344,9 @@ public class PetTests : GameTest
 		Launch();
 		UD.baseData.uiTutorialProgress = 1;
 		UD.RefreshBase();
-		new GameObject("UI Root").AddComponent<PanelManager>();
 		SetTask(TaskType.LEVEL_PASS);
-		Prefab<UIPetPanel>("Panel_PetUI", p =>
-		{
-			Set(p, "tabs", Tabs(p.gameObject));
-			Set(p, "petItem", Card());
-			Set(p, "chipItem", Chip(null).gameObject);
-		});
-		Prefab<PetSelectPanel>("Panel_SelectPet", p =>
-		{
-			Set(p, "tabs", Tabs(p.gameObject));
-			Set(p, "petItem", Card());
-			Set(p, "chipItem", Chip(null).gameObject);
-		});
-		Prefab<UIPetLottery>("Panel_PetLottery", l =>
-		{
-			Set(l, "goldPriceLbls", Labels(l.gameObject));
-			Set(l, "diaPriceLbls", Labels(l.gameObject));
-		});
-		Prefab<UIPetRwd>("Panel_PetRwd", r =>
-		{
-			Set(r, "oneItem", RwdItem(r.gameObject));
-			Set(r, "groupItem", Enumerable.Range(0, 10).Select(i => RwdItem(r.gameObject)).ToArray());
-		});
-		Prefab<PetMergePanel>("Panel_PetMerge", m =>
-		{
-			GameObject[] slots = new GameObject[5];
-			for (int i = 0; i < slots.Length; i++)
-			{
-				PetChipsItem slot = Chip(m.gameObject);
-				slot.gameObject.AddComponent<TweenPosition>().enabled = false;
-				slot.nameLabel.transform.parent = Child(slot.gameObject, "petGroup").transform;
-				slots[i] = slot.gameObject;
-			}
-			Set(m, "petAddBtn", slots);
-			GameObject bg = Child(m.gameObject, "bg");
-			bg.AddComponent<TweenAlpha>().enabled = false;
-			bg.SetActive(false);
-			Set(m, "backgroud", bg);
-		});
-		Prefab<SelectCountPanel>("Panel_SelectCount", null);
-		Prefab<PetDetailPanel>("PetDetailPanel", null);
-		Prefab<PetBooksPanel>("PetBooksPanel", b => Set(b, "petItemObj", Chip(null).gameObject));
-		Prefab<MessagePopup>("Panel_Popup", null);
-		Prefab<GameAlert>("Popup_Notice", a => a.gameObject.AddComponent<UIPanel>());
-	}
-
-	static void Prefab<T>(string name, Action<T> setup) where T : Component
-	{
-		Engine.Prefabs["Prefabs/" + name] = () =>
-		{
-			T c = new GameObject(name).AddComponent<T>();
-			if (setup != null)
-			{
-				setup(c);
-			}
-			Widgets(c);
-			return c.gameObject;
-		};
-	}
-
-	// Each serialized widget field the setup left empty gets a child holding that widget.
-	static void Widgets(Component c)
-	{
-		for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-		{
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || (f.GetValue(c) as UnityEngine.Object) != null)
-				{
-					continue;
-				}
-				if (f.FieldType == typeof(GameObject))
-				{
-					f.SetValue(c, Child(c.gameObject, f.Name));
-				}
-				else if (f.FieldType.Assembly == typeof(UILabel).Assembly && typeof(Component).IsAssignableFrom(f.FieldType))
-				{
-					f.SetValue(c, Child(c.gameObject, f.Name).AddComponent(f.FieldType));
-				}
-			}
-		}
-	}
-
-	static GameObject Card()
-	{
-		PetInfoCard card = new GameObject("card").AddComponent<PetInfoCard>();
-		Set(card, "timeLabel", Child(Child(card.gameObject, "time"), "timeLabel").AddComponent<UILabel>());
-		Widgets(card);
-		return card.gameObject;
-	}
-
-	static PetChipsItem Chip(GameObject parent)
-	{
-		GameObject go = parent == null ? new GameObject("chip") : Child(parent, "slot");
-		Child(go, "eff");
-		PetChipsItem chip = go.AddComponent<PetChipsItem>();
-		chip.typeIcon = Child(go, "typeIcon");
-		chip.typeIcon.AddComponent<UISprite>();
-		Widgets(chip);
-		return chip;
-	}
-
-	static UITab[] Tabs(GameObject root)
-	{
-		GameObject row = Child(root, "tabs");
-		UITab[] tabs = new UITab[6];
-		for (int i = 0; i < tabs.Length; i++)
-		{
-			GameObject tab = Child(row, "tab" + i);
-			Child(tab, "redpoint").SetActive(false);
-			tabs[i] = tab.AddComponent<UITab>();
-		}
-		return tabs;
-	}
-
-	static UILabel[] Labels(GameObject root)
-	{
-		return Enumerable.Range(0, 3).Select(i => Child(root, "price" + i).AddComponent<UILabel>()).ToArray();
-	}
-
-	static PetRwdItem RwdItem(GameObject root)
-	{
-		PetRwdItem item = Child(root, "item").AddComponent<PetRwdItem>();
-		Widgets(item);
-		return item;
+		Program.BuildScene("MainMenu");
+		Engine.Frame();
 	}
 
 	// ---- test helpers
