@@ -21,9 +21,10 @@ public static class Program
 		{
 			Engine.Frame();
 			frames++;
-			if (Application.loadedLevelName == "MainMenu" && ++menuFrames >= 120)
+			// The menu tutorial, due to a player who has not done it, opens with the menu; the host waits for it.
+			if (Application.loadedLevelName == "MainMenu" && ++menuFrames >= 120 && (UserData.Instance.baseData.uiTutorialProgress >= 1 || TutorialUI.S != null))
 			{
-				Console.WriteLine("[Host] the main menu is up");
+				Console.WriteLine("[Host] the main menu is up" + (TutorialUI.S != null ? ", with the menu tutorial's step " + TutorialUI.tStep + " shown" : ""));
 				stop = true;
 			}
 			// The stand-in simulates no physics: the run is not played here.

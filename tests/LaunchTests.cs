@@ -122,7 +122,6 @@ public class LaunchTests : GameTest
 		ud.RefreshBase();
 		int coins = ud.baseData.coinNum;
 		Application.internetReachability = NetworkReachability.NotReachable;	// no notices after signing
-		SignPanel();
 		StartTitle();
 		RunUntil(() => PanelManager.S != null && PanelManager.S.GetPanel(PanelID.PANEL_SIGN) != null);
 		Tap(PanelManager.S.GetPanel(PanelID.PANEL_SIGN).transform.FindChild("inBtn").gameObject);
@@ -132,7 +131,6 @@ public class LaunchTests : GameTest
 		Assert.Equal(1, ud.baseData.hasSigned);
 		Assert.Equal(coins + 800, ud.baseData.coinNum);
 		Application.internetReachability = NetworkReachability.NotReachable;
-		SignPanel();
 		StartTitle();
 		RunUntil(() => PanelManager.S != null);
 		Engine.Run(1);
@@ -152,7 +150,6 @@ public class LaunchTests : GameTest
 		int coin0 = ud.baseData.coinNum, diamond0 = ud.baseData.sumDiamondNum;
 		int item0 = ud.playerItems.ContainsKey(item) ? ud.playerItems[item].count : 0;
 		Application.internetReachability = NetworkReachability.NotReachable;
-		SignPanel();
 		MainMenu();
 		GameObject panel = PanelManager.S.Load(PanelID.PANEL_SIGN, 12);
 		Engine.Frame();
@@ -247,16 +244,6 @@ public class LaunchTests : GameTest
 	{
 		UserData ud = Launch();
 		MainMenu();
-		Engine.Prefabs["Prefabs/" + PanelID.POPUP_NOTICE] = () =>
-		{
-			GameObject alert = new GameObject("Popup_Notice");
-			alert.AddComponent<UIPanel>();
-			GameAlert script = alert.AddComponent<GameAlert>();
-			script.label = Child(alert, "label").AddComponent<UILabel>();
-			script.spr = Child(alert, "spr").AddComponent<UISprite>();
-			return alert;
-		};
-		Engine.Prefabs["Prefabs/" + PanelID.POPUP_STORE_POWER] = () => new GameObject("Panel_Store_Power");
 		Assert.True(GlobalFunctions.CheckCrayEnough());
 		Assert.Null(PanelManager.S.GetPanel(PanelID.POPUP_STORE_POWER));
 
@@ -273,27 +260,12 @@ public class LaunchTests : GameTest
 		UserData ud = Launch();
 		ud.baseData.userId = "10007";
 		ud.RefreshBase();
-		Engine.Prefabs["Prefabs/" + PanelID.PANEL_SETTING] = () =>
-		{
-			GameObject dlg = new GameObject("Panel_Setting");
-			SettingDlg script = dlg.AddComponent<SettingDlg>();
-			foreach (string field in new string[] { "closeBtn", "loginBtn", "logoutBtn", "exchangecodeBtn" })
-			{
-				Set(script, field, Child(dlg, field));
-			}
-			GameObject smooth = Child(dlg, "smooth");
-			smooth.AddComponent<UISprite>();
-			Set(script, "smoothToggle", smooth.AddComponent<ToggleUIImage>());
-			Set(script, "useridLabel", Child(dlg, "id").AddComponent<UILabel>());
-			return dlg;
-		};
-		GameObject button = Child(MainMenu(), "Btn_Setting");
-		button.AddComponent<UIBtnClick>().btnType = UIBtnClick.BtnType.Btn_Setting;
+		GameObject button = MainMenu().transform.FindChild("Camera/Top/Btn_Setting").gameObject;
 
 		Tap(button);
 		Engine.Frame();
 		GameObject panel = PanelManager.S.GetPanel(PanelID.PANEL_SETTING);
-		Assert.Equal("ID:10007", panel.GetComponentInChildren<UILabel>().text);
+		Assert.Equal("ID:10007", ((UILabel)Get(panel.GetComponent<SettingDlg>(), "useridLabel")).text);
 		panel.SendMessage("ToggleBGM");
 		panel.SendMessage("ToggleSound");
 		panel.SendMessage("ToggleSmooth");
@@ -361,30 +333,6 @@ public class LaunchTests : GameTest
 	{
 		Program.BuildScene("MainMenu");
 		return GameObject.Find("UI Root");
-	}
-
-	// The sign-in panel's prefab: the button and the seven day cells.
-	static void SignPanel()
-	{
-		Engine.Prefabs["Prefabs/" + PanelID.PANEL_SIGN] = () =>
-		{
-			GameObject panel = new GameObject("Panel_Sign");
-			SignUI sign = panel.AddComponent<SignUI>();
-			Set(sign, "inBtn", Child(panel, "inBtn"));
-			SignItem[] items = new SignItem[7];
-			for (int i = 0; i < items.Length; i++)
-			{
-				GameObject cell = Child(panel, "day" + (i + 1));
-				items[i] = Set(cell.AddComponent<SignItem>(), "index", i + 1);
-				foreach (string field in new string[] { "spr", "gou", "black" })
-				{
-					Set(items[i], field, Child(cell, field).AddComponent<UISprite>());
-				}
-				Set(items[i], "lq", Child(cell, "lq").AddComponent<UILabel>());
-			}
-			Set(sign, "items", items);
-			return panel;
-		};
 	}
 
 	static void RunUntil(Func<bool> done, float seconds = 15f)

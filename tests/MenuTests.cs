@@ -19,7 +19,6 @@ public class MenuTests : GameTest
 		server.Store.AddMail(GameServer.Instance.UserID, "1", "friend", "hi", "", "");
 		server.Store.AddMail("someone-else", "2", "admin", "not yours", "", "");
 		GameState.S.mainmuenuState = MainMenuState.MAP;
-		Panels();
 
 		GameObject ui = MainMenuScene();
 		Until(() => MainMenuCommon.S.sysMessageArray.Count > 0);
@@ -42,7 +41,6 @@ public class MenuTests : GameTest
 		ud.exData1.hasGetVipRwd = false;
 		ud.baseData.hasSigned = expected == "notice" ? 1 : 0;
 		ud.RefreshBase();
-		Panels();
 
 		MainMenuScene();
 		Engine.Frame();
@@ -56,7 +54,6 @@ public class MenuTests : GameTest
 	public void EndlessModeIsRefusedUntilItIsUnlocked()
 	{
 		Played();
-		Panels();
 		GameObject ui = MainMenuScene();
 		Engine.Frame();
 
@@ -71,7 +68,6 @@ public class MenuTests : GameTest
 	public void TopBarButtonsOpenTheirStoresAndTheSuperGiftComesFirst()
 	{
 		Played();
-		Panels();
 		GameObject ui = MainMenuScene();
 		Engine.Frame();
 		GameObject coin = Button(ui, UIBtnClick.BtnType.Btn_Coin);
@@ -87,7 +83,7 @@ public class MenuTests : GameTest
 		Engine.Frame();
 		Assert.True(PanelManager.S.ContainActive(PanelID.PANEL_SUPERGIFT));
 		Assert.False(PanelManager.S.ContainActive(PanelID.POPUP_STORE_DIAMOND));
-		Tap(PanelManager.S.GetPanel(PanelID.PANEL_SUPERGIFT).transform.FindChild("close").gameObject);
+		Tap((GameObject)Get(PanelManager.S.GetPanel(PanelID.PANEL_SUPERGIFT).GetComponent<SuperGiftUI>(), "closeBtn"));
 		Assert.True(PanelManager.S.ContainActive(PanelID.POPUP_STORE_DIAMOND));
 		Assert.False(PanelManager.S.ContainActive(PanelID.PANEL_SUPERGIFT));
 
@@ -250,7 +246,8 @@ public class MenuTests : GameTest
 
 		Tap(level == 108 ? Point(108).gameObject : (GameObject)Get(map, "goldEntranceBtn"));
 		Engine.Frame();
-		Tap(PanelManager.S.GetPanel(level == 108 ? PanelID.PANEL_LEVEL_ENTRANCE : PanelID.PANEL_GOLD_ENTRANCE).transform.FindChild("in").gameObject);
+		GameObject entry = PanelManager.S.GetPanel(level == 108 ? PanelID.PANEL_LEVEL_ENTRANCE : PanelID.PANEL_GOLD_ENTRANCE);
+		Tap((GameObject)Get(level == 108 ? (object)entry.GetComponent<LevelEntranceUI>() : entry.GetComponent<LevelGoldEntrance>(), "btn_in"));
 
 		Assert.Equal(opens, PanelManager.S.ContainActive(PanelID.PANEL_LEVEL_READY));
 		Assert.Equal(opens ? level : 101, GameApp.levelId);
@@ -272,12 +269,13 @@ public class MenuTests : GameTest
 		Tap(cage);
 		Assert.False(PanelManager.S.Contain(PanelID.PANEL_LEVEL_RWD));
 		Assert.True(PanelManager.S.Contain(PanelID.PANEL_LEVEL_RWD_NOTICE));
+		Assert.Equal("当前你还差4个星星你就可以获得：", ((UILabel)Get(PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_RWD_NOTICE).GetComponent<LevelRwdNotice>(), "titleLabel")).text);
 
 		Clear(ud, 3, 101, 105);
 		Tap(cage);
 		Engine.Frame();
 		GameObject rwd = PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_RWD);
-		Tap(rwd.transform.FindChild("ok").gameObject);
+		Tap((GameObject)Get(rwd.GetComponent<MapRwdUI>(), "btn_ok"));
 		Assert.False(rwd.activeSelf);
 		Tap(cage);
 		Assert.False(rwd.activeSelf);
@@ -470,7 +468,6 @@ public class MenuTests : GameTest
 		GameApp.levelId = level;
 		PauseMenu menu = RunScene();
 		Engine.SceneLoader = Program.BuildScene;
-		Panels();
 
 		Tap((GameObject)Get(menu, button));
 		Engine.Run(2f);
@@ -487,10 +484,8 @@ public class MenuTests : GameTest
 	public void HoldingTheDebugWidgetOverThreeSecondsAddsThreeHundredDiamonds()
 	{
 		Played();
-		Panels();
 		GameObject ui = MainMenuScene();
-		GameObject widget = Child(ui, "debug");
-		widget.AddComponent<TestAddDia>();
+		GameObject widget = ui.transform.FindChild("Base/TestAddDia").gameObject;
 
 		widget.SendMessage("OnPress", true);
 		Engine.Run(2.5f);
@@ -508,6 +503,7 @@ public class MenuTests : GameTest
 	public void F4OnTheEndlessScreenPlaysTheSlotUnlockAndOpensTheCharacterPanel()
 	{
 		Played();
+		Engine.Prefabs["Prefabs/" + PanelID.PANEL_LEVEL_CHAR] = () => new GameObject(PanelID.PANEL_LEVEL_CHAR);	// MERGE: owned by characters
 		MainMenu menu = OpenEndless();
 		GameObject effect = ((UISpriteAnimation)Get(menu, "lockAni")).transform.parent.gameObject;
 
@@ -591,7 +587,6 @@ public class MenuTests : GameTest
 	// The player taps the adventure button on the hub; Panel_LevelMap opens.
 	static GameMap OpenMap()
 	{
-		Panels();
 		GameObject ui = MainMenuScene();
 		Engine.Frame();
 		Tap(ui.transform.FindChild("Base/BtnLevel").gameObject);
@@ -605,7 +600,6 @@ public class MenuTests : GameTest
 		GameApp.levelMode = mode;
 		GameApp.levelId = level;
 		GameState.S.mainmuenuState = MainMenuState.MAP_READY;
-		Panels();
 		MainMenuScene();
 		Engine.Frame();
 		return PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_READY).GetComponent<LevelReadyUI>();
@@ -618,7 +612,7 @@ public class MenuTests : GameTest
 
 	static MapItem Point(int level)
 	{
-		foreach (MapItem item in PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_MAP).transform.FindChild("levels").GetComponentsInChildren<MapItem>())
+		foreach (MapItem item in ((GameObject)Get(PanelManager.S.GetPanel(PanelID.PANEL_LEVEL_MAP).GetComponent<GameMap>(), "levelParent")).GetComponentsInChildren<MapItem>())
 		{
 			if (item.levelid == level)
 			{
@@ -644,7 +638,6 @@ public class MenuTests : GameTest
 	{
 		UserData.Instance.baseData.endlessUnlock = 1;
 		UserData.Instance.RefreshBase();
-		Panels();
 		GameObject ui = MainMenuScene();
 		Engine.Frame();
 		Tap(ui.transform.FindChild("Base/BtnEndless").gameObject);
@@ -671,9 +664,7 @@ public class MenuTests : GameTest
 
 	static GameObject Button(GameObject ui, UIBtnClick.BtnType type)
 	{
-		GameObject go = Child(ui, type.ToString());
-		go.AddComponent<UIBtnClick>().btnType = type;
-		return go;
+		return ui.transform.FindChild("Top/" + type).gameObject;
 	}
 
 	// The main-menu scene's script objects, as the host builds them.
@@ -683,139 +674,12 @@ public class MenuTests : GameTest
 		return GameObject.Find("UI Root/Camera");
 	}
 
-	// Panel_Main: the endless setup screen and the widgets MainMenu touches.
-	static void EndlessPanel(GameObject go)
-	{
-		MainMenu m = go.AddComponent<MainMenu>();
-		Set(m, "ranksObj", Child(go, "ranks").transform);
-		Set(m, "itemsObj", Child(go, "items").transform);
-		Set(m, "lucky", Lucky(go));
-		GameObject mail = Child(go, "mail");
-		Widget<UILabel>(mail, "Label");
-		Set(m, "mailCntObj", mail);
-		Set(m, "flyLucky", new UISprite[] { Widget<UISprite>(go, "fly0"), Widget<UISprite>(go, "fly1") });
-		LevelSelChrItem[] slots = new LevelSelChrItem[3];
-		for (int i = 0; i < 3; i++)
-		{
-			slots[i] = SlotItem(go, "chr" + i, i);
-		}
-		Set(m, "chrObj", slots);
-		foreach (string field in new string[] { "roleSelBtn", "petBtn", "rideBtn", "colli", "chrMaxObj", "itemTempObj", "itemsParentObj", "closeBtn" })
-		{
-			Set(m, field, Child(go, field));
-		}
-		GameObject startBtn = Child(go, "startGameBtn");
-		startBtn.AddComponent<UISprite>();
-		Set(m, "startGameBtn", startBtn);
-		Set(m, "startAni", Animation(go, "startAni"));
-		Set(m, "flyEnergy", Widget<UISprite>(go, "flyEnergy"));
-		Set(m, "roleRedPoint", Widget<UISprite>(go, "roleRedPoint"));
-		Set(m, "chrMaxPoint", Widget<UISprite>(go, "chrMaxPoint"));
-		Set(m, "addScoreLabel", Widget<UILabel>(go, "addScore"));
-		Set(m, "addGoldLabel", Widget<UILabel>(go, "addGold"));
-		Set(m, "lockAni", Animation(go, "lockAni"));
-	}
-
-	// A deck slot: LevelSelChrItem with its collider and the Body it shows.
-	static LevelSelChrItem SlotItem(GameObject parent, string name, int index)
-	{
-		GameObject go = Child(parent, name);
-		go.AddComponent<BoxCollider>();
-		LevelSelChrItem item = go.AddComponent<LevelSelChrItem>();
-		Set(item, "index", index);
-		item.body = BodyOf(Child(go, "body"));
-		return item;
-	}
-
-	static Body BodyOf(GameObject go)
-	{
-		Body body = go.AddComponent<Body>();
-		Set(body, "anima", Animation(go, "anima"));
-		Set(body, "roleSpr", Widget<UISprite>(go, "role"));
-		return body;
-	}
-
 	// A sprite animation on its own sprite, under a parent that the scripts show and hide.
 	static UISpriteAnimation Animation(GameObject parent, string name)
 	{
 		GameObject go = Child(Child(parent, name + "Root"), name);
 		go.AddComponent<UISprite>();
 		return go.AddComponent<UISpriteAnimation>();
-	}
-
-	// Panel_LevelMap: GameMap with its level point template (MapItem) and the widgets it touches.
-	static void MapPanel(GameObject go)
-	{
-		GameMap map = go.AddComponent<GameMap>();
-		GameObject ball = Child(go, "ball");
-		Set(map, "rotateBall", ball);
-		Set(map, "mapSpr", Widget<UISprite>(ball, "map"));
-		Set(map, "levelParent", Child(go, "levels"));
-		GameObject temp = Child(go, "temp");
-		MapItem item = temp.AddComponent<MapItem>();
-		Set(item, "iconSpr", Widget<UISprite>(temp, "icon"));
-		Set(item, "starSpr", new UISprite[] { Widget<UISprite>(temp, "s1"), Widget<UISprite>(temp, "s2"), Widget<UISprite>(temp, "s3") });
-		Set(item, "numLabel", Widget<UILabel>(temp, "num"));
-		Set(item, "freeSpr", Widget<UISprite>(temp, "free"));
-		Set(map, "tempLevel", temp);
-		Set(map, "cageSpr", Widget<UISprite>(go, "cage"));
-		Set(map, "cageLabel", Widget<UILabel>(go, "cageLabel"));
-		Set(map, "bxSlider", Widget<UISlider>(go, "slider"));
-		foreach (string field in new string[] { "chrObj", "NanaKoObj", "starObj", "goldEntranceBtn", "cloudLeftObj", "cloudRightObj" })
-		{
-			Set(map, field, Child(go, field));
-		}
-		Set(map, "flyStarEff", Animation(go, "flyStar"));
-		Set(map, "lockAni", Animation(go, "lock"));
-		foreach (string field in new string[] { "lvNormalBtn", "lvSpecialBtn" })
-		{
-			GameObject btn = Child(go, field);
-			Widget<UISprite>(btn, "bg");
-			Widget<UISprite>(btn, "Sprite");
-			Set(map, field, btn);
-		}
-	}
-
-	// Panel_Entrance and Panel_GoldEntrance: the same widgets for two scripts.
-	static void EntrancePanel<T>(GameObject go) where T : MonoBehaviour
-	{
-		T e = go.AddComponent<T>();
-		Set(e, "btn_in", Child(go, "in"));
-		Set(e, "spr_in", Widget<UISprite>(go, "spr"));
-		Set(e, "btn_cancel", Child(go, "cancel"));
-		Set(e, "label", Widget<UILabel>(go, "label"));
-	}
-
-	// Panel_LevelReady: LevelReadyUI and the widgets it touches.
-	static void ReadyPanel(GameObject go)
-	{
-		LevelReadyUI r = go.AddComponent<LevelReadyUI>();
-		Set(r, "starSprs", new UISprite[] { Widget<UISprite>(go, "s1"), Widget<UISprite>(go, "s2"), Widget<UISprite>(go, "s3") });
-		foreach (string field in new string[] { "itemTempObj", "itemsParentObj", "roleSelBtn", "petBtn", "rideBtn", "startGameBtn", "questBtn", "superGiftBtn", "chrMaxObj", "chrAddObj" })
-		{
-			Set(r, field, Child(go, field));
-		}
-		Set(r, "startAni", Animation(go, "startAni"));
-		Set(r, "flyEnergy", Widget<UISprite>(go, "flyEnergy"));
-		Set(r, "flyLucky", new UISprite[] { Widget<UISprite>(go, "fly0"), Widget<UISprite>(go, "fly1") });
-		Set(r, "chrObj2", SlotItem(go, "chr", 0));
-		Set(r, "lucky", Lucky(go));
-		Set(r, "addScoreLabel", Widget<UILabel>(go, "addScore"));
-		Set(r, "addGoldLabel", Widget<UILabel>(go, "addGold"));
-		Set(r, "roleRedPoint", Widget<UISprite>(go, "roleRedPoint"));
-		Set(r, "sceneSpr", Widget<UISprite>(go, "scene"));
-		Set(r, "chrMaxPoint", Widget<UISprite>(go, "chrMaxPoint"));
-		Set(r, "chrAddSprite", Widget<UISprite>(go, "chrAdd"));
-	}
-
-	static LuckyBtnUI Lucky(GameObject parent)
-	{
-		GameObject go = Child(parent, "lucky");
-		LuckyBtnUI lucky = go.AddComponent<LuckyBtnUI>();
-		Set(lucky, "chr_icon", Widget<UISprite>(go, "chr"));
-		Set(lucky, "item_icon", Widget<UISprite>(go, "item"));
-		Set(lucky, "label", Widget<UILabel>(go, "label"));
-		return lucky;
 	}
 
 	// Registers a panel prefab; the builder runs in asset mode and adds what the panel's code touches.
@@ -830,73 +694,5 @@ public class MenuTests : GameTest
 			}
 			return go;
 		};
-	}
-
-	static T Widget<T>(GameObject parent, string name) where T : Component
-	{
-		return Child(parent, name).AddComponent<T>();
-	}
-
-	// The panels the hub and its buttons open, with the widgets their scripts touch.
-	static void Panels()
-	{
-		Panel(PanelID.PANEL_POPUP, go =>
-		{
-			MessagePopup p = go.AddComponent<MessagePopup>();
-			Set(p, "msg", Widget<UILabel>(go, "msg"));
-			Set(p, "bg1", Widget<UISprite>(go, "bg1"));
-			Set(p, "bg2", Widget<UISprite>(go, "bg2"));
-			Set(p, "bg3", Widget<UISprite>(go, "bg3"));
-			Set(p, "certainSpr", Widget<UISprite>(go, "certain"));
-			Set(p, "btn_ok", Child(go, "ok"));
-			Set(p, "btn_cancel", Child(go, "cancel"));
-		});
-		Panel(PanelID.POPUP_NOTICE, go =>
-		{
-			go.AddComponent<UIPanel>();
-			GameAlert a = go.AddComponent<GameAlert>();
-			a.label = Widget<UILabel>(go, "label");
-			a.spr = Widget<UISprite>(go, "spr");
-		});
-		Panel(PanelID.PANEL_SIGN, go =>
-		{
-			SignUI s = go.AddComponent<SignUI>();
-			Set(s, "inBtn", Child(go, "in"));
-			Set(s, "items", new SignItem[0]);
-		});
-		Panel(PanelID.PANEL_GOLDVIP);
-		Panel(PanelID.PANEL_NOTICEUI, go =>
-		{
-			NoticeUI n = go.AddComponent<NoticeUI>();
-			Set(n, "txture", Widget<UITexture>(go, "tex"));
-			Set(n, "collider", Widget<BoxCollider>(go, "collider"));
-		});
-		Panel(PanelID.PANEL_LEVEL_MAP, MapPanel);
-		Panel(PanelID.PANEL_LEVEL_READY, ReadyPanel);
-		Panel(PanelID.PANEL_LEVEL_RWD_NOTICE);
-		Panel(PanelID.PANEL_LEVEL_CHAR);
-		Panel(PanelID.PANEL_LEVEL_ENTRANCE, EntrancePanel<LevelEntranceUI>);
-		Panel(PanelID.PANEL_GOLD_ENTRANCE, EntrancePanel<LevelGoldEntrance>);
-		Panel(PanelID.PANEL_LEVEL_RWD, go =>
-		{
-			MapRwdUI r = go.AddComponent<MapRwdUI>();
-			Set(r, "btn_ok", Child(go, "ok"));
-			Set(r, "btn_share", Child(go, "share"));
-			Set(r, "label", Widget<UISprite>(go, "label"));
-			Set(r, "body", BodyOf(Child(go, "body")));
-		});
-		foreach (string store in new string[] { PanelID.POPUP_STORE_COIN, PanelID.POPUP_STORE_DIAMOND, PanelID.POPUP_STORE_POWER, PanelID.POPUP_STORE_ENTRANCE })
-		{
-			Panel(store);
-		}
-		Panel(PanelID.PANEL_ITEMGIFT);
-		Panel(PanelID.PANEL_LOADUI, go => Set(go.AddComponent<PopLoadUI>(), "descLabel", Widget<UILabel>(go, "desc")));
-		Panel(PanelID.PANEL_MAIN, EndlessPanel);
-		Panel(PanelID.PANEL_SUPERGIFT, go =>
-		{
-			SuperGiftUI g = go.AddComponent<SuperGiftUI>();
-			Set(g, "closeBtn", Child(go, "close"));
-			Set(g, "buyBtn", Child(go, "buy"));
-		});
 	}
 }
