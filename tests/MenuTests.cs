@@ -503,7 +503,6 @@ public class MenuTests : GameTest
 	public void F4OnTheEndlessScreenPlaysTheSlotUnlockAndOpensTheCharacterPanel()
 	{
 		Played();
-		Engine.Prefabs["Prefabs/" + PanelID.PANEL_LEVEL_CHAR] = () => new GameObject(PanelID.PANEL_LEVEL_CHAR);	// MERGE: owned by characters
 		MainMenu menu = OpenEndless();
 		GameObject effect = ((UISpriteAnimation)Get(menu, "lockAni")).transform.parent.gameObject;
 
