@@ -17,8 +17,7 @@ public class SocialTests : GameTest
 	public void LivenessChestSpendsItsPointsOnceAndGrantsARewardOfItsLevel()
 	{
 		UserData ud = Launch();
-		Panels();
-		ActivePanel();
+		Menu();
 		ud.baseData.activePara = "1-7-5-0-0-0-0-0";   // sign 1x20, items 7 (capped at 5)x10, level-ups 5x10
 
 		ActiveUI ui = Open<ActiveUI>(UIBtnClick.BtnType.Btn_Active);
@@ -45,9 +44,8 @@ public class SocialTests : GameTest
 	public void ChestRollsFollowTheRowWeightsOfTheirLevel()
 	{
 		Launch();
-		GameObject go = new GameObject("Panel_Active");
-		go.SetActive(false);
-		ActiveUI ui = go.AddComponent<ActiveUI>();
+		Menu();
+		ActiveUI ui = Open<ActiveUI>(UIBtnClick.BtnType.Btn_Active);
 		var picks = new Dictionary<string, int>();
 		for (int i = 0; i < 4000; i++)
 		{
@@ -66,10 +64,8 @@ public class SocialTests : GameTest
 	public void ACharacterChestLendsTheCharacterForTheDayOnly()
 	{
 		UserData ud = Launch();
-		Panels();
-		GameObject go = new GameObject("Panel_Active");
-		go.SetActive(false);
-		ActiveUI ui = go.AddComponent<ActiveUI>();
+		Menu();
+		ActiveUI ui = Open<ActiveUI>(UIBtnClick.BtnType.Btn_Active);
 		Assert.False(ud.FindCharacter(PlayerCharacter.CHR_Masao).unlockCheck);
 
 		Call(ui, "GetRwd", LivenessrewardManager.S.dic[5]);   // c_600
@@ -93,9 +89,7 @@ public class SocialTests : GameTest
 	public void ADoneTaskPaysItsRewardOnceAndTheNextScriptedTaskStarts()
 	{
 		UserData ud = Launch();
-		Panels();
-		TaskPanels();
-		ud.baseData.uiTutorialProgress = 1;
+		Menu();
 		TaskUI ui = Open<TaskUI>(UIBtnClick.BtnType.Btn_Task);
 		Assert.Equal("Clear level 1", ((UILabel)Get(ui, "descLabel")).text);
 
@@ -143,8 +137,7 @@ public class SocialTests : GameTest
 	public void ARerollCostsAThousandCoinsInRandomModeOnly(int progress, int coins, int left, string refusal)
 	{
 		UserData ud = Launch();
-		Panels();
-		TaskPanels();
+		Menu();
 		ud.exData.taskProgress = progress;
 		ud.baseData.coinNum = coins;
 		ud.RefreshBase();
@@ -211,9 +204,7 @@ public class SocialTests : GameTest
 	{
 		UserData ud = Register();
 		Mail mail = server.Store.AddMail(ud.baseData.userId, "1", "Nene", "hi", "C_0", "100");
-		Panels();
 		Menu();
-		MailPanel();
 		UIMailUI ui = Open<UIMailUI>(UIBtnClick.BtnType.Btn_Mail);
 		GameObject grid = (GameObject)Get(ui, "grid");
 		Pump(() => Rows(grid).Length == 1, "the friend list");
@@ -233,27 +224,14 @@ public class SocialTests : GameTest
 	{
 		UserData ud = Register();
 		server.Store.AddMail(ud.baseData.userId, "1", "Nene", "hi", "C_0", "100");
-		Scene("TextRes", r => r.AddComponent<TextResManager>().csvFile = Text("Text/textres"));
-		Panels();
-		Prefab("Panel_Message_Or_Friend", r =>
-		{
-			MessageItem item = W<MessageItem>(r, "Item_Template");
-			foreach (string f in new[] { "Label_Nick", "Label_Score", "Label_Rank" })
-			{
-				L(item.gameObject, f);
-			}
-			W<HttpImageView>(item.gameObject, "pic");
-			S(item.gameObject, "medal");
-			W<UIGrid>(r, "Grid").gameObject.AddComponent<MessageView>();
-		});
+		Menu();
 
 		MessageView view = Open<MessageView>(UIBtnClick.BtnType.Btn_Message);
 		Pump(() => view.GetComponentsInChildren<MessageItem>().Length == 1 && MessageData.Instance.allNoticeArray.Count == 2, "messages and notices");
 
 		Assert.Equal("hi", view.GetComponentInChildren<MessageItem>().transform.FindChild("Label_Score").GetComponent<UILabel>().text);
 		Assert.Equal("欢迎新玩家！", MessageData.Instance.otherMessageArray.Single().message);
-		GameObject tab = Scene("Tab_notice", r => r.AddComponent<UITabClick>().tabType = UITabClick.TabType.Tab_notice);
-		Tap(tab);
+		Tap(view.transform.parent.FindChild("Tab_notice").gameObject);
 		Engine.Frame();
 		Assert.Equal(2, view.GetComponentsInChildren<MessageItem>().Length);
 	}
@@ -278,7 +256,7 @@ public class SocialTests : GameTest
 		Assert.Equal("金币 x500", prize.transform.FindChild("rewardLabel").GetComponent<UILabel>().text);
 		Assert.Equal("第10名！", prize.transform.FindChild("RankNum").GetComponent<UILabel>().text);
 
-		Tap(Scene("Btn_WorldReward_Close", r => r.AddComponent<UIBtnClick>().btnType = UIBtnClick.BtnType.Btn_WorldReward_Close));
+		Tap(prize.transform.FindChild("Btn_WorldReward_Close").gameObject);
 		Assert.False(prize.activeSelf);
 	}
 
@@ -304,7 +282,6 @@ public class SocialTests : GameTest
 	{
 		UserData ud = Register();
 		MainMenuCommon menu = Menu();
-		ExchangePanel();
 		Pump(() => menu.sysMessageArray.Count == 1, "the mailbox");
 
 		ExchangeCodeUI ui = EnterCode("WELCOME100");
@@ -324,7 +301,6 @@ public class SocialTests : GameTest
 	{
 		Register();
 		Menu();
-		ExchangePanel();
 
 		ExchangeCodeUI ui = EnterCode(code);
 
@@ -340,14 +316,13 @@ public class SocialTests : GameTest
 	public void WeiboAndWeChatButtonsSayThisVersionDoesNotSupportThem()
 	{
 		UserData ud = Launch();
-		Panels();
-		ExchangePanel();
+		RankView();
+		Tap(GameObject.Find("Btn_AddFriend"));
+		Assert.Equal("当前版本暂不支持微信！", Alert);
 		SettingDlg dlg = Open<SettingDlg>(UIBtnClick.BtnType.Btn_Setting);
 
 		Tap((GameObject)Get(dlg, "loginBtn"));
 		Assert.Equal("当前版本暂不支持微博！", Alert);
-		Tap(Scene("Btn_AddFriend", r => r.AddComponent<PlayerTopViewClick>().btnType = PlayerTopViewClick.BtnType.Btn_AddFriend));
-		Assert.Equal("当前版本暂不支持微信！", Alert);
 
 		Engine.Frame();
 		Assert.False(ud.baseData.isWeiboLogin);
@@ -372,110 +347,21 @@ public class SocialTests : GameTest
 
 	static string Alert { get { return GameAlert.instance.label.text; } }
 
+	/// <summary>Taps the menu scene's button of that type.</summary>
 	static T Open<T>(UIBtnClick.BtnType type) where T : Component
 	{
-		GameObject btn = Scene("Btn_" + type, r => r.AddComponent<UIBtnClick>().btnType = type);
-		Tap(btn);
+		Tap(GameObject.Find(type.ToString()));
 		Engine.Frame();
 		return UnityEngine.Object.FindObjectOfType<T>();
 	}
 
-	/// <summary>A scene object: built inactive, its fields set, then woken as the scene loads.</summary>
-	static GameObject Scene(string name, Action<GameObject> build)
+	/// <summary>The main menu scene as the host builds it (past the menu tutorial), started; its top bar.</summary>
+	static MainMenuCommon Menu()
 	{
-		GameObject root = new GameObject(name);
-		root.SetActive(false);
-		build(root);
-		root.SetActive(true);
-		return root;
-	}
-
-	/// <summary>Registers the prefab asset that PanelManager loads as Resources/Prefabs/name.</summary>
-	static void Prefab(string name, Action<GameObject> build)
-	{
-		Engine.Prefabs["Prefabs/" + name] = () => { GameObject root = new GameObject(name); build(root); return root; };
-	}
-
-	static T W<T>(GameObject parent, string name) where T : Component
-	{
-		return Child(parent, name).AddComponent<T>();
-	}
-
-	static UILabel L(GameObject parent, string name) { return W<UILabel>(parent, name); }
-	static UISprite S(GameObject parent, string name) { return W<UISprite>(parent, name); }
-
-	static UISlider Slider(GameObject parent, string name)
-	{
-		UISlider s = W<UISlider>(parent, name);
-		L(s.gameObject, "label");
-		return s;
-	}
-
-	/// <summary>The main menu's PanelManager and the two pop-ups every grant shows.</summary>
-	static void Panels()
-	{
-		Scene("PanelManager", r => r.AddComponent<PanelManager>());
-		Prefab("Popup_Notice", r =>
-		{
-			GameAlert a = r.AddComponent<GameAlert>();
-			r.AddComponent<UIPanel>();
-			a.label = L(r, "label");
-			a.spr = S(r, "bg");
-		});
-		Prefab("Panel_GetItem", r =>
-		{
-			GetItemUI g = r.AddComponent<GetItemUI>();
-			Set(g, "btn_OK", Child(r, "ok"));
-			Set(g, "btn_cancel", Child(r, "cancel"));
-			g.label = L(r, "label");
-			g.titleLabel = L(r, "title");
-			g.iconSpr = S(r, "icon");
-		});
-	}
-
-	static void ActivePanel()
-	{
-		Prefab("Panel_Active", r =>
-		{
-			ActiveUI ui = r.AddComponent<ActiveUI>();
-			Set(ui, "closeBtn", Child(r, "close"));
-			Set(ui, "slider", Slider(r, "slider"));
-			Set(ui, "itemRoot", Child(r, "items"));
-			ActiveItem item = W<ActiveItem>(r, "item_temp");
-			Set(item, "nameLabel", L(item.gameObject, "name"));
-			Set(item, "perLabel", L(item.gameObject, "per"));
-			Set(item, "goBtn", Child(item.gameObject, "go"));
-			Set(item, "btnSpr", S(item.gameObject, "btn"));
-			Set(ui, "item_temp", item);
-			Set(ui, "giftBtns", new[] { Child(r, "gift100"), Child(r, "gift300"), Child(r, "gift500") });
-		});
-	}
-
-	static void TaskPanels()
-	{
-		Prefab("Panel_TASK", r =>
-		{
-			TaskUI ui = r.AddComponent<TaskUI>();
-			Set(ui, "descLabel", L(r, "desc"));
-			Set(ui, "taskslider", Slider(r, "slider"));
-			Set(ui, "closeBtn", Child(r, "close"));
-			Set(ui, "refreshBtn", Child(r, "refresh"));
-			Set(ui, "refreshLockSpr", S(r, "lock"));
-			Set(ui, "goBtn", Child(r, "go"));
-			Set(ui, "icon1Spr", S(Child(r, "rwd1"), "icon"));
-			Set(ui, "icon2Spr", S(Child(r, "rwd2"), "icon"));
-			Set(ui, "icon1Lbl", L(r, "lbl1"));
-			Set(ui, "icon2Lbl", L(r, "lbl2"));
-		});
-		Prefab("Panel_TaskRwd", r =>
-		{
-			TaskRwdUI ui = r.AddComponent<TaskRwdUI>();
-			Set(ui, "okBtn", Child(r, "ok"));
-			Set(ui, "iconSpr1", S(Child(r, "rwd1"), "icon"));
-			Set(ui, "iconLbl1", L(r, "lbl1"));
-			Set(ui, "iconSpr2", S(Child(r, "rwd2"), "icon"));
-			Set(ui, "iconLbl2", L(r, "lbl2"));
-		});
+		UserData.Instance.baseData.uiTutorialProgress = 1;
+		Program.BuildScene("MainMenu");
+		Engine.Frame();
+		return MainMenuCommon.S;
 	}
 
 	/// <summary>A registered player, as the title scene's login leaves it.</summary>
@@ -489,70 +375,9 @@ public class SocialTests : GameTest
 		return ud;
 	}
 
-	/// <summary>The main menu's top bar (MainMenuCommon) with its PanelManager and the mail panel.</summary>
-	static MainMenuCommon Menu()
-	{
-		if (PanelManager.S == null)
-		{
-			Panels();
-			MailPanel();
-		}
-		MainMenuCommon menu = null;
-		Scene("MainMenu", r =>
-		{
-			menu = r.AddComponent<MainMenuCommon>();
-			menu.timeLabel = L(r, "time");
-			menu.closeBtn = Child(r, "close");
-			foreach (string f in new[] { "BASE", "LEFT_BOTTOM", "RIGHT_BOTTOM", "taskTip" })
-			{
-				Set(menu, f, Child(r, f));
-			}
-			foreach (string f in new[] { "crayonLabel", "diamondLabel", "entranceLabel" })
-			{
-				Set(menu, f, L(r, f));
-			}
-			Set(menu, "goldLabel", L(Child(Child(r, "top"), "gold"), "label"));
-			GameObject badge = Child(r, "mailCnt");
-			L(badge, "label");
-			Set(menu, "mailCntObj", badge);
-		});
-		return menu;
-	}
-
 	static UIMailDragItem[] Rows(GameObject grid)
 	{
 		return grid.GetComponentsInChildren<UIMailDragItem>(true);
-	}
-
-	static void MailPanel()
-	{
-		Prefab("Panel_Mail", r =>
-		{
-			UIMailUI ui = r.AddComponent<UIMailUI>();
-			foreach (string f in new[] { "closeObj", "logoutBtn", "allBtn", "grid_null" })
-			{
-				Set(ui, f, Child(r, f));
-			}
-			Set(ui, "grid", W<UIPanel>(r, "grid").gameObject);
-			UIMailDragItem row = W<UIMailDragItem>(r, "drag_temp");
-			foreach (string f in new[] { "titleLabel", "descLabel", "timeLabel", "amountLabel" })
-			{
-				Set(row, f, L(row.gameObject, f));
-			}
-			foreach (string f in new[] { "headSpr", "iconSpr", "amountSpr" })
-			{
-				Set(row, f, S(row.gameObject, f));
-			}
-			Set(ui, "drag_temp", row);
-			GameObject tabs = Child(r, "tabs");
-			Set(ui, "tabs", new[] { W<UITab>(tabs, "friend"), W<UITab>(tabs, "system"), W<UITab>(tabs, "notice") });
-			foreach (string f in new[] { "friendCntObj", "sysCntObj" })
-			{
-				GameObject badge = Child(r, f);
-				L(badge, "label");
-				Set(ui, f, badge);
-			}
-		});
 	}
 
 	/// <summary>Best scores of players of the whole board; the player holds place mine (scores 99000, 98900, ...).</summary>
@@ -572,43 +397,14 @@ public class SocialTests : GameTest
 		}
 	}
 
-	/// <summary>The main menu's world board (the rank list and its row template) and the rank prize panel.</summary>
+	/// <summary>The endless setup screen (endless unlocked) opened from the menu; its world board.</summary>
 	static PlayerRankView RankView()
 	{
-		Panels();
-		Prefab("WorldRank_Reward", r =>
-		{
-			GameObject v = Child(r, "view");
-			v.AddComponent<RankRewardView>();
-			foreach (string f in new[] { "Name", "Score", "Rank" })
-			{
-				L(v, f);
-			}
-			W<HttpImageView>(v, "Player_portrait");
-			S(v, "Player_portrait_default");
-			S(v, "Medal");
-			L(r, "RankNum");
-			L(r, "rewardLabel");
-			S(r, "rewardItem");
-		});
-		PlayerRankView view = null;
-		Scene("Panel_RankList", r =>
-		{
-			GameObject t = Child(r, "item_template");
-			t.AddComponent<PlayerRankItem>();
-			t.AddComponent<BoxCollider>();
-			foreach (string f in new[] { "Name", "Score", "Rank", "char_level" })
-			{
-				L(t, f);
-			}
-			W<HttpImageView>(t, "Player_portrait");   // no texture widget: no portrait is fetched
-			foreach (string f in new[] { "Player_portrait_default", "Character_Portrait", "Medal", "item_bg", "item_bg2", "Bg" })
-			{
-				S(t, f);
-			}
-			view = W<UIGrid>(r, "Grid").gameObject.AddComponent<PlayerRankView>();
-		});
-		return view;
+		UserData.Instance.baseData.endlessUnlock = 1;
+		Menu();
+		Tap((GameObject)Get(UnityEngine.Object.FindObjectOfType<GameBaseUI>(), "BtnEndless"));
+		Engine.Frame();
+		return PlayerRankView.instance;
 	}
 
 	static int[] RankRows(PlayerRankView view)
@@ -626,26 +422,5 @@ public class SocialTests : GameTest
 		((UIInput)Get(ui, "input")).text = code;
 		Tap((GameObject)Get(ui, "okBtn"));
 		return ui;
-	}
-
-	static void ExchangePanel()
-	{
-		Prefab("Panel_Setting", r =>
-		{
-			SettingDlg dlg = r.AddComponent<SettingDlg>();
-			foreach (string f in new[] { "closeBtn", "loginBtn", "logoutBtn", "exchangecodeBtn" })
-			{
-				Set(dlg, f, Child(r, f));
-			}
-			Set(dlg, "smoothToggle", W<ToggleUIImage>(r, "smooth"));
-			Set(dlg, "useridLabel", L(r, "userid"));
-		});
-		Prefab("Panel_ExchangeCode", r =>
-		{
-			ExchangeCodeUI ui = r.AddComponent<ExchangeCodeUI>();
-			Set(ui, "input", W<UIInput>(r, "input"));
-			Set(ui, "okBtn", Child(r, "ok"));
-			Set(ui, "cancelBtn", Child(r, "cancel"));
-		});
 	}
 }

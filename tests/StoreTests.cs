@@ -153,7 +153,7 @@ public class StoreTests : GameTest
 		Paid(bill);
 		Assert.Equal("DIA", sprite.spriteName);
 		ud = Relaunch();
-		Scene();
+		Home();
 		Assert.Equal(1, ud.baseData.getItemGift);
 		Assert.Equal(new[] { 8, 8, 5, 5, 8, 5 }, new[] { Count(508), Count(510), Count(503), Count(509), Count(511), Count(507) });
 		go = Banner(out sprite);
@@ -169,7 +169,6 @@ public class StoreTests : GameTest
 	public void TheCharacterGiftUnlocksThreeCharactersOnce()
 	{
 		UserData ud = Menu(0);
-		Offers();
 		PlayerCharacter[] three = { PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Bochan, PlayerCharacter.CHR_Kazama };
 		PanelManager.S.Load(PanelID.PANEL_CHARGIFT, 10, true);
 		Engine.Frame();
@@ -194,7 +193,6 @@ public class StoreTests : GameTest
 	public void TheCharacterGiftRefundsAnOwnedCharacter()
 	{
 		UserData ud = Menu(0);
-		Offers();
 		ud.FindCharacter(PlayerCharacter.CHR_Nene).unlockCheck = true;
 
 		ud.GetComponent<NativeCallBack>().DKOnPayCharGiftSuccess();
@@ -229,7 +227,7 @@ public class StoreTests : GameTest
 	[Fact]
 	public void TheVipRewardIsGivenOnceADay()
 	{
-		UserData ud = Menu(0);
+		UserData ud = Launch();
 		ud.exData1.isGoldVip = true;
 		ud.exData1.hasGetVipRwd = true;
 		ud.baseData.uiTutorialProgress = 1;
@@ -254,7 +252,6 @@ public class StoreTests : GameTest
 	static UserData NextLogin(string now)
 	{
 		UserData ud = Relaunch();
-		Scene();
 		GameApp.CheckRunTime(now);
 		Home();
 		return ud;
@@ -270,6 +267,7 @@ public class StoreTests : GameTest
 	{
 		UserData ud = Menu(0);
 		ud.exData1.limitPayType = offer == "limitGiftBtn2" ? 2 : 1;
+		Engine.Frame();
 		GameObject button = Get<GameObject>(Offers(), offer);
 		Assert.True(button.activeSelf);
 		Press(button);
@@ -313,12 +311,13 @@ public class StoreTests : GameTest
 		ud.baseData.getSuperGift = 1;
 		Press(Button(B.Btn_discount));
 		DiscountStoreUI store = PanelManager.S.GetPanel("Panel_DiscountStore").GetComponent<DiscountStoreUI>();
-		GameObject get = Part("Panel_DiscountStore", "getBtn");
+		DiscountBtn btn = Get<DiscountBtn>(store, "getBtn");
+		GameObject get = btn.gameObject;
 
 		Press(get);
 		Assert.Empty(Bills());
 		Press(Get<UITab[]>(store, "tabs")[1].gameObject);
-		Assert.Equal("18", Part("Panel_DiscountStore", "getBtn/label").GetComponent<UILabel>().text);
+		Assert.Equal("18", Get<UILabel>(btn, "label").text);
 		Dictionary<string, object> bill = Buy(get);
 		Assert.Equal(new object[] { "2166", "18" }, new[] { bill["itemId"], bill["itemPrice"] });
 		Assert.Equal(0, ud.baseData.getItemGift);
@@ -341,8 +340,6 @@ public class StoreTests : GameTest
 	public void EndlessUnlockGivesTheEndlessGiftOnce()
 	{
 		UserData ud = Menu(0);
-		Top();
-		Home();
 		Call(Map(), "JudgeEndLessUnlock", 1, 106);
 		Assert.Equal(1, ud.baseData.endlessUnlock);
 		Call(PanelManager.S.GetPanel("Panel_Popup").GetComponent<MessagePopup>(), "SendCloseMessage");
@@ -351,7 +348,7 @@ public class StoreTests : GameTest
 		Assert.False(Open("Panel_EndlessGift"));
 
 		ud = Relaunch();
-		Scene();
+		Home();
 		Call(Map(), "JudgeEndLessUnlock", 1, 106);
 		Assert.Null(PanelManager.S.GetPanel("Panel_Popup"));
 		Assert.All(new[] { 507, 508, 509, 510, 511, 513, 503 }, id => Assert.Equal(1, Count(id)));
@@ -359,100 +356,18 @@ public class StoreTests : GameTest
 
 	// ---- helpers: the menu scene's part that the purchases touch, and the phone
 
-	// The save, the panel root and the panels the stores and packs open (asset mode: scripts and the
-	// widgets they touch), and the diamond balance.
+	// The save past the menu tutorial, its diamond balance, and the menu scene as the host builds it.
 	static UserData Menu(int diamonds)
 	{
 		UserData ud = Launch();
 		ud.baseData.sumDiamondNum = diamonds;
-		Scene();
+		ud.baseData.uiTutorialProgress = 1;
+		Home();
 		return ud;
 	}
 
-	static void Scene()
-	{
-		Prefab("Popup_Notice", p =>
-		{
-			p.AddComponent<UIPanel>();
-			GameAlert alert = p.AddComponent<GameAlert>();
-			alert.label = Child(p, "label").AddComponent<UILabel>();
-			alert.spr = Child(p, "spr").AddComponent<UISprite>();
-		});
-		Store("Popup_Store_Coin", B.Btn_Store_Coin_item1, B.Btn_Store_Coin_item2, B.Btn_Store_Coin_item3, B.Btn_Store_Coin_item4, B.Btn_Store_Coin_item5, B.Btn_Store_Coin_item6);
-		Store("Panel_Store_Power", B.Btn_Store_Power_item1, B.Btn_Store_Power_item2, B.Btn_Store_Power_item3, B.Btn_Store_Power_item4, B.Btn_Store_Power_item5, B.Btn_Store_Power_item6);
-		Store("Panel_Store_Entrance", B.Btn_Store_Entrance_item1, B.Btn_Store_Entrance_item2, B.Btn_Store_Entrance_item3, B.Btn_Store_Entrance_item4, B.Btn_Store_Entrance_item5);
-		Store("Popup_Store_Diamond", B.Btn_Store_Diamond_item1, B.Btn_Store_Diamond_item2, B.Btn_Store_Diamond_item3, B.Btn_Store_Diamond_item4, B.Btn_Store_Diamond_item5, B.Btn_Store_Diamond_item6);
-		Panel<SuperGiftUI>("Panel_SuperGift", "closeBtn", "buyBtn");
-		Panel<ItemGiftUI>("Panel_ItemGift", "closeBtn", "buyBtn");
-		Panel<CharGiftUI>("Panel_CharGift", "closeBtn", "buyBtn");
-		Panel<GoldVIPUI>("Panel_GoldVip", "closeBtn", "buyBtn", "rwdBtn");
-		Panel<EndlessGiftUI>("Panel_EndlessGift", "shareObj", "okObj");
-		Panel<MessagePopup>("Panel_Popup", "btn_ok", "btn_cancel").Add(s =>
-		{
-			Set(s, "msg", Child(s.gameObject, "msg").AddComponent<UILabel>());
-			foreach (string f in new[] { "bg1", "bg2", "bg3", "certainSpr" })
-			{
-				Set(s, f, Child(s.gameObject, f).AddComponent<UISprite>());
-			}
-		});
-		Panel<SignUI>("Panel_Sign", "inBtn").Add(s => Set(s, "items", new SignItem[0]));
-		Panel<LimitTimeGiftUI>("Panel_timegift", "closeBtn", "buyBtn", "Dia80", "Yuan10").Add(s => Child(s.gameObject, "BgSprite").AddComponent<UISprite>());
-		Panel<MapRwdUI>("Panel_LevelRwd", "btn_ok", "btn_share").Add(s =>
-		{
-			Set(s, "label", Child(s.gameObject, "label").AddComponent<UISprite>());
-			Set(s, "body", Child(s.gameObject, "body").AddComponent<Body>());
-		});
-		Panel<GamePetRwd>("Game_PetRwd", "shareObj", "certainObj").Add(s =>
-		{
-			GameObject item = Child(s.gameObject, "tempItem");
-			PetRwdItem pet = item.AddComponent<PetRwdItem>();
-			Set(pet, "name", Child(item, "name").AddComponent<UILabel>());
-			Set(pet, "pic", Child(item, "pic").AddComponent<UISprite>());
-			Set(pet, "sign", Child(item, "sign").AddComponent<UISprite>());
-			Set(pet, "rot", Child(item, "rot").AddComponent<TweenRotation>());
-			Set(s, "tempItem", pet);
-			Set(s, "group", Child(s.gameObject, "group").transform);
-		});
-		Panel<DiscountStoreUI>("Panel_DiscountStore", "closeBtn").Add(s =>
-		{
-			GameObject tabs = Child(s.gameObject, "tabs");
-			Set(s, "tabs", new[] { Child(tabs, "tab0").AddComponent<UITab>(), Child(tabs, "tab1").AddComponent<UITab>(), Child(tabs, "tab2").AddComponent<UITab>() });
-			Set(s, "tabPanels", new[] { Child(s.gameObject, "panel0"), Child(s.gameObject, "panel1"), Child(s.gameObject, "panel2") });
-			GameObject get = Child(s.gameObject, "getBtn");
-			DiscountBtn btn = get.AddComponent<DiscountBtn>();
-			foreach (string f in new[] { "andObj", "ios_itemObj", "ios_other" })
-			{
-				Set(btn, f, Child(get, f));
-			}
-			Set(btn, "label", Child(get, "label").AddComponent<UILabel>());
-			Set(s, "getBtn", btn);
-		});
-		GameObject sound = new GameObject("ChrSound");
-		sound.AddComponent<AudioSource>();
-		sound.AddComponent<ChrSoundManager>();
-		new GameObject("UI Root").AddComponent<PanelManager>();
-	}
-
-	// The menu's top bar (MainMenuCommon with the widgets it touches), started.
-	static void Top()
-	{
-		GameObject top = new GameObject("Top");
-		top.SetActive(false);
-		MainMenuCommon common = top.AddComponent<MainMenuCommon>();
-		foreach (string f in new[] { "timeLabel", "crayonLabel", "diamondLabel", "entranceLabel" })
-		{
-			Set(common, f, Child(top, f).AddComponent<UILabel>());
-		}
-		Set(common, "goldLabel", Child(Child(Child(top, "gold"), "bg"), "goldLabel").AddComponent<UILabel>());
-		foreach (string f in new[] { "closeBtn", "BASE", "LEFT_BOTTOM", "RIGHT_BOTTOM", "mailCntObj", "taskTip" })
-		{
-			Set(common, f, Child(top, f));
-		}
-		top.SetActive(true);
-		Engine.Frame();
-	}
-
 	// The level map's script, as its panel holds it (only its unlock check is run).
+	// MERGE: owned by menu (Panel_LevelMap)
 	static GameMap Map()
 	{
 		GameObject go = new GameObject("Panel_LevelMap");
@@ -460,57 +375,17 @@ public class StoreTests : GameTest
 		return go.AddComponent<GameMap>();
 	}
 
-	// The menu scene as the host builds it, started; its home base.
-	static GameBaseUI Home()
+	// The menu scene as the host builds it, started.
+	static void Home()
 	{
 		Program.BuildScene("MainMenu");
 		Engine.Frame();
-		return GameObject.Find("Base").GetComponent<GameBaseUI>();
 	}
 
-	static void Store(string name, params B[] items)
-	{
-		Prefab(name, p =>
-		{
-			foreach (B b in items)
-			{
-				Child(p, b.ToString()).AddComponent<UIBtnClick>().btnType = b;
-			}
-		});
-	}
-
-	// A panel prefab: script T with a child object for each GameObject field named; Add builds more.
-	static List<Action<T>> Panel<T>(string name, params string[] fields) where T : MonoBehaviour
-	{
-		List<Action<T>> more = new List<Action<T>>();
-		Prefab(name, p =>
-		{
-			T script = p.AddComponent<T>();
-			foreach (string f in fields)
-			{
-				Set(script, f, Child(p, f));
-			}
-			more.ForEach(a => a(script));
-		});
-		return more;
-	}
-
-	static void Prefab(string name, Action<GameObject> build)
-	{
-		Engine.Prefabs["Prefabs/" + name] = () =>
-		{
-			GameObject p = new GameObject(name);
-			build(p);
-			return p;
-		};
-	}
-
+	// The scene's button of that type.
 	static GameObject Button(B type)
 	{
-		GameObject go = new GameObject(type.ToString());
-		go.AddComponent<UIBtnClick>().btnType = type;
-		Engine.Frame();
-		return go;
+		return GameObject.Find(type.ToString());
 	}
 
 	static GameObject Item(B type)
@@ -547,31 +422,18 @@ public class StoreTests : GameTest
 		return chr == PlayerCharacter.NONE ? ud.petItems.ContainsKey(14) && ud.petItems.ContainsKey(31) : ud.FindCharacter(chr).unlockCheck;
 	}
 
+	// The menu's gift banner.
 	static GameObject Banner(out UISprite sprite)
 	{
-		GameObject go = new GameObject("Banner");
-		go.SetActive(false);
-		sprite = Child(go, "spr").AddComponent<UISprite>();
-		Set(go.AddComponent<BannerItemUI>(), "bannerSpr", sprite);
-		go.SetActive(true);
-		Engine.Frame();
-		return go;
+		BannerItemUI banner = UnityEngine.Object.FindObjectOfType<BannerItemUI>();
+		sprite = Get<UISprite>(banner, "bannerSpr");
+		return banner.gameObject;
 	}
 
-	// The menu's limited-offer corner (scene object LimitTimePay_android), started.
+	// The menu's limited-offer corner (scene object LimitTimePay_android).
 	static LimitTimePayUI Offers()
 	{
-		GameObject go = new GameObject("LimitTimePay_android");
-		go.SetActive(false);
-		LimitTimePayUI ui = go.AddComponent<LimitTimePayUI>();
-		foreach (string f in new[] { "timeLabel", "limitGiftBtn1", "limitGiftBtn2", "petOffBtn" })
-		{
-			Set(ui, f, Child(go, f));
-		}
-		Get<GameObject>(ui, "timeLabel").AddComponent<UILabel>();
-		go.SetActive(true);
-		Engine.Frame();
-		return ui;
+		return GameObject.Find("LimitTimePay_android").GetComponent<LimitTimePayUI>();
 	}
 
 	static bool Open(string panel)
