@@ -366,13 +366,10 @@ public class StoreTests : GameTest
 		return ud;
 	}
 
-	// The level map's script, as its panel holds it (only its unlock check is run).
-	// MERGE: owned by menu (Panel_LevelMap)
+	// The level map's script, as its panel's prefab holds it (only its unlock check is run).
 	static GameMap Map()
 	{
-		GameObject go = new GameObject("Panel_LevelMap");
-		go.SetActive(false);
-		return go.AddComponent<GameMap>();
+		return ((GameObject)Resources.Load("Prefabs/" + PanelID.PANEL_LEVEL_MAP)).GetComponent<GameMap>();
 	}
 
 	// The menu scene as the host builds it, started.
