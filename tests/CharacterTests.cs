@@ -67,7 +67,7 @@ public class CharacterTests : GameTest
 	}
 
 	[Fact]
-	public void TheInfoButtonOpensTheCharactersInfoWhoseDownloadedPictureIsMissingHere()
+	public void TheInfoButtonOpensTheCharactersInfoWhosePictureNeedsTheServer()
 	{
 		Menu();
 		Panel<CharInfoUI>("Panel_CharacterInfo");
@@ -440,6 +440,29 @@ public class CharacterTests : GameTest
 		ud = Relaunch();
 		Assert.Equal(barriers, ud.playerItems.ContainsKey(503) ? ud.playerItems[503].count : 0);
 		Assert.Equal(0, ud.baseData.luckyrwd_endless);
+	}
+
+	// ---- J18 character info picture
+
+	[Fact]
+	public void WithTheServerTheCharactersInfoShowsItsPicture()
+	{
+		StartServer();
+		Menu();
+		Panel<CharInfoUI>("Panel_CharacterInfo");
+		ChrCard card = Card(PlayerCharacter.CHR_Nene);
+
+		Tap((GameObject)Get(card, "infoBtn"));
+		UITexture picture = (UITexture)Get(PanelManager.S.GetPanel(PanelID.PANEL_CHRINFO).GetComponent<CharInfoUI>(), "txture");
+		for (int i = 0; i < 5000 && picture.mainTexture == null; i++)
+		{
+			Engine.Frame();
+			System.Threading.Thread.Sleep(1);
+		}
+
+		Assert.True(picture.enabled);
+		Assert.Equal("nene", picture.mainTexture.name);
+		Assert.Null(GameAlert.instance);
 	}
 
 	// ---- the scene and prefab parts the jobs need

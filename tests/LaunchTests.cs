@@ -70,9 +70,9 @@ public class LaunchTests : GameTest
 	// ---- J3: asset list
 
 	[Fact]
-	public void TheAssetListComesFromTheCdnAndBundlesThatCannotBeHadEndTheDownload()
+	public void TheAssetListComesFromTheCdnAndItsNoticeBundlesGiveTheNoticeImages()
 	{
-		// The CDN's list, with rows (the project's own list is header only).
+		// The CDN serves its own list (here not the project's), with a map, a notice and a pet.
 		Directory.CreateDirectory(Path.Combine(dir, "Text"));
 		File.WriteAllText(Path.Combine(dir, "Text", "assets.txt"),
 			"id,path,version,type\nint,string,int,int\nremote assets\n1,map/map1,3,0\n2,notice/notice1,1,2\n1050,pet/pet50,1,1050\n");
@@ -90,7 +90,7 @@ public class LaunchTests : GameTest
 		Assert.Equal("notice/notice1", AssetsManager.S[AssetsManager.S.SearchType(2)].path);
 		Assert.Equal(new[] { 1050 }, AssetsManager.S.SearchTypes(1050));
 		Assert.Equal(3, UserData.Instance.exData2.minMapver);
-		Assert.Empty(AssetsManager.S.noticeWall);
+		Assert.Equal("notice1", Assert.Single(AssetsManager.S.noticeWall).name);
 		Assert.Equal(string.Empty, AssetsManager.S.map);
 	}
 
@@ -105,7 +105,7 @@ public class LaunchTests : GameTest
 		RunUntil(() => AssetsManager.S.download);
 
 		Assert.True(AssetsManager.S.download);
-		Assert.Empty(AssetsManager.S.dic);
+		Assert.Equal("chr/CHR_Himawari", AssetsManager.S[AssetsManager.S.SearchType(1)].path);
 	}
 
 	// ---- J24: daily rollover and sign-in

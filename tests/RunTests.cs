@@ -522,6 +522,84 @@ public class RunTests : GameTest
 		Assert.Equal(expected, GameTools.GetTotalCoin());
 	}
 
+	// ---- J8/J23 runners and pets from the CDN's asset bundles
+
+	[Fact]
+	public void WithTheServerHimawariAndBothPetsComeFromTheirBundlesIntoTheEndlessRun()
+	{
+		StartServer();
+		UserData ud = StartWithBundles();
+		Play(1f);
+
+		GameMainFSM main = GlobalObjects.GameMain;
+		Assert.Equal(PlayerCharacter.CHR_Himawari, main.playChrObj.GetComponent<ChrInfo>().chr_code);
+		Assert.Equal(1, main.playPetObj_Run.GetComponent<PetFSM>().petId);
+		Assert.Equal(2, main.playPetObj_Fly.GetComponent<PetFSM>().petId);
+		Assert.True(main.playPetObj_Run.activeInHierarchy && main.playPetObj_Fly.activeInHierarchy);
+		Assert.Equal(4, ud.baseData.crayonNum);
+	}
+
+	[Fact]
+	public void WithoutTheServerTheStartWithBundlesIsRefundedWithTheNetworkAlert()
+	{
+		UserData ud = StartWithBundles();
+
+		Assert.Null(GlobalObjects.GameMain);
+		Assert.Equal("网络异常,下载必要的资源失败", GameAlert.instance.label.text);
+		Assert.False(PanelManager.S.ContainActive(PanelID.PANEL_LOADUI));
+		Assert.Equal(5, ud.baseData.crayonNum);
+	}
+
+	// The endless start from the menu with Himawari in front, a run pet (1) and a fly pet (2): the
+	// loading pop-up fetches their bundles, then the run loads or the start is refunded.
+	static UserData StartWithBundles()
+	{
+		UserData ud = Launch();
+		ud.baseData.tutorialProgress = 1;
+		ud.baseData.uiTutorialProgress = 1;
+		ud.baseData.hasSigned = 1;
+		ud.baseData.endlessUnlock = 1;
+		ud.baseData.crayonNum = 5;
+		ud.FindCharacter(PlayerCharacter.CHR_DEFAULT).chrPos = -1;
+		ud.FindCharacter(PlayerCharacter.CHR_Himawari).chrPos = 0;
+		ud.exData2.petIdRun = 1;
+		ud.exData2.petIdFly = 2;
+		Layouts.Panel<PopLoadUI>(PanelID.PANEL_LOADUI);	// MERGE: owned by menu
+		Layouts.Panel<NoticeUI>(PanelID.PANEL_NOTICEUI);	// MERGE: owned by menu
+		Pumped(() => AssetsManager.S.download);
+		Program.BuildScene("MainMenu");
+		Engine.SceneLoader = name =>
+		{
+			if (name == "Loading")
+			{
+				Application.LoadLevel(Loading.next_load_scene);
+			}
+			else if (name == "Main")
+			{
+				BuildRun();
+			}
+		};
+		Engine.Frame();
+		Tap(GameObject.Find("UI Root/Camera/Base/BtnEndless"));
+		Engine.Frame();
+		GameObject start = (GameObject)Get(PanelManager.S.GetPanel(PanelID.PANEL_MAIN).GetComponent<MainMenu>(), "startGameBtn");
+		Tap(start);
+		Tap(start);
+		Pumped(() => GlobalObjects.GameMain != null || GameAlert.instance != null);
+		return ud;
+	}
+
+	// Frames in real time (the requests are real) until done holds.
+	static void Pumped(Func<bool> done)
+	{
+		for (int i = 0; i < 5000 && !done(); i++)
+		{
+			Engine.Frame();
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.True(done());
+	}
+
 	// The player has been through the tutorials and starts a run from the menu: the loading scene
 	// loads "Main", whose objects the engine builds.
 	static void StartRun(GameMode mode, int levelId, params PlayerCharacter[] deck)

@@ -355,6 +355,29 @@ public class SocialTests : GameTest
 		Assert.True(((GameObject)Get(dlg, "loginBtn")).activeSelf);
 	}
 
+	// ---- J27 notice images
+
+	[Fact]
+	public void ANoticeRowOpensItsImageFromTheNoticeBundles()
+	{
+		UserData ud = Register();
+		ud.baseData.uiTutorialProgress = 1;
+		ud.RefreshBase();
+		Relaunch();
+		Pump(() => AssetsManager.S.noticeWall != null, "the notice images");
+		Layouts.Panel<NoticeUI>(PanelID.PANEL_NOTICEUI);	// MERGE: owned by social
+		Menu();
+		UIMailUI ui = Open<UIMailUI>(UIBtnClick.BtnType.Btn_Mail);
+		GameObject grid = (GameObject)Get(ui, "grid");
+		Tap(((UITab[])Get(ui, "tabs"))[2].gameObject);
+		Pump(() => Rows(grid).Length == 2, "the valid notices");
+
+		Tap(Rows(grid)[1].gameObject);
+
+		NoticeUI notice = PanelManager.S.GetPanel(PanelID.PANEL_NOTICEUI).GetComponent<NoticeUI>();
+		Assert.Equal("weekly_rank", ((UITexture)Get(notice, "txture")).mainTexture.name);
+	}
+
 	// ---- helpers: the engine's part
 
 	/// <summary>Frames (with the stand-in server answering in between) until done holds.</summary>

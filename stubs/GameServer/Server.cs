@@ -145,8 +145,13 @@ namespace StandInServer
 		{
 			status = 404; type = "text/plain"; reply = Encoding.ASCII.GetBytes("not found");
 			if (method != "GET" && method != "HEAD") { status = 405; reply = Encoding.ASCII.GetBytes("method not allowed"); return; }
-			// Asset bundles do not exist here: the game's download error paths apply.
-			if (path.EndsWith(".assetbundle", StringComparison.OrdinalIgnoreCase)) return;
+			// A bundle under the root is missing art: a small placeholder body (the engine stand-in's
+			// bundle gives the host's prefabs and blank textures).
+			if (path.StartsWith(CdnRoot) && path.EndsWith(".assetbundle", StringComparison.OrdinalIgnoreCase))
+			{
+				status = 200; type = "application/octet-stream"; reply = Encoding.ASCII.GetBytes("placeholder bundle");
+				return;
+			}
 			if (path == CdnRoot + "assets.csv")
 			{
 				string file = resourcesDir != null ? Path.Combine(resourcesDir, "Text", "assets.txt") : FindUp(Path.Combine("Resources", "Text", "assets.txt"));

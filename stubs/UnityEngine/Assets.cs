@@ -49,11 +49,21 @@ namespace UnityEngine
 	{
 	}
 
-	// Asset bundles do not exist here: WWW never produces one, so these are never reached.
+	// A downloaded bundle holds no art: a GameObject is the prefab the host registers in
+	// Engine.Prefabs as "Bundles/<name>" (null if none), a texture a blank one named after the asset,
+	// anything else null.
 	public class AssetBundle : Object
 	{
 		public Object Load(string name, Type type)
 		{
+			if (type == typeof(GameObject))
+			{
+				return Engine.Prefab("Bundles/" + name);
+			}
+			if (type == typeof(Texture2D))
+			{
+				return new Texture2D { name = name };
+			}
 			return null;
 		}
 

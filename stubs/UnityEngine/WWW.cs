@@ -23,6 +23,7 @@ namespace UnityEngine
 		string m_Text;
 		string m_Error;
 		Texture2D m_Texture;
+		AssetBundle m_Bundle;
 
 		public WWW(string url)
 		{
@@ -39,17 +40,10 @@ namespace UnityEngine
 			Start(request);
 		}
 
-		WWW(string url, string error)
-		{
-			this.url = url;
-			m_Error = error;
-			m_Done = true;
-		}
-
-		// Asset bundles do not exist here: the result is an error, and nothing is requested.
+		// No cache here: the bundle is requested like any WWW (the version is not kept).
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
-			return new WWW(url, "Asset bundles are not available: " + url);
+			return new WWW(url);
 		}
 
 		public string url { get; private set; }
@@ -82,7 +76,8 @@ namespace UnityEngine
 		// Nothing is drawn: a blank placeholder.
 		public Texture2D texture { get { return m_Texture ?? (m_Texture = new Texture2D()); } }
 
-		public AssetBundle assetBundle { get { return null; } }
+		// A bundle holds no art here: a downloaded one only answers Load (AssetBundle); none on failure.
+		public AssetBundle assetBundle { get { return m_Done && m_Error == null ? m_Bundle ?? (m_Bundle = new AssetBundle()) : null; } }
 
 		public void Dispose()
 		{
