@@ -444,7 +444,6 @@ public class CharacterTests : GameTest
 	{
 		StartServer();
 		Menu();
-		Panel<CharInfoUI>("Panel_CharacterInfo");
 		ChrCard card = Card(PlayerCharacter.CHR_Nene);
 
 		Tap((GameObject)Get(card, "infoBtn"));

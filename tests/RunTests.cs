@@ -564,8 +564,6 @@ public class RunTests : GameTest
 		ud.FindCharacter(PlayerCharacter.CHR_Himawari).chrPos = 0;
 		ud.exData2.petIdRun = 1;
 		ud.exData2.petIdFly = 2;
-		Layouts.Panel<PopLoadUI>(PanelID.PANEL_LOADUI);	// MERGE: owned by menu
-		Layouts.Panel<NoticeUI>(PanelID.PANEL_NOTICEUI);	// MERGE: owned by menu
 		Pumped(() => AssetsManager.S.download);
 		Program.BuildScene("MainMenu");
 		Engine.SceneLoader = name =>

@@ -352,7 +352,6 @@ public class SocialTests : GameTest
 		ud.RefreshBase();
 		Relaunch();
 		Pump(() => AssetsManager.S.noticeWall != null, "the notice images");
-		Layouts.Panel<NoticeUI>(PanelID.PANEL_NOTICEUI);	// MERGE: owned by social
 		Menu();
 		UIMailUI ui = Open<UIMailUI>(UIBtnClick.BtnType.Btn_Mail);
 		GameObject grid = (GameObject)Get(ui, "grid");
