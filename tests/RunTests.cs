@@ -488,7 +488,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void TheStarCardIsPickedByTheRewardWeights()
+	public void TheStarCardIsPickedByTheRewardWeightsAndGivesAtLeastOne()
 	{
 		Launch();
 		GameApp.levelId = 101;
@@ -498,6 +498,7 @@ public class RunTests : GameTest
 		{
 			cards.Refresh();
 			int item = ((RewardModel)Get(cards, "sel")).item;
+			Assert.True(cards.selCount >= 1, "item " + item + " x" + cards.selCount);
 			picks[item] = (picks.ContainsKey(item) ? picks[item] : 0) + 1;
 		}
 		// Config/reward for level 101: coins 50, barrier 30, diamonds 20.
