@@ -637,7 +637,7 @@ public class RunTests : GameTest
 	}
 
 	// The run scene ("Main") as the engine loads it: named objects, singletons, then the GameManager.
-	static void BuildRun()
+	internal static void BuildRun()
 	{
 		foreach (KeyValuePair<int, CharacterModel> chr in CharacterManager.S.dic)
 		{
@@ -743,7 +743,7 @@ public class RunTests : GameTest
 	// Frames with the physics engine's part the run needs: the runner (and the street boss's birds)
 	// move by their velocity under gravity, stand on (or are pushed up onto) the ground cells (79.7
 	// wide, top at their centre); the runner triggers the stage objects and bumps the birds it touches.
-	static void Play(float seconds)
+	internal static void Play(float seconds)
 	{
 		HashSet<(Component, Collider)> touching = new HashSet<(Component, Collider)>();
 		for (int i = 0; i < (int)(seconds * 60); i++)

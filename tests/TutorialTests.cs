@@ -185,6 +185,60 @@ public class TutorialTests : GameTest
 		}
 	}
 
+	// The first run and the first visit of level 102 over the map's tutorial points, on the run
+	// scene: the player answers each step with the button it names, to the script's last step.
+	[Theory]
+	[InlineData(0, "Tap to jump", "Tap the button to switch")]
+	[InlineData(102, "Your friend runs with you")]
+	public void ATutorialRunOverTheMapReachesEveryStepInOrder(int level, params string[] steps)
+	{
+		Launch().baseData.tutorialProgress = level == 0 ? 0 : 1;
+		GameApp.isBase = level != 0;
+		GameApp.levelId = level == 0 ? 101 : level;
+		GameApp.player_deck.Add(new PlayDeckData(PlayerCharacter.CHR_DEFAULT));
+		GameApp.player_deck.Add(new PlayDeckData(PlayerCharacter.CHR_Nene));
+		TutorialTexts tutor = null;
+		Engine.SceneLoader = name =>
+		{
+			loaded.Add(name);
+			if (name == "Main")
+			{
+				RunTests.BuildRun();
+				tutor = Overlay();
+			}
+		};
+		Application.LoadLevel("Main");
+		Engine.Frame();
+		List<string> shown = new List<string>();
+		for (int i = 0; i < 600 && tutor.enabled; i++)
+		{
+			GameQuestUI quest = Object.FindObjectOfType<GameQuestUI>();
+			if (quest != null)
+			{
+				Tap(((Component)Get(quest, "backBg")).gameObject);
+			}
+			RunTests.Play(0.1f);
+			foreach (TutorialPoint point in Object.FindObjectsOfType<TutorialPoint>())
+			{
+				Assert.True(point.transform.position.x > GlobalObjects.GameMain.playFSM.transform.position.x - 80, "a point passed by");
+			}
+			if (tutor.wait_enter && tutor.GetComponent<UIPanel>().enabled)
+			{
+				shown.Add(tutor.GetComponentInChildren<UILabel>().text);
+				if (tutor.next.button == TutorialButtonType.btnAction)
+				{
+					Tap(GameObject.Find("HUD/gauge0"));
+				}
+				else
+				{
+					TapScreen();
+				}
+			}
+		}
+		Assert.Equal(steps, shown);
+		Assert.False(tutor.enabled);
+	}
+
 	[Fact]
 	public void AStepRowGivesFaceTextHandAndButtonAndAQuotedTextMaySpanLines()
 	{
@@ -337,7 +391,12 @@ public class TutorialTests : GameTest
 		main.enabled = false;
 		main.playFSM = chr;
 		gm.SetActive(true);
+		return Overlay(source);
+	}
 
+	// The run scene's tutorial overlay, which starts after the GameManager.
+	static TutorialTexts Overlay(string source = null)
+	{
 		GameObject go = new GameObject("Tutorial");
 		go.SetActive(false);
 		go.AddComponent<UIPanel>();
