@@ -27,9 +27,22 @@ public static class GameApp
 	public static bool isBase;
 	public static bool comeSpaceTutor;
 
-	public static bool enable_sound = true;
-	public static bool enable_bgm = true;
-	public static int targetFrame = 60;
+	// The settings are kept in PlayerPrefs, so each start reads back the player's last choice.
+	public static bool enable_sound
+	{
+		get { return PlayerPrefs.GetString("enable_sound") != "0"; }
+		set { PlayerPrefs.SetString("enable_sound", value ? "1" : "0"); }
+	}
+	public static bool enable_bgm
+	{
+		get { return PlayerPrefs.GetString("enable_bgm") != "0"; }
+		set { PlayerPrefs.SetString("enable_bgm", value ? "1" : "0"); }
+	}
+	public static int targetFrame
+	{
+		get { return PlayerPrefs.GetString("targetFrame") == "30" ? 30 : 60; }
+		set { PlayerPrefs.SetString("targetFrame", value.ToString()); }
+	}
 
 	// Filled by the SDK reply (NativeCallBack.sdkInfoRespond); empty until then, so the channel
 	// lookup falls through to its default column.

@@ -306,6 +306,13 @@ public class LaunchTests : GameTest
 		panel.SendMessage("ToggleSmooth");
 		Assert.True(GameApp.enable_bgm);
 		Assert.Equal(60, Application.targetFrameRate);
+		panel.SendMessage("ToggleSmooth");
+
+		// A new start reads the choices back: music on, sound off, 30 frames.
+		Relaunch();
+		Assert.True(GameApp.enable_bgm);
+		Assert.False(GameApp.enable_sound);
+		Assert.Equal(30, GameApp.targetFrame);
 	}
 
 	// ---- J35: analytics
