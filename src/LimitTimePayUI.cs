@@ -61,7 +61,7 @@ public class LimitTimePayUI : MonoBehaviour
             limitPayType = UserData.Instance.exData1.limitPayType;
             RefreshUI();
         }
-        timeLabelText.text = ParseTimeMax(ShowFPS.limitPayLeftTime);
+        timeLabelText.text = ParseTimeMax(ShowFPS.limitPayLeftTime / 60);
     }
 
     public void RefreshUI()

@@ -293,6 +293,13 @@ public class StoreTests : GameTest
 		UserData ud = Menu(0);
 		LimitTimePayUI offers = Offers();
 		Assert.True(Get<GameObject>(offers, "limitGiftBtn1").activeSelf && !Get<GameObject>(offers, "limitGiftBtn2").activeSelf);
+		// The counter's hour of frames reads in seconds, falling one a second.
+		UILabel time = Get<GameObject>(offers, "timeLabel").GetComponent<UILabel>();
+		ShowFPS.limitPayLeftTime = 216000;
+		Engine.Run(1f);
+		Assert.Equal("00:59:59", time.text);
+		Engine.Run(1f);
+		Assert.Equal("00:59:58", time.text);
 
 		ShowFPS.limitPayLeftTime = 3;
 		Engine.Run(3 / 60f);
