@@ -488,7 +488,7 @@ public class RunTests : GameTest
 	}
 
 	[Fact]
-	public void TheStarCardIsPickedByTheRewardWeights()
+	public void TheStarCardIsPickedByTheRewardWeightsAndGivesAtLeastOne()
 	{
 		Launch();
 		GameApp.levelId = 101;
@@ -498,6 +498,7 @@ public class RunTests : GameTest
 		{
 			cards.Refresh();
 			int item = ((RewardModel)Get(cards, "sel")).item;
+			Assert.True(cards.selCount >= 1, "item " + item + " x" + cards.selCount);
 			picks[item] = (picks.ContainsKey(item) ? picks[item] : 0) + 1;
 		}
 		// Config/reward for level 101: coins 50, barrier 30, diamonds 20.
@@ -712,7 +713,7 @@ public class RunTests : GameTest
 	}
 
 	// The run scene ("Main") as the engine loads it: named objects, singletons, then the GameManager.
-	static void BuildRun()
+	internal static void BuildRun()
 	{
 		foreach (KeyValuePair<int, CharacterModel> chr in CharacterManager.S.dic)
 		{
@@ -818,7 +819,7 @@ public class RunTests : GameTest
 	// Frames with the physics engine's part the run needs: the runner (and the street boss's birds)
 	// move by their velocity under gravity, stand on (or are pushed up onto) the ground cells (79.7
 	// wide, top at their centre); the runner triggers the stage objects and bumps the birds it touches.
-	static void Play(float seconds)
+	internal static void Play(float seconds)
 	{
 		HashSet<(Component, Collider)> touching = new HashSet<(Component, Collider)>();
 		for (int i = 0; i < (int)(seconds * 60); i++)
