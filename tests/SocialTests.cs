@@ -41,8 +41,7 @@ public class SocialTests : GameTest
 
 		ud.baseData.ResetActivePara();   // a new day, then every counter at its cap opens the 500 chest
 		ud.baseData.activePara = "1-5-5-5-3-1-3-0";
-		Panels();
-		ActivePanel();
+		Menu();
 		Tap(((GameObject[])Get(Open<ActiveUI>(UIBtnClick.BtnType.Btn_Active), "giftBtns"))[2]);
 		Assert.Equal(500, ud.baseData.costActivePoint);
 		Assert.True(ud.FindCharacter(PlayerCharacter.CHR_Masao).unlockCheck ^ ud.playerItems.ContainsKey(791));
