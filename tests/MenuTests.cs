@@ -448,7 +448,6 @@ public class MenuTests : GameTest
 		}
 		if (during == "skill banner")
 		{
-			Panel(PanelID.GAME_ACTION);
 			PanelManager.S.Load(PanelID.GAME_ACTION);
 		}
 
@@ -548,34 +547,14 @@ public class MenuTests : GameTest
 		Assert.True(done());
 	}
 
-	// The run scene's parts the pause code reaches: the GameManager (GamePlay, GameMainFSM with its
-	// runner, GUI_Controller, registered as GamePlay.Awake registers it), a PanelManager and the pause
-	// overlay's PauseMenu with its buttons.
+	// The run scene as the host builds it for the menu's deck, its first frame run; the pause
+	// overlay's PauseMenu.
 	static PauseMenu RunScene()
 	{
-		new GameObject("BGM").AddComponent<AudioSource>();
-		new GameObject("PanelManager").AddComponent<PanelManager>();
-		GameObject gm = new GameObject("GameManager");
-		gm.SetActive(false);
-		GamePlay play = gm.AddComponent<GamePlay>();
-		gm.AddComponent<GameMainFSM>();
-		gm.AddComponent<GUI_Controller>();
-		GlobalObjects.Init(play);
-		GameObject runner = Child(gm, "runner");
-		GlobalObjects.GameMain.playFSM = runner.AddComponent<PlayCharacterFSM>();
-		GamePlay.StartScroll();
-
-		GameObject go = new GameObject("PauseMenu");
-		go.SetActive(false);
-		PauseMenu menu = go.AddComponent<PauseMenu>();
-		foreach (string field in new string[] { "btnContinue", "btnGoMainMenu", "btnGoReady", "btnContinue2", "btnGoMainMenu2", "btnGoReady2", "endlessObj", "levelObj", "offsetObj" })
-		{
-			Set(menu, field, Child(go, field));
-		}
-		Set(menu, "timerAni", Animation(go, "timer"));
-		go.SetActive(true);
+		GameApp.player_deck.Add(new PlayDeckData(PlayerCharacter.CHR_DEFAULT));
+		Program.BuildScene("Main");
 		Engine.Frame();
-		return menu;
+		return UnityEngine.Object.FindObjectOfType<PauseMenu>();
 	}
 
 	// Cleared levels with that many stars each, as the results screen saves them.

@@ -1,11 +1,10 @@
 // J11 the run, J13 revive and relay, J14 missions and results (with level 105's street boss), J15
-// run rewards, J16 score upload. The run scene ("Main") and its panels are built here with the
-// scripts and widgets their code touches; the physics engine's part (the runner and the boss's
-// birds moving, landing and touching stage objects and each other) is played between frames.
+// run rewards, J16 score upload. The run scene ("Main") and its panels come from the host's
+// builders; the physics engine's part (the runner and the boss's birds moving, landing and
+// touching stage objects and each other) is played between frames.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -51,6 +50,27 @@ public class RunTests : GameTest
 
 		ud = Relaunch();
 		Assert.Equal(1, ud.playerItems[503].count);
+	}
+
+	// A start dash (item 515, 13 s) pulls the runner up to the scene's ActionG above the ground;
+	// when it ends the runner comes down and runs on the ground.
+	[Fact]
+	public void AStartDashLiftsTheRunnerAboveTheGroundAndEndsWithItRunningOnTheGround()
+	{
+		UserData ud = Launch();
+		ud.AddItemCnt(515, 1);
+		StartRun(GameMode.EndlessMode, 101, PlayerCharacter.CHR_DEFAULT);
+		Play(3f);
+		PlayCharacterFSM runner = GlobalObjects.GameMain.playFSM;
+		float top = GameObject.FindGameObjectsWithTag("Block")[0].collider.bounds.center.y;
+		Assert.Equal(PlayCharacterFSM.PlayState.ActionMaskRun, runner.state);
+		Assert.True(runner.collider.bounds.min.y > top + 50);
+
+		Play(12f);
+		Assert.Equal(PlayCharacterFSM.PlayState.Run, runner.state);
+		Assert.InRange(runner.collider.bounds.min.y, top - 1, top + 2);
+		Assert.DoesNotContain("[Exception]", log.ToString());
+		Assert.False(Relaunch().playerItems.ContainsKey(515));
 	}
 
 	[Fact]
@@ -391,8 +411,10 @@ public class RunTests : GameTest
 		GlobalFunctions.GetCurrLevel(out map, out level);
 		Assert.Equal(new int[] { 1, 106 }, new int[] { map, level });
 		Program.BuildScene("MainMenu");
-		Panels();
-		Call(Inactive("Map").AddComponent<GameMap>(), "JudgeEndLessUnlock", map, level);
+		// MERGE: owned by menu (Panel_LevelMap): take the map's GameMap from the host's prefab, inactive.
+		GameObject mapPanel = new GameObject("Map");
+		mapPanel.SetActive(false);
+		Call(mapPanel.AddComponent<GameMap>(), "JudgeEndLessUnlock", map, level);
 		Assert.Equal(1, ud.baseData.endlessUnlock);
 		Assert.Equal("无尽跑酷模式已解锁！", ((UILabel)Get(MessagePopup.instance, "msg")).text);
 
@@ -422,8 +444,14 @@ public class RunTests : GameTest
 			{
 				Input.keysDown.Add(KeyCode.Space);
 			}
+			// The first visit of 105 stops for its tutorial step, which a tap takes away.
+			if (TutorialTexts.Instance != null && TutorialTexts.Instance.wait_enter)
+			{
+				Input.buttonsDown.Add(0);
+			}
 			Play(1.5f / 60);
 			Input.keysDown.Clear();
+			Input.buttonsDown.Clear();
 		}
 		RunToResults();
 	}
@@ -468,9 +496,10 @@ public class RunTests : GameTest
 	public void AMissionIsAGoalOrForDistanceALimitCountedForItsCharacter(string mission, int coins, int metres, int neneCandies, bool cleared)
 	{
 		Launch();
-		GameObject gm = new GameObject("GameManager");
-		RunningRecorder run = gm.AddComponent<RunningRecorder>();
-		Quest quest = gm.AddComponent<Quest>();
+		Program.BuildScene("Main");
+		GameObject gm = GameObject.Find("GameManager");
+		RunningRecorder run = gm.GetComponent<RunningRecorder>();
+		Quest quest = gm.GetComponent<Quest>();
 		for (int i = 0; i < coins; i++)
 		{
 			run.AddCoins(1);
@@ -492,7 +521,7 @@ public class RunTests : GameTest
 	{
 		Launch();
 		GameApp.levelId = 101;
-		GameRwdUI cards = new GameObject("cards").AddComponent<GameRwdUI>();
+		GameRwdUI cards = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/" + PanelID.GAME_REWARD))).GetComponent<GameRwdUI>();
 		Dictionary<int, int> picks = new Dictionary<int, int>();
 		for (int i = 0; i < 2000; i++)
 		{
@@ -515,7 +544,8 @@ public class RunTests : GameTest
 		ud.exData1.isGoldVip = vip;
 		GameApp.gameMode = GameMode.LevelModel;
 		GameApp.player_deck.Add(new PlayDeckData(PlayerCharacter.CHR_DEFAULT));
-		RunningRecorder run = new GameObject("GameManager").AddComponent<RunningRecorder>();
+		Program.BuildScene("Main");
+		RunningRecorder run = GameObject.Find("GameManager").GetComponent<RunningRecorder>();
 		Set(run, "basic_score", 2000);
 		Set(run, "coin_cnt", 100);
 		// Level 1 adds 0.5 % to the score and to the coins (Config/addcharacter); VIP 10 % more to each.
@@ -523,7 +553,7 @@ public class RunTests : GameTest
 	}
 
 	// The player has been through the tutorials and starts a run from the menu: the loading scene
-	// loads "Main", whose objects the engine builds.
+	// loads "Main", whose objects the host builds.
 	static void StartRun(GameMode mode, int levelId, params PlayerCharacter[] deck)
 	{
 		UserData ud = UserData.Instance;
@@ -546,7 +576,7 @@ public class RunTests : GameTest
 			}
 			else if (name == "Main")
 			{
-				BuildRun();
+				Program.BuildScene(name);
 			}
 		};
 		GameApp.LoadScene_Main();
@@ -635,110 +665,6 @@ public class RunTests : GameTest
 		Play(2f / 60);
 	}
 
-	// The run scene ("Main") as the engine loads it: named objects, singletons, then the GameManager.
-	static void BuildRun()
-	{
-		foreach (KeyValuePair<int, CharacterModel> chr in CharacterManager.S.dic)
-		{
-			PlayerCharacter code = (PlayerCharacter)chr.Key;
-			Engine.Prefabs["Items/CHR/" + chr.Value.original] = () => Character(code);
-		}
-		Panels();
-		Engine.Prefabs["Items/EFF/TORNADO_ANI"] = () => Animated(new GameObject("tornado"));
-		GameObject cam = new GameObject("Camera_Main");
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>();
-		cam.AddComponent<GameCamera>();
-		new GameObject("StageBackground").AddComponent<StageMiddleBG>();
-		new GameObject("CharacterShadow").AddComponent<Shadow>();
-		foreach (string name in new string[] { "FadeObject", "FadeMiddleObject" })
-		{
-			GameObject fade = new GameObject(name);
-			fade.AddComponent<MeshRenderer>();
-			fade.AddComponent<FadeEffect>();
-		}
-		new GameObject("BGM").AddComponent<AudioSource>();
-		new GameObject("BG_MIDDLE").AddComponent<StageMiddleBG>();
-		new GameObject("BG_FAR").AddComponent<StageMiddleBG>();
-		GameObject sound = new GameObject("Sound");
-		sound.AddComponent<AudioSource>();
-		sound.AddComponent<ChrSoundManager>();
-		sound.AddComponent<DamageSndManager>();
-		sound.AddComponent<JumpSndManager>();
-		sound.AddComponent<SoundManager>();
-		GameObject hud = Inactive("HUD");
-		PlayUIManager ui = hud.AddComponent<PlayUIManager>();
-		UISlider slider = Child(hud, "prograss").AddComponent<UISlider>();
-		slider.thumb = Child(slider.gameObject, "thumb").transform;
-		Set(ui, "prograss_slider", slider);
-		Set(ui, "top_score", Child(hud, "top_score"));
-		Set(ui, "top_prograss", slider.gameObject);
-		Set(ui, "speedSpr", Child(hud, "speed").AddComponent<UISprite>());
-		Set(ui, "cdCntLabel", Child(hud, "cdCnt").AddComponent<UILabel>());
-		Set(ui, "timerLabel", Child(Child(hud, "timer"), "label").AddComponent<UILabel>());
-		SwitchGauge[] gauges = new SwitchGauge[2];
-		for (int i = 0; i < 2; i++)
-		{
-			gauges[i] = Wire(Child(hud, "gauge" + i).AddComponent<SwitchGauge>(), "sp", "graySpr", "bang");
-			Set(gauges[i], "gaugeType", (SwitchGauge.GaugeType)i);
-		}
-		Set(ui, "swithGauges", gauges);
-		GameObject fever = Inactive("Fever");
-		fever.AddComponent<FeverFireAnimation>().fireSprite = Child(fever, "fire").AddComponent<UISprite>();
-		fever.SetActive(true);
-		GameObject bonus = Inactive("Bonus");
-		bonus.AddComponent<ShowBonus>();
-		Child(bonus, "spr").AddComponent<UISprite>();
-		Child(bonus, "score").AddComponent<UILabel>();
-		bonus.SetActive(true);
-		new GameObject("stage_land").AddComponent<tk2dSprite>();
-		StageItem(new GameObject("STAGE_OBJECT"));
-		foreach (string skin in new string[] { "machi", "space", "fantasy" })
-		{
-			Engine.Prefabs["Items/SCENE/Skin_" + skin + "_trap"] = () => StageItem(new GameObject("trap"));
-		}
-		Animated(new GameObject("EFFECT_ANI")).AddComponent<Effect>();
-		new GameObject("UI_Fade").AddComponent<TweenAlpha>();
-		new GameObject("TEXT_Distance").AddComponent<UILabel>();
-		new GameObject("TEXT_SCORE").AddComponent<UILabel>();
-		new GameObject("ActionG").AddComponent<Gravity>();
-		Animated(new GameObject("BuriBuriSan"));
-		new GameObject("PanelManager").AddComponent<PanelManager>();
-		new GameObject("BossManager").AddComponent<BossManager>();
-		GameObject blood = Inactive("BloodUI");
-		Wire(blood.AddComponent<BloodUI>(), "bloodSlider", "others");
-		blood.SetActive(true);
-		Engine.Prefabs["Items/BOSS/STREET/Boss"] = () =>
-		{
-			GameObject boss = Animated(new GameObject("Boss"));
-			boss.AddComponent<MeshRenderer>();
-			boss.AddComponent<BlinkSprite>();
-			boss.AddComponent<StreetBossAI>();
-			return boss;
-		};
-		Engine.Prefabs["Items/BOSS/STREET/Bird"] = () =>
-		{
-			GameObject bird = Animated(new GameObject("Bird"));
-			bird.AddComponent<Rigidbody>();
-			bird.AddComponent<BoxCollider>().size = new Vector3(60, 60, 30);
-			Wire(bird.AddComponent<StreetBirdAI>(), "pointObj").ani = bird.GetComponent<tk2dSpriteAnimator>();
-			return bird;
-		};
-		GameObject pool = new GameObject("GameObjPool");
-		pool.AddComponent<GameObjPool>().groundMat = new PhysicMaterial();
-		GameObject gm = Inactive("GameManager");
-		gm.AddComponent<GamePlay>();
-		gm.AddComponent<GameMainFSM>();
-		gm.AddComponent<GamePlayer>();
-		gm.AddComponent<Stage>();
-		gm.AddComponent<Quest>();
-		gm.AddComponent<RunningRecorder>();
-		gm.AddComponent<GUI_Controller>();
-		gm.SetActive(true);
-		// The HUD starts after the run has built its deck (script execution order).
-		hud.SetActive(true);
-	}
-
 	// Frames with the physics engine's part the run needs: the runner (and the street boss's birds)
 	// move by their velocity under gravity, stand on (or are pushed up onto) the ground cells (79.7
 	// wide, top at their centre); the runner triggers the stage objects and bumps the birds it touches.
@@ -814,151 +740,5 @@ public class RunTests : GameTest
 		{
 			touching.Remove((who, part));
 		}
-	}
-
-	static GameObject Animated(GameObject go)
-	{
-		go.AddComponent<tk2dSprite>();
-		go.AddComponent<tk2dSpriteAnimator>();
-		return go;
-	}
-
-	static GameObject Inactive(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
-	}
-
-	// The template of the stage objects (items, coins, letters; traps) that the stage clones.
-	static GameObject StageItem(GameObject go)
-	{
-		go.AddComponent<MeshRenderer>();
-		go.AddComponent<tk2dSprite>();
-		tk2dSpriteAnimation clips = new tk2dSpriteAnimation();
-		List<string> names = new List<string>(Enum.GetNames(typeof(StageObjectType)));
-		names.AddRange(new string[] { "coin_5", "coin_30" });
-		foreach (string clip in names)
-		{
-			clips.clips.Add(new tk2dSpriteAnimationClip { name = clip.ToLower(), wrapMode = tk2dSpriteAnimationClip.WrapMode.Loop, frames = new tk2dSpriteAnimationFrame[1] });
-		}
-		go.AddComponent<tk2dSpriteAnimator>().Library = clips;
-		go.AddComponent<BoxCollider>().isTrigger = true;
-		go.AddComponent<StageObject>().objType = StageObjectType.NOTDESTROY;
-		return go;
-	}
-
-	// The panels the run opens (Resources/Prefabs/<name>), with the widgets their fields hold.
-	static void Panels()
-	{
-		Panel<GameQuestUI>("Game_Quest", "backBg", "questLabels", "starSprs", "rwdSpr", "rwdLbl", "signSpr");
-		Panel<GameRecoveryUI>("Game_Recovery", "okBtn", "descLabel", "starSpr", "slider", "diaLabel", "distLabel");
-		Panel<GameChrRecoveryUI>("Game_CHR_Recovery", "buyObj", "closeObj", "diaLabel");
-		Panel<GameTeamRecoveryUI>("Game_TEAM_Recovery", "slider", "diaLabel", "okBtn");
-		Panel<GameSprintUI>("Game_SPRINT", "selBox1", "selBox2", "slider1", "slider2", "itemSpr1");
-		Panel<GameActionUI>("Game_Action", "uiTexture");
-		Panel<GameAlert>("Popup_Notice", "label", "spr");
-		Panel<GameRwdUI>("Game_Lottery", "blackBg", "items");
-		Panel<GameLevelRwd>("Panel_GetRwd", "btn_OK", "label", "titleLabel", "iconSpr");
-		Panel<GameRankUI>("Game_Rank", "worldObj", "friendObj", "rotateSpr");
-		Panel<GamePetRwd>("Game_PetRwd", "tempItem", "shareObj", "certainObj", "group");
-		Panel<MessagePopup>("Panel_Popup", "msg", "bg1", "bg2", "bg3", "certainSpr", "btn_ok", "btn_cancel");
-		Panel<GameQuasetEndUI>("Game_QuestEnd", "questLabels", "questStateLabels", "questBgs2", "starSprs", "scoreLabel",
-			"backObj", "shareObj", "goldLabel", "highLabel", "rightBody", "levelDescLabel", "titleImg", "titleImgBg", "leftBg", "blackBg",
-			"rankIcon", "rotateEffSpr", "snd_success", "snd_fail");
-	}
-
-	// Registers the prefab of a panel: its script with the widgets of the listed fields.
-	static void Panel<T>(string name, params string[] fields) where T : MonoBehaviour
-	{
-		Engine.Prefabs["Prefabs/" + name] = () =>
-		{
-			GameObject panel = new GameObject(name);
-			panel.AddComponent<UIPanel>();
-			return Wire(panel.AddComponent<T>(), fields).gameObject;
-		};
-	}
-
-	// Sets serialized fields as the inspector holds them: a child object with the widget each needs
-	// (three for an array), the widgets' own fields wired too.
-	static T Wire<T>(T script, params string[] fields) where T : Component
-	{
-		foreach (string name in fields)
-		{
-			FieldInfo f = null;
-			for (Type t = script.GetType(); f == null; t = t.BaseType)
-			{
-				f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			}
-			if (f.FieldType.IsArray)
-			{
-				Array list = Array.CreateInstance(f.FieldType.GetElementType(), 3);
-				for (int i = 0; i < 3; i++)
-				{
-					list.SetValue(Widget(script.gameObject, name + i, f.FieldType.GetElementType()), i);
-				}
-				f.SetValue(script, list);
-			}
-			else
-			{
-				f.SetValue(script, Widget(script.gameObject, name, f.FieldType));
-			}
-		}
-		return script;
-	}
-
-	static readonly Dictionary<Type, string[]> parts = new Dictionary<Type, string[]>
-	{
-		{ typeof(GameRwdItem), new string[] { "iconSpr", "signSpr", "anim", "countLabel" } },
-		{ typeof(GameWorldRank), new string[] { "nameLabel", "scoreLabel", "upCntLabel", "card", "weiboBtn", "backBtn", "descLabel" } },
-		{ typeof(GameFriendRank), new string[] { "rankUpLabel", "nameLabel", "scoreLabel", "rankDownLabel", "nameLabel2", "scoreLabel2", "weiboBtn", "backBtn" } },
-		{ typeof(PetRwdItem), new string[] { "name", "pic", "sign", "rot" } },
-		{ typeof(GameShareBtn), new string[] { "fontSpr", "pointSpr" } },
-		{ typeof(Body), new string[] { "anima", "roleSpr" } },
-	};
-
-	static object Widget(GameObject parent, string name, Type type)
-	{
-		GameObject go = Child(parent, name);
-		if (type == typeof(GameObject) || type == typeof(Transform))
-		{
-			return type == typeof(GameObject) ? (object)go : go.transform;
-		}
-		if (type == typeof(UISpriteAnimation))
-		{
-			go.AddComponent<UISprite>();
-		}
-		Component widget = go.AddComponent(type);
-		if (name.EndsWith("Bg"))
-		{
-			go.AddComponent<BoxCollider>();
-		}
-		string[] inner;
-		return parts.TryGetValue(type, out inner) ? Wire(widget, inner) : widget;
-	}
-
-	static readonly Dictionary<PlayerCharacter, Type> skills = new Dictionary<PlayerCharacter, Type>
-	{
-		{ PlayerCharacter.CHR_DEFAULT, typeof(Action_ShinChan) }, { PlayerCharacter.CHR_Nene, typeof(Action_Nene) },
-		{ PlayerCharacter.CHR_Kazama, typeof(Action_Kazama) }, { PlayerCharacter.CHR_Himawari, typeof(Action_Himawari) },
-		{ PlayerCharacter.CHR_Bochan, typeof(Action_Bochan) }, { PlayerCharacter.CHR_Masao, typeof(Action_Masao) },
-		{ PlayerCharacter.CHR_Shin_Astronaut, typeof(Action_ShinChan_Astronaut) },
-	};
-
-	// A character prefab (Items/CHR/<original>): the components CreatePlayerCharacter and the
-	// runner's states read, with the character's own skill script.
-	static GameObject Character(PlayerCharacter chr)
-	{
-		GameObject go = new GameObject("chr");
-		go.AddComponent<MeshRenderer>();
-		go.AddComponent<tk2dSprite>();
-		go.AddComponent<tk2dSpriteAnimator>();
-		go.AddComponent<ChrInfo>().chr_code = chr;
-		go.AddComponent(skills[chr]);
-		go.AddComponent<BuffEffectManager>();
-		go.AddComponent<BlinkSprite>();
-		go.AddComponent<Rigidbody>();
-		go.AddComponent<BoxCollider>().size = new Vector3(60, 58, 30);
-		return go;
 	}
 }

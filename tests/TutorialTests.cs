@@ -287,78 +287,40 @@ public class TutorialTests : GameTest
 
 	// ---- helpers
 
-	// The main menu as the host builds it (the Adventure button under the UI camera), with the
-	// tutorial panel's prefab.
+	// The main menu as the host builds it (the Adventure button under the UI camera).
 	GameObject Menu()
 	{
-		Engine.Prefabs["Prefabs/Panel_Tutorial"] = TutorialPanel;
 		Program.BuildScene("MainMenu");
 		return GameObject.Find("Camera/Base/BtnLevel");
 	}
 
-	static GameObject TutorialPanel()
-	{
-		GameObject go = new GameObject("Panel_Tutorial");
-		TutorialUI tutor = go.AddComponent<TutorialUI>();
-		Set(tutor, "backBg", Child(go, "backBg").AddComponent<UISprite>());
-		GameObject pointRoot = Child(go, "pointRoot");
-		Set(tutor, "pointRoot", pointRoot);
-		Set(tutor, "pointObj", Child(pointRoot, "point"));
-		GameObject chat = Child(go, "chat");
-		TutorChatUI chatUI = chat.AddComponent<TutorChatUI>();
-		Set(chatUI, "leftSpr", Child(chat, "left").AddComponent<UISprite>());
-		Set(chatUI, "rightSpr", Child(chat, "right").AddComponent<UISprite>());
-		Set(chatUI, "pointObj", Child(chat, "point"));
-		Set(chatUI, "label", Child(chat, "label").AddComponent<UILabel>());
-		Set(tutor, "chatRoot", chatUI);
-		return go;
-	}
-
-	// The part of the run scene ("Main") the tutorial touches: the GameManager, which GamePlay links
-	// (GlobalObjects.Init, with the objects its skin set-up finds) and whose GameMainFSM holds the
-	// tutorial flags (the run itself, its Start, is the run's job and stays off here), the runner's
-	// core (its body is off too) and the tutorial overlay.
+	// The run scene ("Main", or the space tutorial's "MainSip") as the host builds it, with the run
+	// itself kept off: GamePlay links the scene and GameMainFSM's Awake sets the tutorial flags, but
+	// no other script of the scene starts (the HUD's switch button, which needs the running deck,
+	// still takes a tap). The runner is the character's prefab, its body off; the test moves its core.
 	TutorialTexts TutorialRun(string source = null)
 	{
-		new GameObject("BGM").AddComponent<AudioSource>();
-		new GameObject("stage_land").AddComponent<tk2dSprite>();
-		foreach (string skin in new string[] { "machi", "space", "fantasy" })
+		Program.BuildScene(GameApp.comeSpaceTutor ? "MainSip" : "Main");
+		foreach (MonoBehaviour script in Object.FindObjectsOfType<MonoBehaviour>())
 		{
-			Engine.Prefabs["Items/SCENE/Skin_" + skin + "_trap"] = () => new GameObject("trap");
+			script.enabled = script is GamePlay || script is TutorialTexts;
 		}
-		GameObject runner = new GameObject("chr");
+		GameObject runner = (GameObject)Object.Instantiate(Resources.Load("Items/CHR/" + CharacterManager.S.dic[(int)PlayerCharacter.CHR_DEFAULT].original));
 		runner.SetActive(false);
 		PlayCharacterFSM chr = runner.AddComponent<PlayCharacterFSM>();
-		chr.chrCore = Child(runner, "core").AddComponent<BoxCollider>();
-		GameObject gm = new GameObject("GameManager");
-		gm.SetActive(false);
-		gm.AddComponent<GamePlay>();
-		GameMainFSM main = gm.AddComponent<GameMainFSM>();
-		main.enabled = false;
-		main.playFSM = chr;
-		gm.SetActive(true);
-
-		GameObject go = new GameObject("Tutorial");
-		go.SetActive(false);
-		go.AddComponent<UIPanel>();
-		TutorialTexts tutor = go.AddComponent<TutorialTexts>();
-		tutor.source = source == null ? Text("Text/tutorial1") : new TextAsset(source);
-		tutor.source2 = Text("Text/tutorial2");
-		tutor.source3 = Text("Text/tutorial3");
-		tutor.source4 = Text("Text/tutorial4");
-		Child(go, "Label").AddComponent<UILabel>();
-		Child(go, "Sprite_Face").AddComponent<UISprite>();
-		Child(go, "Sprite_Root");
-		go.SetActive(true);
+		chr.chrCore = runner.GetComponent<BoxCollider>();
+		GlobalObjects.GameMain.playFSM = chr;
+		TutorialTexts tutor = Object.FindObjectOfType<TutorialTexts>();
+		if (source != null)
+		{
+			tutor.source = new TextAsset(source);
+		}
 		return tutor;
 	}
 
-	// The HUD's switch button; its gauge needs the running deck and stays off, a tap still reaches it.
 	static GameObject ActionButton()
 	{
-		GameObject go = new GameObject("SwitchGauge");
-		go.AddComponent<SwitchGauge>().enabled = false;
-		return go;
+		return Object.FindObjectOfType<SwitchGauge>().gameObject;
 	}
 
 	// Tutorial points on the track, as the stage places them from the map's 9xx cells.
