@@ -651,26 +651,4 @@ public class MenuTests : GameTest
 		Program.BuildScene("MainMenu");
 		return GameObject.Find("UI Root/Camera");
 	}
-
-	// A sprite animation on its own sprite, under a parent that the scripts show and hide.
-	static UISpriteAnimation Animation(GameObject parent, string name)
-	{
-		GameObject go = Child(Child(parent, name + "Root"), name);
-		go.AddComponent<UISprite>();
-		return go.AddComponent<UISpriteAnimation>();
-	}
-
-	// Registers a panel prefab; the builder runs in asset mode and adds what the panel's code touches.
-	static void Panel(string name, Action<GameObject> build = null)
-	{
-		Engine.Prefabs["Prefabs/" + name] = () =>
-		{
-			GameObject go = new GameObject(name);
-			if (build != null)
-			{
-				build(go);
-			}
-			return go;
-		};
-	}
 }

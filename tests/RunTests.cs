@@ -411,10 +411,7 @@ public class RunTests : GameTest
 		GlobalFunctions.GetCurrLevel(out map, out level);
 		Assert.Equal(new int[] { 1, 106 }, new int[] { map, level });
 		Program.BuildScene("MainMenu");
-		// MERGE: owned by menu (Panel_LevelMap): take the map's GameMap from the host's prefab, inactive.
-		GameObject mapPanel = new GameObject("Map");
-		mapPanel.SetActive(false);
-		Call(mapPanel.AddComponent<GameMap>(), "JudgeEndLessUnlock", map, level);
+		Call(((GameObject)Resources.Load("Prefabs/" + PanelID.PANEL_LEVEL_MAP)).GetComponent<GameMap>(), "JudgeEndLessUnlock", map, level);
 		Assert.Equal(1, ud.baseData.endlessUnlock);
 		Assert.Equal("无尽跑酷模式已解锁！", ((UILabel)Get(MessagePopup.instance, "msg")).text);
 
