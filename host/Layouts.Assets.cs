@@ -19,29 +19,13 @@ public static partial class Layouts
 			string name = row[1].Split('/')[1];
 			if (type == 1)
 			{
-				Prefab("Bundles/" + name, Himawari);
+				Prefab("Bundles/" + name, () => Character(PlayerCharacter.CHR_Himawari));
 			}
 			else if (type >= 1000 && type < 2000)
 			{
 				Prefab("Bundles/pet_" + name, () => Pet(type - 1000));
 			}
 		}
-	}
-
-	// Himawari's runner, built as the other runners' Items/CHR prefabs, with her skill.
-	static GameObject Himawari()
-	{
-		GameObject go = new GameObject("CHR_Himawari");
-		go.AddComponent<MeshRenderer>();
-		go.AddComponent<tk2dSprite>();
-		go.AddComponent<tk2dSpriteAnimator>();
-		go.AddComponent<ChrInfo>().chr_code = PlayerCharacter.CHR_Himawari;
-		go.AddComponent<Action_Himawari>();
-		go.AddComponent<BuffEffectManager>();
-		go.AddComponent<BlinkSprite>();
-		go.AddComponent<Rigidbody>();
-		go.AddComponent<BoxCollider>().size = new Vector3(60, 58, 30);
-		return go;
 	}
 
 	// A pet in the run: the renderer InitPet shows, the body PetFSM moves, the collider the ground
