@@ -594,17 +594,7 @@ public class RunTests : GameTest
 		ud.exData2.petIdFly = 2;
 		Pumped(() => AssetsManager.S.download);
 		Program.BuildScene("MainMenu");
-		Engine.SceneLoader = name =>
-		{
-			if (name == "Loading")
-			{
-				Application.LoadLevel(Loading.next_load_scene);
-			}
-			else if (name == "Main")
-			{
-				Program.BuildScene(name);
-			}
-		};
+		Engine.SceneLoader = LoadScene;
 		Engine.Frame();
 		Tap(GameObject.Find("UI Root/Camera/Base/BtnEndless"));
 		Engine.Frame();
@@ -613,6 +603,19 @@ public class RunTests : GameTest
 		Tap(start);
 		Pumped(() => GlobalObjects.GameMain != null || GameAlert.instance != null);
 		return ud;
+	}
+
+	// The loading scene goes straight on to the scene it loads; the host builds "Main".
+	static void LoadScene(string name)
+	{
+		if (name == "Loading")
+		{
+			Application.LoadLevel(Loading.next_load_scene);
+		}
+		else if (name == "Main")
+		{
+			Program.BuildScene(name);
+		}
 	}
 
 	// Frames in real time (the requests are real) until done holds.
@@ -642,17 +645,7 @@ public class RunTests : GameTest
 			GameApp.player_deck.Add(new PlayDeckData(chr));
 		}
 		GameServer.checkConnection();
-		Engine.SceneLoader = name =>
-		{
-			if (name == "Loading")
-			{
-				Application.LoadLevel(Loading.next_load_scene);
-			}
-			else if (name == "Main")
-			{
-				Program.BuildScene(name);
-			}
-		};
+		Engine.SceneLoader = LoadScene;
 		GameApp.LoadScene_Main();
 		Engine.Frame();
 		Engine.Frame();
