@@ -1,8 +1,8 @@
 // The start: plays the engine's part for the game's scripts. It registers the prefabs (Layouts),
 // builds the script objects of each scene the game loads (no art), runs frames and prints the log.
 using System;
-using System.Reflection;
 using UnityEngine;
+using static Layouts;
 
 public static class Program
 {
@@ -116,7 +116,7 @@ public static class Program
 		{
 			Set(common, field, Child(top, field));
 		}
-		Child(common.Get<GameObject>("mailCntObj"), "Label").AddComponent<UILabel>();
+		Child((GameObject)Get(common, "mailCntObj"), "Label").AddComponent<UILabel>();
 
 		GameObject home = Child(cam, "Base");
 		GameBaseUI gameBase = home.AddComponent<GameBaseUI>();
@@ -155,12 +155,11 @@ public static class Program
 		}
 		Child(home, "TestAddDia").AddComponent<TestAddDia>();
 		GameObject limit = Child(home, "LimitTimePay_android");
-		Layouts.Fill(limit.AddComponent<LimitTimePayUI>());
-		((GameObject)Layouts.Get(limit.GetComponent<LimitTimePayUI>(), "timeLabel")).AddComponent<UILabel>();
+		Fill(limit.AddComponent<LimitTimePayUI>());
+		((GameObject)Get(limit.GetComponent<LimitTimePayUI>(), "timeLabel")).AddComponent<UILabel>();
 		GameObject banner = Child(home, "Banner");
 		banner.AddComponent<BoxCollider>();
-		Layouts.Fill(banner.AddComponent<BannerItemUI>());
-		Layouts.MenuScene(ui);
+		Fill(banner.AddComponent<BannerItemUI>());
 		ui.SetActive(true);
 	}
 
@@ -168,31 +167,5 @@ public static class Program
 	static void Music(GameObject go)
 	{
 		go.AddComponent<MusicPlayer>().stage_ids = new int[0];
-	}
-
-	static GameObject Inactive(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	// What the engine's scene loading does for a serialized field.
-	static void Set(object target, string field, object value)
-	{
-		FieldInfo info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		info.SetValue(target, value);
-	}
-
-	static T Get<T>(this object target, string field)
-	{
-		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 	}
 }

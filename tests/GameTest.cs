@@ -114,13 +114,6 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
-	protected static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	protected static TextAsset Text(string path)
 	{
 		return Resources.Load(path) as TextAsset;
