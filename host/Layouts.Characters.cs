@@ -25,9 +25,9 @@ public static partial class Layouts
 		// Five attributes with their bars, five skill stars.
 		Panel<CultureUI>(PanelID.PANEL_LEVEL_CULTURE, c =>
 		{
-			Set(c, "attLabel", ChrWidgets<UILabel>(c.gameObject, "attLabel", 5));
-			Set(c, "attSlider", ChrWidgets<UISlider>(c.gameObject, "attSlider", 5));
-			Set(c, "skillStars", ChrWidgets<UISprite>(c.gameObject, "skillStars", 5));
+			Set(c, "attLabel", Widgets<UILabel>(c.gameObject, "attLabel", 5));
+			Set(c, "attSlider", Widgets<UISlider>(c.gameObject, "attSlider", 5));
+			Set(c, "skillStars", Widgets<UISprite>(c.gameObject, "skillStars", 5));
 		});
 		Panel<CharInfoUI>(PanelID.PANEL_CHRINFO);
 		// The legacy editor: its character list with the button template the list copies, and the
@@ -67,15 +67,5 @@ public static partial class Layouts
 		}
 		action1.other = action2;
 		action2.other = action1;
-	}
-
-	static T[] ChrWidgets<T>(GameObject parent, string name, int count) where T : Component
-	{
-		T[] many = new T[count];
-		for (int i = 0; i < count; i++)
-		{
-			many[i] = (T)Widget(parent, name + i, typeof(T));
-		}
-		return many;
 	}
 }

@@ -20,15 +20,7 @@ public static partial class Layouts
 		});
 		Panel<UIPetLottery>(PanelID.PANEL_PET_LOTTERY);
 		// One result, or ten for a ten-draw.
-		Panel<UIPetRwd>(PanelID.PANEL_PET_RWD, r =>
-		{
-			PetRwdItem[] items = new PetRwdItem[10];
-			for (int i = 0; i < items.Length; i++)
-			{
-				items[i] = (PetRwdItem)Widget(r.gameObject, "groupItem" + i, typeof(PetRwdItem));
-			}
-			Set(r, "groupItem", items);
-		});
+		Panel<UIPetRwd>(PanelID.PANEL_PET_RWD, r => Set(r, "groupItem", Widgets<PetRwdItem>(r.gameObject, "groupItem", 10)));
 		// Five material slots (a shard item whose name sits in its petGroup), the fading background.
 		Panel<PetMergePanel>(PanelID.PANEL_PET_MERGE, m =>
 		{

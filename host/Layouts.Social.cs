@@ -24,10 +24,8 @@ public static partial class Layouts
 		Panel<BaseRwdUI>(PanelID.PANEL_BASIC_RWD);
 		Panel<ExchangeCodeUI>(PanelID.PANEL_EXCHANGE_CODE);
 		// The older message panel: its row template and the grid found by name, the tabs, close.
-		Prefab("Prefabs/" + PanelID.PANEL_MESSAGE, () =>
+		Panel(PanelID.PANEL_MESSAGE, p =>
 		{
-			GameObject p = new GameObject(PanelID.PANEL_MESSAGE);
-			p.AddComponent<UIPanel>();
 			GameObject item = Child(p, "Item_Template");
 			item.AddComponent<MessageItem>();
 			Labels(item, "Label_Nick", "Label_Score", "Label_Rank");
@@ -39,13 +37,10 @@ public static partial class Layouts
 				Widget<UITabClick>(p, type.ToString()).tabType = type;
 			}
 			Button(p, UIBtnClick.BtnType.Btn_Message_Close);
-			return p;
 		});
 		// The rank prize: the view's parts by name, the prize beside it, close.
-		Prefab("Prefabs/" + PanelID.PANEL_WORLDRANK_REWARD, () =>
+		Panel(PanelID.PANEL_WORLDRANK_REWARD, p =>
 		{
-			GameObject p = new GameObject(PanelID.PANEL_WORLDRANK_REWARD);
-			p.AddComponent<UIPanel>();
 			GameObject view = Child(p, "view");
 			view.AddComponent<RankRewardView>();
 			Labels(view, "Name", "Score", "Rank");
@@ -55,13 +50,10 @@ public static partial class Layouts
 			Labels(p, "RankNum", "rewardLabel");
 			Widget<UISprite>(p, "rewardItem");
 			Button(p, UIBtnClick.BtnType.Btn_WorldReward_Close);
-			return p;
 		});
 		// A leaderboard row's player: last run, medal counts, portrait and three characters.
-		Prefab("Prefabs/" + PanelID.POPUP_PLAYER_INFO, () =>
+		Panel(PanelID.POPUP_PLAYER_INFO, p =>
 		{
-			GameObject p = new GameObject(PanelID.POPUP_PLAYER_INFO);
-			p.AddComponent<UIPanel>();
 			p.AddComponent<PlayerInfoView>();
 			Labels(p, "Player_Name", "Player_Score", "Player_Distance", "Player_Coin");
 			Labels(Child(p, "Node_world"), "gold_amount", "silv_amount", "bron_amount");
@@ -74,7 +66,6 @@ public static partial class Layouts
 				Fill(Widget<Body>(Child(chars, "Char" + i), "Body"));
 			}
 			Button(p, UIBtnClick.BtnType.Btn_Player_Info_Close);
-			return p;
 		});
 	}
 
