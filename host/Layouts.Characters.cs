@@ -31,7 +31,7 @@ public static partial class Layouts
 		});
 		Panel<CharInfoUI>(PanelID.PANEL_CHRINFO);
 		// The legacy editor: its character list with the button template the list copies, and the
-		// costume list; each holds two action toggles that clear each other.
+		// costume list; each holds two action toggles that clear each other. Its close button.
 		Panel<PanelCharacterSelectPopUp>(PanelID.PANEL_CHAR, popup =>
 		{
 			PanelCharacterList list = Child(popup.gameObject, "list").AddComponent<PanelCharacterList>();
@@ -48,6 +48,7 @@ public static partial class Layouts
 			b.AddComponent<BoxCollider>();
 			Widget<UISprite>(b, "Background");
 			Fill(b.AddComponent<ChrSelectButton>()).charaList = list;
+			Button(popup.gameObject, UIBtnClick.BtnType.Btn_Char_Close);
 		});
 		Panel<PopupChangeSlotChr>("Popup_ChangeSlotChr", p =>
 		{

@@ -128,9 +128,4 @@ public static partial class Layouts
 			Widget<UILabel>(parent, name);
 		}
 	}
-
-	static void Button(GameObject parent, UIBtnClick.BtnType type)
-	{
-		Child(parent, type.ToString()).AddComponent<UIBtnClick>().btnType = type;
-	}
 }

@@ -140,11 +140,11 @@ public static class Program
 		// The buttons of the top bar and the home screen, named after what they open.
 		foreach (UIBtnClick.BtnType type in new UIBtnClick.BtnType[] { UIBtnClick.BtnType.Btn_Coin, UIBtnClick.BtnType.Btn_Crayon, UIBtnClick.BtnType.Btn_Entrance, UIBtnClick.BtnType.Btn_Diamond, UIBtnClick.BtnType.Btn_Setting })
 		{
-			Child(top, type.ToString()).AddComponent<UIBtnClick>().btnType = type;
+			Button(top, type);
 		}
-		foreach (UIBtnClick.BtnType type in new UIBtnClick.BtnType[] { UIBtnClick.BtnType.Btn_Char, UIBtnClick.BtnType.Btn_Mail, UIBtnClick.BtnType.Btn_Task, UIBtnClick.BtnType.Btn_Active, UIBtnClick.BtnType.Btn_Message, UIBtnClick.BtnType.Btn_SuperGift, UIBtnClick.BtnType.Btn_vip, UIBtnClick.BtnType.Btn_discount, UIBtnClick.BtnType.Btn_pet })
+		foreach (UIBtnClick.BtnType type in new UIBtnClick.BtnType[] { UIBtnClick.BtnType.Btn_Mail, UIBtnClick.BtnType.Btn_Task, UIBtnClick.BtnType.Btn_Active, UIBtnClick.BtnType.Btn_Message, UIBtnClick.BtnType.Btn_SuperGift, UIBtnClick.BtnType.Btn_NewGift, UIBtnClick.BtnType.Btn_vip, UIBtnClick.BtnType.Btn_discount, UIBtnClick.BtnType.Btn_pet })
 		{
-			Child(home, type.ToString()).AddComponent<UIBtnClick>().btnType = type;
+			Button(home, type);
 		}
 		foreach (PetFSM.PetType type in new PetFSM.PetType[] { PetFSM.PetType.RUN, PetFSM.PetType.FLY })
 		{

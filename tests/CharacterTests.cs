@@ -267,10 +267,11 @@ public class CharacterTests : GameTest
 		Own(ud, PlayerCharacter.CHR_Nene, -1);
 		ud.FindCharacter(PlayerCharacter.CHR_Masao).characterLevel = 10;
 		Own(ud, PlayerCharacter.CHR_Masao, -1);
-		GameApp.player_deck.AddRange(new PlayDeckData[] { new PlayDeckData(PlayerCharacter.CHR_DEFAULT), new PlayDeckData(), new PlayDeckData() });
 
-		Tap(GameObject.Find("UI Root/Camera/Base/Btn_Char"));
+		Tap(Main().transform.FindChild("Btn_Char").gameObject);
 		Engine.Frame();
+		GameObject popup = PanelManager.S.GetPanel(PanelID.PANEL_CHAR);
+		Assert.Equal(-70, popup.transform.localPosition.z);
 		foreach (PlayerCharacter chr in new PlayerCharacter[] { PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Masao, PlayerCharacter.CHR_DEFAULT })
 		{
 			Call(LegacyButton(chr), "ChangeListButton");
@@ -286,6 +287,8 @@ public class CharacterTests : GameTest
 
 		Assert.Equal(new PlayerCharacter[] { PlayerCharacter.CHR_Nene, PlayerCharacter.CHR_Masao, PlayerCharacter.CHR_DEFAULT }, GameApp.player_deck.ConvertAll(d => d.chr).ToArray());
 		Assert.Equal(new int[] { 0, 1, 0 }, GameApp.player_deck.ConvertAll(d => d.equiped_action_no).ToArray());
+		Tap(popup.transform.FindChild("Btn_Char_Close").gameObject);
+		Assert.False(popup.activeSelf);
 	}
 
 	[Fact]

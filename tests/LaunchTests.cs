@@ -83,7 +83,7 @@ public class LaunchTests : GameTest
 		ud.RefreshBase();
 
 		ud = Relaunch();
-		RunUntil(() => AssetsManager.S.noticeWall != null);
+		RunUntil(() => AssetsManager.S.noticeWall.Length > 0);
 
 		Assert.True(AssetsManager.S.download);
 		Assert.Equal(new[] { 1, 2, 1050 }, AssetsManager.S.dic.Keys);
@@ -121,7 +121,7 @@ public class LaunchTests : GameTest
 		ud.baseData.lastLoginTime = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss");
 		ud.RefreshBase();
 		int coins = ud.baseData.coinNum;
-		Application.internetReachability = NetworkReachability.NotReachable;	// no notices after signing
+		StartServer();	// the notices follow the sign-in
 		StartTitle();
 		RunUntil(() => PanelManager.S != null && PanelManager.S.GetPanel(PanelID.PANEL_SIGN) != null);
 		Tap(PanelManager.S.GetPanel(PanelID.PANEL_SIGN).transform.FindChild("inBtn").gameObject);
@@ -138,6 +138,8 @@ public class LaunchTests : GameTest
 		Assert.Equal(coins + 800, UserData.Instance.baseData.coinNum);
 	}
 
+	// Online, on the day the menu tutorial ends: the download stopped before it, so the notices
+	// that follow the sign-in have no images.
 	[Theory]
 	[InlineData(4, 0, 20, 0, 0)]
 	[InlineData(5, 0, 0, 510, 0)]
@@ -146,16 +148,18 @@ public class LaunchTests : GameTest
 	{
 		UserData ud = Launch();
 		ud.baseData.loginDay = day;
+		ud.baseData.uiTutorialProgress = 1;
 		ud.RefreshBase();
 		int coin0 = ud.baseData.coinNum, diamond0 = ud.baseData.sumDiamondNum;
 		int item0 = ud.playerItems.ContainsKey(item) ? ud.playerItems[item].count : 0;
-		Application.internetReachability = NetworkReachability.NotReachable;
 		MainMenu();
-		GameObject panel = PanelManager.S.Load(PanelID.PANEL_SIGN, 12);
 		Engine.Frame();
-		Tap(panel.transform.FindChild("inBtn").gameObject);
+		string log = Logged(() => Tap(PanelManager.S.GetPanel(PanelID.PANEL_SIGN).transform.FindChild("inBtn").gameObject));
 
+		Assert.DoesNotContain("[Exception]", log);
+		Assert.NotNull(PanelManager.S.GetPanel(PanelID.PANEL_NOTICEUI));
 		ud = Relaunch();
+		Assert.Equal(1, ud.baseData.hasSigned);
 		Assert.Equal(coin0 + coins, ud.baseData.coinNum);
 		Assert.Equal(diamond0 + diamonds, ud.baseData.sumDiamondNum);
 		if (item != 0)
@@ -279,6 +283,10 @@ public class LaunchTests : GameTest
 		Assert.True(GameApp.enable_bgm);
 		Assert.Equal(60, Application.targetFrameRate);
 		panel.SendMessage("ToggleSmooth");
+		// The close button's tap reaches both its handlers.
+		string log = Logged(() => panel.transform.FindChild("Btn_Setting_Close").gameObject.SendMessage("OnClick"));
+		Assert.DoesNotContain("[Exception]", log);
+		Assert.False(panel.activeSelf);
 
 		// A new start reads the choices back: music on, sound off, 30 frames.
 		Relaunch();

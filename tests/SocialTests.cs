@@ -358,7 +358,7 @@ public class SocialTests : GameTest
 		ud.baseData.uiTutorialProgress = 1;
 		ud.RefreshBase();
 		Relaunch();
-		Pump(() => AssetsManager.S.noticeWall != null, "the notice images");
+		Pump(() => AssetsManager.S.noticeWall.Length > 0, "the notice images");
 		Menu();
 		UIMailUI ui = Open<UIMailUI>(UIBtnClick.BtnType.Btn_Mail);
 		GameObject grid = (GameObject)Get(ui, "grid");

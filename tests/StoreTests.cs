@@ -136,7 +136,8 @@ public class StoreTests : GameTest
 		Assert.Equal(new[] { 10, 8, 10 }, new[] { Count(508), Count(513), Count(503) });
 	}
 
-	// The banner offers the item gift until it is bought, then sells 370 diamonds for 30.
+	// The banner offers the item gift until it is bought, then sells 370 diamonds for 30; the home
+	// screen's gift button still opens the gift.
 	[Fact]
 	public void TheBannerSellsTheItemGiftOnceThenDiamonds()
 	{
@@ -156,6 +157,8 @@ public class StoreTests : GameTest
 		Home();
 		Assert.Equal(1, ud.baseData.getItemGift);
 		Assert.Equal(new[] { 8, 8, 5, 5, 8, 5 }, new[] { Count(508), Count(510), Count(503), Count(509), Count(511), Count(507) });
+		Press(Button(B.Btn_NewGift));
+		Assert.True(Open("Panel_ItemGift"));
 		go = Banner(out sprite);
 		Assert.Equal("DIA", sprite.spriteName);
 		bill = Buy(go);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's GameObject (UnityEngine); not the engine's code.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -100,12 +101,26 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			EmptySerialized(c);
 			Engine.Attach(this, c);
 			if (c is MonoBehaviour mb)
 			{
 				Engine.RefreshOne(mb);
 			}
 			return c;
+		}
+
+		// As the engine's loading: a serialized array or list field that is null starts empty.
+		static void EmptySerialized(Component c)
+		{
+			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				bool list = f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly && (f.FieldType.IsArray || list) && f.GetValue(c) == null)
+				{
+					f.SetValue(c, list ? Activator.CreateInstance(f.FieldType) : Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				}
+			}
 		}
 
 		// Depth first, this object included; only active objects are searched.
