@@ -31,7 +31,7 @@ public static partial class Layouts
 		});
 		Panel<CharInfoUI>(PanelID.PANEL_CHRINFO);
 		// The legacy editor: its character list with the button template the list copies, and the
-		// costume list; each holds two action toggles that clear each other. Its close button.
+		// costume list, each holding two action toggles that clear each other; and its close button.
 		Panel<PanelCharacterSelectPopUp>(PanelID.PANEL_CHAR, popup =>
 		{
 			PanelCharacterList list = Child(popup.gameObject, "list").AddComponent<PanelCharacterList>();

@@ -138,8 +138,8 @@ public class LaunchTests : GameTest
 		Assert.Equal(coins + 800, UserData.Instance.baseData.coinNum);
 	}
 
-	// Online, on the day the menu tutorial ends: the download stopped before it, so the notices
-	// that follow the sign-in have no images.
+	// Online, before the download has given the notice images: the notices that follow the
+	// sign-in have none.
 	[Theory]
 	[InlineData(4, 0, 20, 0, 0)]
 	[InlineData(5, 0, 0, 510, 0)]
