@@ -58,8 +58,8 @@ public class Action_Himawari : ChrAction
 	
 	void ClearGround()
 	{
-		// Sets buff_mag again, so calling this after turning the buff off leaves buff_mag true.
-		GamePlay.stage_buff.buff_mag = true;
+		// Keeps buff_mag in step with play_action, so it stays off once the action has ended.
+		GamePlay.stage_buff.buff_mag = play_action;
 		GlobalObjects.GameStage.ResetGround();
 		GlobalObjects.GameStage.FillStageHoles();
 		GlobalObjects.GameStage.DestroyAllTraps(false);
