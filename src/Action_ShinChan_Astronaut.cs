@@ -103,7 +103,13 @@ public class Action_ShinChan_Astronaut : ChrAction {
         GlobalObjects.GameMain.playFSM.ActiveSuperMode(false, false, ATTACK_TIME);
         if (GamePlay.space_mode)
          
+        {
+            if (Shinchan_SpaceAction.S == null)
+            {
+                BossManager.S.LoadShinAction();
+            }
             Shinchan_SpaceAction.S.Fire();
+        }
     }
 
     protected void ExcutePersonalAction_Type2_End()
