@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 
@@ -63,6 +64,8 @@ public class AddcharacterManager : MonoBehaviour {
             // The first three lines are header rows.
             if( i++ < skip_line)
                 continue;
+            if (string.IsNullOrEmpty(line.Trim()))
+                continue;
 			// CSVファイルの「 , 」で区切られてた文字列を一つずつ「result」へ保存する
             string[] values = line.Split(',');
 
@@ -76,11 +79,11 @@ public class AddcharacterManager : MonoBehaviour {
                 data.id = int.Parse(values[0]); // ID
                 data.score = int.Parse(values[1]);
                 data.coin = int.Parse(values[2]); 
-                data.superman = float.Parse(values[3]);
-                data.robot = float.Parse(values[4]);
-                data.mallet = float.Parse(values[5]);
-                data.magnet = float.Parse(values[6]);
-                data.cdtime = float.Parse(values[7]);
+                data.superman = float.Parse(values[3], CultureInfo.InvariantCulture);
+                data.robot = float.Parse(values[4], CultureInfo.InvariantCulture);
+                data.mallet = float.Parse(values[5], CultureInfo.InvariantCulture);
+                data.magnet = float.Parse(values[6], CultureInfo.InvariantCulture);
+                data.cdtime = float.Parse(values[7], CultureInfo.InvariantCulture);
                 data.consume = values[8];
             }
 
