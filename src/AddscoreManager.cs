@@ -61,6 +61,8 @@ public class AddscoreManager : MonoBehaviour {
 		{        	
             if( i++ < skip_line)
                 continue;
+            if (line.Trim().Length == 0)
+                continue;
 			// CSVファイルの「 , 」で区切られてた文字列を一つずつ「result」へ保存する
             string[] values = line.Split(',');
 
