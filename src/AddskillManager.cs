@@ -61,6 +61,8 @@ public class AddskillManager : MonoBehaviour {
 		{        	
             if( i++ < skip_line)
                 continue;
+            if (string.IsNullOrEmpty(line.Trim()))
+                continue;
 			// CSVファイルの「 , 」で区切られてた文字列を一つずつ「result」へ保存する
             string[] values = line.Split(',');
 
