@@ -70,6 +70,9 @@ public class ChannelManager : MonoBehaviour {
 
             // Each data row needs at least five fields. With fewer, the indexing throws and ends
             // the whole load, and a non-numeric id makes int.Parse throw the same way.
+            if (l.Trim().Length == 0) {
+                continue;
+            }
             string[] parse = l.Split(',');
 
             ChannelModel data = new ChannelModel();
