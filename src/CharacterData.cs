@@ -201,9 +201,9 @@ public class CharacterData
 		dic.Add("characterName", characterName);
 		dic.Add("characterDescription", characterDescription);
 		dic.Add("characterLevel", characterLevel);
-		// This writes the getter's value, which includes the pet bonus, so each save and reload
-		// cycle can raise the stored level by that bonus.
-		dic.Add("skillLevel", skillLevel);
+		// This writes the stored level without the pet bonus, which the getter adds when it is
+		// read back.
+		dic.Add("skillLevel", _skillLevel);
 		dic.Add("kantamRoboTime", kantamRoboTime);
 		dic.Add("barrierTime", barrierTime);
 		dic.Add("actionKamenTime", actionKamenTime);
