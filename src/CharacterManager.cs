@@ -67,6 +67,10 @@ public class CharacterManager : MonoBehaviour {
                 continue;
             }
 
+            if (l.Trim().Length == 0) {
+                continue;
+            }
+
             // A row needs all 34 fields, 0 to 33. Missing fields or bad numbers throw, and any
             // rows after that point are never loaded.
             string[] parse = l.Split(',');
@@ -89,9 +93,9 @@ public class CharacterManager : MonoBehaviour {
                 data.burst_coin = int.Parse(parse[13]);
                 data.skill_desc = parse[14];
                 data.skillID = int.Parse(parse[15]);
-                // float.Parse follows the current culture, so "1.5" can fail where the decimal
+                // float.Parse uses the invariant culture, so "1.5" parses even where the decimal
                 // separator is a comma.
-                data.skillmax = float.Parse(parse[16]);
+                data.skillmax = float.Parse(parse[16], System.Globalization.CultureInfo.InvariantCulture);
                 data.price = parse[17];
                 data.spaceorg = int.Parse(parse[18]);
                 data.spaceadd = int.Parse(parse[19]);
