@@ -19,6 +19,6 @@ public class DestroyZone : MonoBehaviour {
 	}
 	
 	public bool CheckCollision(Bounds bounds) {
-		return bounds.Intersects(bounds);
+		return GetComponent<Collider>().bounds.Intersects(bounds);
 	}
 }
