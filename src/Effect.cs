@@ -316,14 +316,15 @@ public class Effect : MonoBehaviour {
 
     /// <summary>
     /// Lets only one destroy animation run at a time; further requests are dropped until the
-    /// current one completes.
+    /// current one completes or its object is gone.
     /// </summary>
     private static bool isPlayDestroy;
+    private static GameObject destroyObj;
     public static void PlayEffect_Destroy(GameObject target) {
         PlayEffect_Destroy(target, Vector2.zero);
     }
     public static void PlayEffect_Destroy(GameObject target, Vector2 delta) {
-        if (!isPlayDestroy) {
+        if (!isPlayDestroy || destroyObj == null) {
             isPlayDestroy = true;
         } else {
             return;        
@@ -334,6 +335,7 @@ public class Effect : MonoBehaviour {
             return;
         }
         GameObject go = Instantiate(effPre) as GameObject;
+        destroyObj = go;
         if (go == null)
             Debug.LogError("destroy is null");
 
@@ -357,6 +359,7 @@ public class Effect : MonoBehaviour {
             };
         } else {
             Debug.LogError("destroy magnet is null");
+            isPlayDestroy = false;
         }
     }
 
