@@ -97,10 +97,19 @@ public class ExterData2
             UserData.Instance.exData2.petRedPointNoti = "0-0-0-0-0";
         }
         string[] infos = UserData.Instance.exData2.petRedPointNoti.Split('-');
-        // An index of 5 or more throws, and only the first five entries are written back, so
-        // indexes 5 and 6 from the list above cannot be stored.
+        // An index past the stored entries grows the list with zero entries, and every entry is
+        // written back.
+        if (index >= infos.Length)
+        {
+            int oldLength = infos.Length;
+            System.Array.Resize(ref infos, index + 1);
+            for (int i = oldLength; i < infos.Length; i++)
+            {
+                infos[i] = "0";
+            }
+        }
         infos[index] = noti + "";
-        petRedPointNoti = infos[0] + "-" + infos[1] + "-" + infos[2] + "-" + infos[3] + "-" + infos[4];
+        petRedPointNoti = string.Join("-", infos);
         UserData.Instance.exData2.petRedPointNoti = petRedPointNoti;
         UserData.Instance.RefreshBase();
     }
