@@ -93,14 +93,14 @@ public class GameQuasetEndUI : IgnoreTimeScale
             if (numEff != null) {
                 Destroy(numEff);
                 scoreLabel.text = GameTools.GetTotalScore().ToString();
+                PopGameRwdUI();
             }
             AddNumberEff numEff2 = goldLabel.GetComponent<AddNumberEff>();
-            // The reward chain is only started here if the coin effect was still running;
+            // The reward chain is only started here if the score effect was still running;
             // otherwise it has already been started or finished.
             if (numEff2 != null) {
                 Destroy(numEff2);
                 goldLabel.text = GameTools.GetTotalCoin().ToString();
-                PopGameRwdUI();
             }
 
             ShowBackBtn(true);
@@ -181,6 +181,7 @@ public class GameQuasetEndUI : IgnoreTimeScale
             }
         }
 
+        lastWorldScore = UserData.Instance.baseData.lastWorldScore;
         if (GameApp.gameMode == GameMode.EndlessMode)
         {
             if (GameApp.enable_sound)
@@ -606,7 +607,7 @@ public class GameQuasetEndUI : IgnoreTimeScale
         num.Refresh(score1, score2, scoreLabel, 32);
         // The world best is saved as soon as the count-up starts, so skipping the animation keeps
         // the record.
-        if (score2 > UserData.Instance.baseData.lastWorldScore)
+        if (GameApp.gameMode == GameMode.EndlessMode && score2 > UserData.Instance.baseData.lastWorldScore)
         {
             UserData.Instance.baseData.lastWorldScore = score2;
             UserData.Instance.RefreshBase();
