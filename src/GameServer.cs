@@ -284,7 +284,7 @@ public class GameServer : MonoBehaviour
 #endif
 		
 		Debug.LogError("userid: " + user_id);
-        this.user_id = "10020";
+        this.user_id = user_id;
 		
         param.Add("userID", this.user_id);
 		param.Add ("os", devId);
