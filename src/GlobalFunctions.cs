@@ -649,6 +649,7 @@ public class GlobalFunctions
 			{
 				downloadException = true;
 				Debug.LogError("error: " + bundle.error);
+				yield break;
 			}
 			string objName = data.path.Split('/')[1];
 			if(data.type >= ASSET_TYPE_PET_OFFSET && data.type < ASSET_TYPE_PET_OFFSET+1000)
