@@ -203,8 +203,8 @@ public class Gravity : MonoBehaviour {
 
 		if( g_distance > 0 && subDistance > g_distance ) return;
 	
-		// The slope dy/dx of the line to the centre. When x equals the centre's x this divides by
-		// zero and yields infinity or NaN.
+		// The slope dy/dx of the line to the centre. When x equals the centre's x the slope is not
+		// used and the step is taken straight along Y below.
 		float dst_y_x = target.GetPosition().y - center.y;
 		dst_y_x /= target.GetPosition().x - center.x;
 
@@ -222,6 +222,11 @@ public class Gravity : MonoBehaviour {
 		}
 
 		if( target.speed > limit_g_max_speed ) target.speed = limit_g_max_speed;
+
+		if( target.GetPosition().x == center.x ) {
+			target.GetObject().transform.Translate( 0 , Mathf.Sign( center.y - target.GetPosition().y ) * target.speed , 0 );
+			return;
+		}
 
 		// Splits speed along the slope: with slope 0.75, m_speed is 1.25, so speed 10 gives x 8
 		// and y 6.
