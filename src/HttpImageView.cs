@@ -47,8 +47,7 @@ public class HttpImageView : MonoBehaviour {
 		{
 			WWW loader = new WWW(url);
 			yield return loader;
-			// After an error the texture is still applied below, so the callback can fire twice:
-			// 10, then 1, 2 or 3.
+			// After an error the load stops here, so the callback fires only once with 10.
 			if (loader.error != null) 
 			{
 				GameAlert.Show("当前网络不稳定，请稍候再试");
@@ -56,6 +55,7 @@ public class HttpImageView : MonoBehaviour {
 				{
                     httpRepond(10);
                 }
+				yield break;
 			}
 			Texture2D texture = loader.texture;
 			Shader shader = Shader.Find("Unlit/Transparent Colored");
