@@ -65,6 +65,10 @@ public class ItemManager : MonoBehaviour {
                 continue;
             }
 
+            if (l.Trim().Length == 0) {
+                continue;
+            }
+
             // A row needs nine fields. Missing fields or non-numeric type, cost, useway, quality
             // or place throw and stop the load.
             string[] parse = l.Split(',');
