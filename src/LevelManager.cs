@@ -66,8 +66,11 @@ public class LevelManager : MonoBehaviour {
                 continue;
             }
 
-            // A row must supply 24 fields. An empty line, a short row or a non-numeric value in
-            // any int column throws and aborts the remaining rows.
+            // A row must supply 24 fields. Blank lines are skipped; a short row or a non-numeric
+            // value in any int column throws and aborts the remaining rows.
+            if (l.Trim().Length == 0) {
+                continue;
+            }
             string[] parse = l.Split(',');
 
             LevelModel data = new LevelModel();
