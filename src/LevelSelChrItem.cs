@@ -19,8 +19,7 @@ public class LevelSelChrItem : MonoBehaviour
 	private PlayerCharacter playerChr = PlayerCharacter.CHR_Nene;
 
 	/// <summary>
-	/// This field is never set in the shown code, so isLock always returns false. Refresh only uses
-	/// its own isUnlock parameter.
+	/// This field is set by Refresh from its isUnlock parameter and is read by isLock.
 	/// </summary>
 	private bool isUnlock = true;
 
@@ -63,6 +62,7 @@ public class LevelSelChrItem : MonoBehaviour
 	public void Refresh(PlayerCharacter chr, bool isUnlock)
 	{
 		playerChr = chr;
+		this.isUnlock = isUnlock;
 		// A locked slot or an empty character shows the slot card by index instead of a body.
 		if (!isUnlock || chr == PlayerCharacter.NONE)
 		{
