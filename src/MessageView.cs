@@ -239,11 +239,11 @@ public class MessageView : MonoBehaviour
 
     public void AddItemList(string list1, string list2)
     {
-        string[] itemList = list1.Split(',');
-        string[] numList = list2.Split(',');
+        string[] itemList = list1.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        string[] numList = list2.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         if(itemList != null&&itemList.Length>0 && numList != null && numList.Length>0)
         {
-            for(int i = 0 ; i < itemList.Length ; i++)
+            for(int i = 0 ; i < itemList.Length && i < numList.Length ; i++)
             {
                 int itemcode = int.Parse(itemList[i]);
                 int number = int.Parse(numList[i]);
@@ -297,7 +297,7 @@ public class MessageView : MonoBehaviour
                     }
                     else
                     {
-                        list.Add(ItemCode, new PlayerItem(ItemCode, 1));
+                        list.Add(ItemCode, new PlayerItem(ItemCode, addNumber));
                     }
                     data.RefreshItem();
                     break;
