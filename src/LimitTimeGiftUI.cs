@@ -94,8 +94,9 @@ public class LimitTimeGiftUI : MonoBehaviour
                 GameAlert.Show("已解锁黄金卡槽");
             }
             UserData.Instance.baseData.UpdateSlotUnlock(index, 1);
-            LimitTimePayUI limit = GameObject.Find("LimitTimePay_android").GetComponent<LimitTimePayUI>();
-            limit.RefreshUI();
+            GameObject limitGo = GameObject.Find("LimitTimePay_android");
+            LimitTimePayUI limit = limitGo != null ? limitGo.GetComponent<LimitTimePayUI>() : null;
+            if (limit != null) limit.RefreshUI();
         }
     }
 }

@@ -205,7 +205,7 @@ public class NativeCallBack : MonoBehaviour
 	{
 		GlobalFunctions.Log("NativeCallBack: SinaGetFriendshipsIdsOnComplete===>" + message);
 		Dictionary<string, object> item = Json.Deserialize(message) as Dictionary<string, object>;
-		List<string> list = item["ids"] as List<string>;
+		List<object> list = item["ids"] as List<object>;
 		List<string> tmpList = new List<string>();
 
 		foreach (object var in list)
@@ -408,7 +408,8 @@ public class NativeCallBack : MonoBehaviour
 			charList.RemoveAt(0);
 		}
 
-		LimitTimePayUI limitTimeUI = GameObject.Find("LimitTimePay_android").GetComponent<LimitTimePayUI>();
+		GameObject limitGo = GameObject.Find("LimitTimePay_android");
+		LimitTimePayUI limitTimeUI = limitGo != null ? limitGo.GetComponent<LimitTimePayUI>() : null;
 		if(limitTimeUI != null)
 		{
 			limitTimeUI.RefreshUI();
@@ -451,7 +452,8 @@ public class NativeCallBack : MonoBehaviour
 		MapRwdUI mapRwdUI = go.GetComponent<MapRwdUI>();
 		mapRwdUI.Refresh(chr);
 
-		LimitTimePayUI limitTimeUI = GameObject.Find("LimitTimePay_android").GetComponent<LimitTimePayUI>();
+		GameObject limitGo = GameObject.Find("LimitTimePay_android");
+		LimitTimePayUI limitTimeUI = limitGo != null ? limitGo.GetComponent<LimitTimePayUI>() : null;
 		if(limitTimeUI != null)
 		{
 			limitTimeUI.RefreshUI();
@@ -474,7 +476,8 @@ public class NativeCallBack : MonoBehaviour
 		
 		GlobalFunctions.SavePetsData(pets);
 
-		LimitTimePayUI limitTimeUI = GameObject.Find("LimitTimePay_android").GetComponent<LimitTimePayUI>();
+		GameObject limitGo = GameObject.Find("LimitTimePay_android");
+		LimitTimePayUI limitTimeUI = limitGo != null ? limitGo.GetComponent<LimitTimePayUI>() : null;
 		if(limitTimeUI != null)
 		{
 			limitTimeUI.RefreshUI();
