@@ -47,7 +47,7 @@ public class PanelMessageOrFriendButton : MonoBehaviour {
 			back.enabled = true;
 		}
 		else
-			Destroy(btnGet);
+			Destroy(btnGet.gameObject);
 	}
 	
 	void RequestGetReward( string reward_id )
@@ -71,7 +71,7 @@ public class PanelMessageOrFriendButton : MonoBehaviour {
 				{
 					if( UserData.Instance.baseData.readUserData(N["userData"] as Dictionary<string,object>) )	
 					{
-						Destroy(btnGet);
+						Destroy(btnGet.gameObject);
 					}
 					// Returning here skips the network error log even if reading userData failed.
 					return;
