@@ -132,6 +132,11 @@ public partial class PetFSM
 			yield return null;
 			if (state_changed)
 			{
+				chr.transform.parent = null;
+				chr.SetUseGravity();
+				coll.size = v;
+				GamePlay.interupt_jump = false;
+				GamePlay.StartScroll();
 				break;
 			}
 			if (petType == PetType.FLY)
