@@ -24,6 +24,7 @@ public class PetInfoCard : MonoBehaviour
     public PetModel pet;
     public bool SelectedFlag;
     private int time = -1;
+    private float tick = 0f;
 
     // Use this for initialization
     void Start()
@@ -87,12 +88,16 @@ public class PetInfoCard : MonoBehaviour
 
     void Update()
     {
-        if (time > 0 &&
-            Time.frameCount % 60 == 0)
+        if (time > 0)
         {
-            --time;
+            tick += Time.unscaledDeltaTime;
+            if (tick >= 1f)
+            {
+                tick -= 1f;
+                --time;
 
-            timeLabel.text = ParseTime();
+                timeLabel.text = ParseTime();
+            }
         }
     }
 

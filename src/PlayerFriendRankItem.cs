@@ -170,10 +170,13 @@ public class PlayerFriendRankItem : MonoBehaviour {
 		initialized = true;
 	}
 	
+	private float tick = 0f;
 	void Update()
 	{
-		if(Time.frameCount%60 == 0)
+		tick += Time.unscaledDeltaTime;
+		if(tick >= 1f)
 		{
+			tick -= 1f;
 			UpdatePowerTimer();
 		}
 	}

@@ -38,12 +38,15 @@ public class ShowFPS : MonoBehaviour
 		}
     }
 	
+	private float crayTick = 0f;
 	void Update()
 	{
 		i_Frames++;
 		UpdateLimitPayTime();
 		//定期的なクレヨンの更新
-		if (Time.frameCount % 60 == 0) {
+		crayTick += Time.unscaledDeltaTime;
+		if (crayTick >= 1f) {
+			crayTick -= 1f;
 			UpdateCray();
 		}
 		

@@ -16,6 +16,7 @@ namespace UnityEngine
 		public static float time { get { return (float)now; } }
 		public static float fixedTime { get { return (float)fixedNow; } }
 		public static float deltaTime { get { return inFixedUpdate ? (float)Step : s_DeltaTime; } }
+		public static float unscaledDeltaTime { get { return (float)Step; } }
 		public static int frameCount { get; private set; }
 		public static float realtimeSinceStartup { get { return (float)real; } }
 		public static float timeScale { get; set; } = 1f;
