@@ -18,6 +18,7 @@ public class PetMergePanel : GameWindow {
 
     public int selIndex;
     public int diaPrice = 10;
+    private bool merging;
 
     protected override void Start()
     {
@@ -59,9 +60,15 @@ public class PetMergePanel : GameWindow {
 
     }
 
+    // Closing the panel stops the merge coroutine, so the next opening may merge again.
+    void OnDisable()
+    {
+        merging = false;
+    }
+
     void MergeClick(GameObject go)
     {
-        if (!PetDataHelper.Instance.CheckIsValid())
+        if (merging || !PetDataHelper.Instance.CheckIsValid())
         {
             return;
         }
@@ -128,6 +135,7 @@ public class PetMergePanel : GameWindow {
             GameAlert.Show("钻石不足！");
             yield break;
         }
+        merging = true;
         int i = 0;
         while (i < petAddBtn.Length)
         {
