@@ -738,6 +738,7 @@ public class PlayCharacterFSM : MonoBehaviour
 				else{
 					//キャラがジャンプしないように禁止
 					this.pushed_jump = false;
+					return;
 				}
 			}
 			else{
@@ -1132,6 +1133,8 @@ public class PlayCharacterFSM : MonoBehaviour
 			// Once another system clears buff_actionmask, the dash ends and the character drops
 			// into InAir.
 			if ( ! GamePlay.stage_buff.buff_actionmask ) {
+				Effect.StopSound("SND_ACTION_MASK");
+				chrCore.size = new Vector3(25 * 1.2f, 25 * 1.2f, 25 * 1.2f);
 				state = PlayState.InAir;
 				break;
 			}
