@@ -361,9 +361,9 @@ public class PlayerFriendRankView : MonoBehaviour
 		if(item_template == null)
 		{
 			item_template = base.transform.parent.FindChild("item_template").gameObject;
-			// parentOrg is the world position of the scroll parent, captured once as the base for
+			// parentOrg is the local position of the scroll parent, captured once as the base for
 			// the scroll offset.
-			parentOrg = item_template.transform.parent.transform.position;
+			parentOrg = item_template.transform.parent.transform.localPosition;
 		}
 
 		if(item_weibo == null)

@@ -743,7 +743,7 @@ public class PlayerRankView : MonoBehaviour {
 		
 		if(item_template == null) {
 			item_template = this.transform.parent.FindChild("item_template").gameObject;
-			parentOrg = item_template.transform.parent.transform.position;
+			parentOrg = item_template.transform.parent.transform.localPosition;
 		}
 		LoadItems();
 	}
