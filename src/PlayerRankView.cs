@@ -238,7 +238,7 @@ public class PlayerRankView : MonoBehaviour {
 	public void LoadRanks()
 	{
 		// Rank 1 to 6 fits inside a top-10 list. For ranks 7 to 15 the top list stops just above
-		// the player's window; for example, rank 12 asks for 5 entries, and the window of plus or
+		// the player's window; for example, rank 12 asks for 6 entries, and the window of plus or
 		// minus 5 then starts at rank 7. From rank 16 up, the top 10 is shown with a gap before
 		// the window.
 		if(currentUserRank <= 6)
@@ -247,7 +247,7 @@ public class PlayerRankView : MonoBehaviour {
 		}
 		else if(currentUserRank <= 15)
 		{
-			OnGetWorldRankList(currentUserRank - 7);
+			OnGetWorldRankList(currentUserRank - 6);
 		}
 		else
 		{

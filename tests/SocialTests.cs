@@ -278,7 +278,7 @@ public class SocialTests : GameTest
 
 	[Theory]
 	[InlineData(3, new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 })]
-	[InlineData(12, new[] { 1, 2, 3, 4, 5, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17 })]
+	[InlineData(12, new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17 })]
 	[InlineData(20, new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 0, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25 })]
 	public void ThePlayersRankDecidesTheTopListAndTheWindow(int rank, int[] rows)
 	{
