@@ -18,6 +18,7 @@ public class RankRewardView : MonoBehaviour
     private UISprite imgPlayerPortrait_default;
     private UISprite imgMedal;
     private UISprite imgRewardItem;
+    private UIAtlas itemAtlas;
 	
 	/// <summary>
 	/// Points at the most recently awakened view and is cleared when it is destroyed, so callers
@@ -48,6 +49,7 @@ public class RankRewardView : MonoBehaviour
         imgPlayerPortait = this.transform.FindChild("Player_portrait").GetComponentInChildren<HttpImageView>();
         imgPlayerPortrait_default = this.transform.FindChild("Player_portrait_default").GetComponentInChildren<UISprite>();
         imgRewardItem = this.transform.parent.FindChild("rewardItem").GetComponent<UISprite>();
+        itemAtlas = imgRewardItem.atlas;
         imgMedal = this.transform.FindChild("Medal").GetComponent<UISprite>();
 
         initialized = true;
@@ -56,6 +58,15 @@ public class RankRewardView : MonoBehaviour
 	void Update()
 	{
         
+	}
+
+	private static UIAtlas FindAtlas(string atlasName)
+	{
+		foreach (Object obj in Resources.FindObjectsOfTypeAll(typeof(UIAtlas)))
+		{
+			if (obj.name == atlasName) return (UIAtlas)obj;
+		}
+		return null;
 	}
 
     public void Set(RankRewardInfo rewardInfo) 
@@ -81,6 +92,7 @@ public class RankRewardView : MonoBehaviour
         // underscore or with a non-numeric id throws here, before any type check.
         string[] itemList = rewardInfo.rewardItemCode.Split('_');
         int itemID = int.Parse(itemList[1]);
+        imgRewardItem.atlas = itemAtlas;
 		if(itemList[0] == "C")
 		{
 			textItem.text = string.Format( "{0} x{1}", "金币",  rewardInfo.rewardAmount.ToString());
@@ -106,9 +118,10 @@ public class RankRewardView : MonoBehaviour
 		{
 			CharacterModel  info = GlobalFunctions.GetCharInfo((PlayerCharacter)itemID);
 			textItem.text = string.Format( "{0} x{1}", info.player_name, rewardInfo.rewardAmount.ToString());
-			// Switches the sprite's atlas name before the sprite name so the character icon
+			// Switches the sprite's atlas before the sprite name so the character icon
 			// resolves there.
-			imgRewardItem.atlas.name = "UI_CHRS";
+			UIAtlas charAtlas = FindAtlas("UI_CHRS");
+			if (charAtlas != null) imgRewardItem.atlas = charAtlas;
 			imgRewardItem.spriteName = info.ui_name;
 		}
 

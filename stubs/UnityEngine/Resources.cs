@@ -58,6 +58,12 @@ namespace UnityEngine
 			return placeholder;
 		}
 
+		// The loaded objects of a type; here those are the live scene objects.
+		public static Object[] FindObjectsOfTypeAll(Type type)
+		{
+			return Engine.FindObjects(type, false).ToArray();
+		}
+
 		// Nothing to unload here.
 		public static AsyncOperation UnloadUnusedAssets()
 		{
