@@ -51,13 +51,13 @@ public class RunningRecorder : MonoBehaviour
 		{
 			if(GlobalObjects.GameMain.isFeverMode())
 			{
-				return basic_score += (int)(1+GlobalObjects.GameMain.petBonusScore/100f) * score;
+				return basic_score += (int)((1+GlobalObjects.GameMain.petBonusScore/100f) * score);
 			}
 		}
 
 		if(GameApp.levelId/100 == 2)
 		{
-			return basic_score += (int)(1+GlobalObjects.GameMain.petSceneScore/100f) * score;
+			return basic_score += (int)((1+GlobalObjects.GameMain.petSceneScore/100f) * score);
 		}
 		return basic_score += score;
 	}
@@ -83,6 +83,8 @@ public class RunningRecorder : MonoBehaviour
 	public void Reset()
 	{
 		basic_score = 0;
+		sum_dist = 0;
+		change_dist = 0;
 		coin_cnt = 0;
 		get_item_cnt = 0;
 		get_score_item_cnt = 0;
@@ -102,6 +104,7 @@ public class RunningRecorder : MonoBehaviour
 		barriers.Clear();
 		motors.Clear();
 		actions.Clear();
+		rolls.Clear();
 	}
 	// Use this for initialization
 	void Awake () {
