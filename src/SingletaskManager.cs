@@ -66,6 +66,10 @@ public class SingletaskManager : MonoBehaviour {
 
             // Needs seven fields. A short row or a non-numeric id, kind or para throws and stops
             // the load.
+            if (l.Trim().Length == 0) {
+                continue;
+            }
+
             string[] parse = l.Split(',');
 
             SingletaskModel data = new SingletaskModel();
