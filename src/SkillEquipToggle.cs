@@ -17,9 +17,10 @@ public class SkillEquipToggle : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// equiped is never set here, so without outside changes this always takes the hide branch.
+	/// Flips equiped on each call, then shows and plays or stops and hides the sprite to match.
 	/// </summary>
 	public void ToogleEquip() {
+		equiped = !equiped;
 		if (equiped) {
 			ani.renderer.enabled = true;
 			ani.Play();
