@@ -1423,6 +1423,15 @@ public class Stage : MonoBehaviour
 					return;
 				}
 			}
+
+			if( GamePlay.isRecycleItem(obj_type))
+				gameObject = GameObjPool.S.GetStageObj();
+			else
+			{
+				gameObject = Instantiate(GlobalObjects.ORG_StageObject) as GameObject;
+				gameObject.renderer.enabled = true;
+				gameObject.GetComponent<tk2dSpriteAnimator>().enabled = true;
+			}
 		}
 		else if(GamePlay.isTrigger(obj_type))
 		{
