@@ -29,7 +29,9 @@ public class StageManager : MonoBehaviour {
 
 	void OnDestroy()
 	{
-		S = null;
+		if (S == this) {
+			S = null;
+		}
 	}
 
 
