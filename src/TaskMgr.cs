@@ -95,8 +95,8 @@ public class TaskMgr {
                 break;
             
             case TaskType.LEVEL_MAPSTAR:
-                // Strictly greater: with para1 = 10, the map needs 11 stars.
-                isDone = ( ud.GetMapStarsCnt(taskModel.para2) > taskModel.para1);                
+                // At least the target: with para1 = 10, the map needs 10 stars.
+                isDone = ( ud.GetMapStarsCnt(taskModel.para2) >= taskModel.para1);                
                 break;
 
             case TaskType.CHR_BUY:
