@@ -105,9 +105,9 @@ public class TaskUI : MonoBehaviour
         }
         else if (tm.type == TaskType.CHR_BUY)
         {
-            // This check uses para1 as the character, whereas IsTaskDone uses para2 for the same
-            // type.
-            if (ud.FindCharacter((PlayerCharacter)tm.para1) != null)
+            // This check uses para2 as the character and counts it once unlocked, as IsTaskDone does.
+            CharacterData cd2 = ud.FindCharacter((PlayerCharacter)tm.para2);
+            if (cd2 != null && cd2.unlockCheck)
             {
                 ud.exData.taskDoneCnt = 1;
             }
