@@ -64,17 +64,23 @@ public class TextResManager : MonoBehaviour {
 			// the next line.
 			if (!multiline_flg) text_idx = 0;
 			
+			bool line_start = true;
 			foreach (string token in tokens)
 			{
-				// A token with a quote opens a field, and the next quoted token closes it; commas
-				// and newlines between them are rejoined.
+				string sep = line_start ? "\n" : ",";
+				line_start = false;
+				// A token with a quote opens a field, unless quoted at both ends, and the next quoted
+				// token closes it; commas and newlines between them are rejoined.
 				if (token.Contains('\"'.ToString())){
 					if (multiline_flg) {
 						multiline_flg = false;
-						str = str + "\n" + token;
+						str = str + sep + token;
 						// Substring removes the first and last characters, the surrounding quotes;
 						// "\"a\nb\"" yields a\nb.
 						AddTextRes(str.Substring(1, str.Length - 2), text_idx);
+					}
+					else if (token.Length > 1 && token.StartsWith("\"") && token.EndsWith("\"")) {
+						AddTextRes(token.Substring(1, token.Length - 2), text_idx);
 					}
 					else {
 						str = token;
@@ -84,7 +90,7 @@ public class TextResManager : MonoBehaviour {
 				} else {
 
 					if (multiline_flg){
-						str = str + "\n" + token;
+						str = str + sep + token;
 						continue;
 					}
 
