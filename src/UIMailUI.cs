@@ -88,32 +88,43 @@ public class UIMailUI : MonoBehaviour
 	}
 
     /// <summary>
-    /// Grants rewards locally and empties the list before the server delete is sent; the result
-    /// callback ignores errors, so the rewards stand even if the delete fails.
+    /// Empties the list before the server delete is sent and grants the rewards only once the
+    /// delete succeeds; a failed delete fetches the messages again.
     /// </summary>
     public void DeletaAll()
     {
         if (state == State.FRIEND)
         {
-            foreach (var item in MainMenuCommon.S.friendMessagerArray)
-            {
-                GetRwd(item);
-            }
+            var items = MainMenuCommon.S.friendMessagerArray.ToArray();
             MainMenuCommon.S.friendMessagerArray.Clear();
             RefreshFriend();
             // The State value doubles as the server's category id: friend 1, system 2.
-            GameServer.Instance.deleteAllMessage((int)state, OnDetAll);
+            GameServer.Instance.deleteAllMessage((int)state, OnDetAll(items));
         }
         else if (state == State.SYSTEM)
         {
-            foreach (var item in MainMenuCommon.S.sysMessageArray)
+            var items = MainMenuCommon.S.sysMessageArray.ToArray();
+            MainMenuCommon.S.sysMessageArray.Clear();
+            RefreshSys();
+            GameServer.Instance.deleteAllMessage((int)state, OnDetAll(items));
+        }
+    }
+
+    GameServer.OnResponse OnDetAll(Message[] items)
+    {
+        return delegate(WWW www)
+        {
+            if (www.error != null)
+            {
+                GameServer.Instance.GetMessage(OnMessage);
+                return;
+            }
+            foreach (var item in items)
             {
                 GetRwd(item);
             }
-            MainMenuCommon.S.sysMessageArray.Clear();
-            RefreshSys();
-            GameServer.Instance.deleteAllMessage((int)state, OnDetAll);
-        }
+            OnDetAll(www);
+        };
     }
 
     void OnDetAll(WWW www)
