@@ -138,13 +138,14 @@ public class UIPetLottery : GameWindow
     /// </summary>
     System.Collections.IEnumerator PlayDiaEff()
     {
+        if (isPlaying)
+        {
+            yield break;
+        }
+        PetLotteryType paidType = type;
         if (!CulCost())
         {
             GameAlert.Show("钻石不足！");
-            yield break;
-        }
-        if (isPlaying)
-        {
             yield break;
         }
         isPlaying = true;
@@ -157,6 +158,7 @@ public class UIPetLottery : GameWindow
         yield return new WaitForSeconds(0.1f);
         // The reward panel receives the same type, so it picks the single or ten-slot layout and
         // the right task counter.
+        type = paidType;
         GameObject go = PanelManager.S.Load(PanelID.PANEL_PET_RWD, 17, false);
         go.GetComponent<UIPetRwd>().Refresh(type, this.GetLotteryRst());
 
@@ -165,13 +167,14 @@ public class UIPetLottery : GameWindow
 
     System.Collections.IEnumerator PlayGoldEff()
     {
+        if (isPlaying)
+        {
+            yield break;
+        }
+        PetLotteryType paidType = type;
         if (!CulCost())
         {
             GameAlert.Show("金币不足");
-            yield break;
-        }
-        if (isPlaying)
-        {
             yield break;
         }
         isPlaying = true;
@@ -181,6 +184,7 @@ public class UIPetLottery : GameWindow
         goldEgg.transform.localEulerAngles = Vector3.zero;
 
         yield return new WaitForSeconds(0.1f);
+        type = paidType;
         GameObject go = PanelManager.S.Load(PanelID.PANEL_PET_RWD, 17, false);
         go.GetComponent<UIPetRwd>().Refresh(type, this.GetLotteryRst());
 
