@@ -63,6 +63,9 @@ public class UitutorManager : MonoBehaviour {
 			// Rows need eighteen fields, and a field containing a comma would shift every later
 			// column.
 			string[] tokens = line.Split(',');
+			if (tokens.Length < 18) {
+				continue;
+			}
 			
 			UitutorModel conf = new UitutorModel();
 		for(int j = 0; j < tokens.Length; j++)
