@@ -64,6 +64,9 @@ public class DailyrewardManager : MonoBehaviour {
             if (line_cnt++ < skip_line) {
                 continue;
             }
+            if (l.Trim().Length == 0) {
+                continue;
+            }
 
             // Needs three fields. A short row or a non-numeric id or day throws and stops the
             // load.

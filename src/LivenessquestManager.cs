@@ -65,6 +65,9 @@ public class LivenessquestManager : MonoBehaviour {
             if (line_cnt++ < skip_line) {
                 continue;
             }
+            if (l.Trim().Length == 0) {
+                continue;
+            }
 
             // Needs six fields. A short row or any non-numeric int column throws and stops the
             // load.

@@ -64,6 +64,9 @@ public class LivenessrewardManager : MonoBehaviour {
             if (line_cnt++ < skip_line) {
                 continue;
             }
+            if (l.Trim().Length == 0) {
+                continue;
+            }
 
             // Needs five fields. A short row or a non-numeric id, level, probability or display
             // throws and halts loading.

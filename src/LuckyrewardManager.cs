@@ -63,6 +63,9 @@ public class LuckyrewardManager : MonoBehaviour {
             if (line_cnt++ < skip_line) {
                 continue;
             }
+            if (l.Trim().Length == 0) {
+                continue;
+            }
 
             // Needs six fields. A short row or a non-numeric int column throws and stops all later
             // rows.

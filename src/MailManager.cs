@@ -63,6 +63,9 @@ public class MailManager : MonoBehaviour {
             if (line_cnt++ < skip_line) {
                 continue;
             }
+            if (l.Trim().Length == 0) {
+                continue;
+            }
 
             // Needs two fields. A short row or a non-numeric id throws and ends the load.
             string[] parse = l.Split(',');

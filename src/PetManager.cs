@@ -64,6 +64,9 @@ public class PetManager : MonoBehaviour {
             if (line_cnt++ < skip_line) {
                 continue;
             }
+            if (l.Trim().Length == 0) {
+                continue;
+            }
 
             // A row needs 20 fields. A short row or a non-numeric value in any int column throws
             // and stops the load.

@@ -63,6 +63,9 @@ public class RandomtaskManager : MonoBehaviour {
             if (line_cnt++ < skip_line) {
                 continue;
             }
+            if (l.Trim().Length == 0) {
+                continue;
+            }
 
             // Needs eight fields. A short row or a non-numeric id, kind, para or temp throws and
             // stops the load.

@@ -63,6 +63,9 @@ public class RewardManager : MonoBehaviour {
             if (line_cnt++ < skip_line) {
                 continue;
             }
+            if (l.Trim().Length == 0) {
+                continue;
+            }
 
             // Needs eight integer fields. Any short or non-numeric row throws and ends loading of
             // the rest.

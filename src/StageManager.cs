@@ -64,8 +64,11 @@ public class StageManager : MonoBehaviour {
 				continue;
 			}
 			
-			// Every data line needs at least eight comma-separated fields, or the index throws; a
-			// trailing empty line fails int.Parse too.
+			// Every data line needs at least eight comma-separated fields, or the index throws; blank
+			// lines are skipped.
+			if (line.Trim().Length == 0) {
+				continue;
+			}
 			string[] tokens = line.Split(',');
 			
 			StageModel conf = new StageModel();

@@ -59,8 +59,11 @@ public class StageitemManager : MonoBehaviour {
 				continue;
 			}
 			
-			// Each data line needs six fields; a short or empty line throws on indexing or
-			// int.Parse.
+			// Each data line needs six fields; a short line throws on indexing or int.Parse, and
+			// blank lines are skipped.
+			if (line.Trim().Length == 0) {
+				continue;
+			}
 			string[] tokens = line.Split(',');
 			
 			StageitemModel conf = new StageitemModel();
