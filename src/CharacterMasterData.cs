@@ -122,37 +122,37 @@ public class CharacterMasterData : MonoBehaviour
 		}
 		case 2: 
 		{		
-			lastItem.roboTime = float.Parse(text);
+			lastItem.roboTime = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 			break;
 		}
 		case 3:
 		{
-			lastItem.barriterTime = float.Parse(text);
+			lastItem.barriterTime = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 			break;
 		}
 		case 4:
 		{
-			lastItem.actionMaskTime = float.Parse(text);
+			lastItem.actionMaskTime = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 			break;
 		}
 		case 5:
 		{
-			lastItem.magTime = float.Parse(text);
+			lastItem.magTime = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 			break;
 		}
 		case 6:
 		{
-			lastItem.hammerTime = float.Parse(text);
+			lastItem.hammerTime = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 			break;
 		}
 		case 7:
 		{
-				lastItem.scorePercent = float.Parse(text);
+				lastItem.scorePercent = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 				break;
 		}
 		case 8:
 		{
-				lastItem.coinPersent = float.Parse(text);
+				lastItem.coinPersent = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 				break;
 		}
 		case 9:

@@ -19,7 +19,7 @@ public class CharacterModel {
     public string skill_desc;
     public int skillID;
     /// <summary>
-    /// skillmax is read with float.Parse, which uses the current culture's decimal separator.
+    /// skillmax is read with float.Parse in the invariant culture, so its decimal separator is a point.
     /// </summary>
     public float skillmax;
     public string price;

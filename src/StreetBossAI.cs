@@ -104,13 +104,13 @@ public class StreetBossAI : MonoBehaviour {
 			string hpSetting4 = info["hp4"].ToString();
 
 			hp_step1 = hpSetting1.Split(':')[0];
-			hp_value1 = float.Parse(hpSetting1.Split(':')[1]);
+			hp_value1 = float.Parse(hpSetting1.Split(':')[1], System.Globalization.CultureInfo.InvariantCulture);
 			hp_step2 = hpSetting2.Split(':')[0];
-			hp_value2 = float.Parse(hpSetting2.Split(':')[1]);
+			hp_value2 = float.Parse(hpSetting2.Split(':')[1], System.Globalization.CultureInfo.InvariantCulture);
 			hp_step3 = hpSetting3.Split(':')[0];
-			hp_value3 = float.Parse(hpSetting3.Split(':')[1]);
+			hp_value3 = float.Parse(hpSetting3.Split(':')[1], System.Globalization.CultureInfo.InvariantCulture);
 			hp_step4 = hpSetting4.Split(':')[0];
-			hp_value4 = float.Parse(hpSetting4.Split(':')[1]);
+			hp_value4 = float.Parse(hpSetting4.Split(':')[1], System.Globalization.CultureInfo.InvariantCulture);
 			break;
 		case GameMode.EndlessMode:
 		default:

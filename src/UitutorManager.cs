@@ -82,9 +82,7 @@ public class UitutorManager : MonoBehaviour {
 							conf.y1 = int.Parse(tokens[9]);
 							conf.x2 = int.Parse(tokens[10]);
 							conf.y2 = int.Parse(tokens[11]);
-							// float.Parse uses the current culture, so a decimal comma or point in
-							// the table must match it.
-							conf.wait = float.Parse(tokens[12]);
+							conf.wait = float.Parse(tokens[12], System.Globalization.CultureInfo.InvariantCulture);
 							conf.face = (tokens[13]);
 							conf.chatX = int.Parse(tokens[14]);
 							conf.chatY = int.Parse(tokens[15]);
