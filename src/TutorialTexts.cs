@@ -134,13 +134,19 @@ public class TutorialTexts : MonoBehaviour
 			// Columns: key, button, face, ko, ja, ch, x, y, dir; there is no English column.
 			if (!multiline_flg) text_idx = 0;
 			
+			bool line_start = true;
 			foreach (string token in tokens)
 			{
+				string sep = line_start ? "\n" : ",";
+				line_start = false;
 				if (token.Contains('\"'.ToString())){
 					if (multiline_flg) {
 						multiline_flg = false;
-						str = str + "\n" + token;
+						str = str + sep + token;
 						AddTextRes(str.Substring(1, str.Length - 2), text_idx);
+					}
+					else if (token.Length > 1 && token.StartsWith("\"") && token.EndsWith("\"")) {
+						AddTextRes(token.Substring(1, token.Length - 2), text_idx);
 					}
 					else {
 						str = token;
@@ -150,7 +156,7 @@ public class TutorialTexts : MonoBehaviour
 				} else {
 					
 					if (multiline_flg){
-						str = str + "\n" + token;
+						str = str + sep + token;
 						continue;
 					}
 					
