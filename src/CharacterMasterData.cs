@@ -64,15 +64,22 @@ public class CharacterMasterData : MonoBehaviour
 				col = 0;
 			}
 
+			bool line_start = true;
 			foreach(string val in values)
 			{
+				string sep = line_start ? "\n" : ",";
+				line_start = false;
 				if(val.Contains("\""))
 				{
 					if(flag)
 					{
 						flag = false;
-						buffer = buffer + "\n" + val;
+						buffer = buffer + sep + val;
 						AddTextRes(buffer.Substring(1, buffer.Length - 2), col);
+					}
+					else if(val.Length > 1 && val.StartsWith("\"") && val.EndsWith("\""))
+					{
+						AddTextRes(val.Substring(1, val.Length - 2), col);
 					}
 					else
 					{
@@ -85,7 +92,7 @@ public class CharacterMasterData : MonoBehaviour
 				{
 					if(flag)
 					{
-						buffer = buffer + "\n" + val;
+						buffer = buffer + sep + val;
 						continue;
 					}
 					AddTextRes(val, col);
