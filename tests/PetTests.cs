@@ -214,6 +214,19 @@ public class PetTests : GameTest
 		Assert.Equal(1, UD.exData.taskDoneCnt);
 	}
 
+	// A second tap while a draw plays is not charged, and the running draw stays the one paid for.
+	[Fact]
+	public void ATapDuringADrawIsNotChargedAndTheDrawStaysTheOnePaidFor()
+	{
+		UIPetLottery lottery = OpenLottery();
+		Money(5000, 225);
+		Tap(Obj(lottery, "goldBtn1"));
+		Tap(Obj(lottery, "diaBtn10"));
+		Engine.Run(1f);
+		Assert.Equal(new[] { 0, 225 }, new[] { UD.baseData.coinNum, UD.baseData.sumDiamondNum });
+		Assert.Equal(1, UD.petItems.Values.Sum(p => p.count));
+	}
+
 	[Fact]
 	public void DrawsComeFromTheCurrencysPoolByWeight()
 	{
@@ -280,6 +293,33 @@ public class PetTests : GameTest
 		}
 		// basicrare 1+1+1+3+4 = 10, held by B's 8..11 and A's 10..15; the owned pet 5 comes only as its shard 19.
 		Assert.Equal(new[] { 6, 7, 8, 11, 12, 19, 20 }, got.OrderBy(id => id).ToArray());
+	}
+
+	// A second tap during the merge is not charged; closing the panel mid-merge leaves its button working.
+	[Fact]
+	public void AMergeIsChargedOnceAndWorksAgainAfterThePanelClosedMidMerge()
+	{
+		UIPetPanel pets = Begin(1, 2, 3, 4, 5, 6, 7, 8, 9, 10);
+		Money(0, 30);
+		Tap(Obj(pets, "mergeBtn"));
+		Engine.Frame();
+		PetMergePanel merge = Panel<PetMergePanel>("Panel_PetMerge");
+		PetDataHelper.Instance.selMergePets = new[] { 1, 2, 3, 4, 5 };
+		Tap(Obj(merge, "mergeBtn"));
+		Engine.Frame();
+		Tap(Obj(merge, "mergeBtn"));
+		Engine.Frame();
+		Tap(Obj(merge, "closeObj"));
+		Engine.Run(2f);
+		Assert.Equal(20, UD.baseData.sumDiamondNum);
+
+		Tap(Obj(pets, "mergeBtn"));
+		Engine.Frame();
+		PetDataHelper.Instance.selMergePets = new[] { 6, 7, 8, 9, 10 };
+		Tap(Obj(merge, "mergeBtn"));
+		Engine.Run(2f);
+		Assert.Equal(10, UD.baseData.sumDiamondNum);
+		Assert.NotNull(Panel<UIPetRwd>("Panel_PetRwd"));
 	}
 
 	[Fact]

@@ -315,6 +315,38 @@ public class RunTests : GameTest
 		Assert.Equal(items, new List<int>(ud.playerItems.Keys).FindAll(id => id != 503));
 	}
 
+	// A tap on the results while only the score still counts up skips to the reward cards; the level's
+	// score is no endless best.
+	[Fact]
+	public void ASkipTapOnTheLevelResultsStillOffersTheCardsAndKeepsTheEndlessBest()
+	{
+		UserData ud = Launch();
+		ud.baseData.lastWorldScore = 1;
+		StartRun(GameMode.LevelModel, 101, PlayerCharacter.CHR_DEFAULT);
+		GameApp.extScoreAdd = 20;   // the lucky card "Score +20%"
+		Play(1f);
+		for (int i = 0; i < 200; i++)
+		{
+			Pickup(StageObjectType.SCORE10_2);
+		}
+		for (int i = 0; i < 600 && !PanelManager.S.list.ContainsKey(PanelID.GAME_QUESTEND); i++)
+		{
+			Play(0.05f);
+		}
+		// The count-ups start with the results: the coins' ends first.
+		GameQuasetEndUI results = PanelManager.S.list[PanelID.GAME_QUESTEND].GetComponent<GameQuasetEndUI>();
+		for (int i = 0; i < 60 && ((UILabel)Get(results, "goldLabel")).GetComponent<AddNumberEff>() != null; i++)
+		{
+			Engine.Frame();
+		}
+		Assert.NotNull(((UILabel)Get(results, "scoreLabel")).GetComponent<AddNumberEff>());
+
+		Tap(Widget<GameQuasetEndUI>("blackBg"));
+		Play(1f);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameRwdUI>());
+		Assert.Equal(1, Relaunch().baseData.lastWorldScore);
+	}
+
 	[Fact]
 	public void EndlessResultsSavePetChipsAndUploadTheScoreAndABetterScoreMovesTheRank()
 	{

@@ -226,6 +226,24 @@ public class SocialTests : GameTest
 		Assert.Equal(0, ud.baseData.coinNum);
 	}
 
+	[Fact]
+	public void TakingAllWhileTheServerIsOutOfReachGrantsNothing()
+	{
+		UserData ud = Register();
+		Mail mail = server.Store.AddMail(ud.baseData.userId, "1", "Nene", "hi", "C_0", "100");
+		Menu();
+		UIMailUI ui = Open<UIMailUI>(UIBtnClick.BtnType.Btn_Mail);
+		GameObject grid = (GameObject)Get(ui, "grid");
+		Pump(() => Rows(grid).Length == 1, "the friend list");
+		System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy("http://127.0.0.1:9");
+
+		Tap((GameObject)Get(ui, "allBtn"));
+		Engine.Run(1f);
+
+		Assert.Equal(0, ud.baseData.coinNum);
+		Assert.False(mail.Taken);
+	}
+
 	// ---- J28 older message panel
 
 	[Fact]
@@ -243,6 +261,21 @@ public class SocialTests : GameTest
 		Tap(view.transform.parent.FindChild("Tab_notice").gameObject);
 		Engine.Frame();
 		Assert.Equal(2, view.GetComponentsInChildren<MessageItem>().Length);
+	}
+
+	// A message gives each item its own amount, also an item not yet owned.
+	[Fact]
+	public void AMessageGivesANewItemItsWholeAmount()
+	{
+		UserData ud = Register();
+		server.Store.AddMail(ud.baseData.userId, "1", "Nene", "hi", "503", "3");
+		Menu();
+		MessageView view = Open<MessageView>(UIBtnClick.BtnType.Btn_Message);
+		Pump(() => view.GetComponentsInChildren<MessageItem>().Length == 1, "the message");
+
+		Tap(view.GetComponentInChildren<MessageItem>().gameObject);
+
+		Assert.Equal(3, ud.playerItems[503].count);
 	}
 
 	// ---- J17 leaderboards and rank rewards

@@ -287,6 +287,20 @@ public class StoreTests : GameTest
 		Assert.Equal(chr == PlayerCharacter.CHR_Shin_Astronaut ? "1-1-0" : "1-0-0", ud.baseData.unlockSlot);
 	}
 
+	// The payment may come back while the offers are not on screen; the astronaut still opens the slot.
+	[Fact]
+	public void APaidAstronautOfferOpensTheSlotWhenTheOffersAreNotShown()
+	{
+		UserData ud = Menu(0);
+		Engine.Frame();
+		Press(Get<GameObject>(Offers(), "limitGiftBtn1"));
+		Dictionary<string, object> bill = Buy(Part("Panel_timegift", "buyBtn"));
+		Offers().gameObject.SetActive(false);
+
+		Paid(bill);
+		Assert.Equal("1-1-0", Relaunch().baseData.unlockSlot);
+	}
+
 	// The offer shown flips between the astronaut and Himawari each time the frame counter runs out.
 	[Fact]
 	public void TheLimitedOfferTimerFlipsTheOffer()
