@@ -29,7 +29,7 @@ public class BannerItemUI : MonoBehaviour {
     {
         if (UserData.Instance.baseData.getItemGift == 0)
         {
-            PanelManager.S.Load((PanelID)PanelID.PANEL_ITEMGIFT, 5);
+            PanelManager.S.Load(PanelID.PANEL_ITEMGIFT, 5);
         }
         else
         {

@@ -56,7 +56,7 @@ public class ChrCard : MonoBehaviour {
                         if (data.baseData.coinNum < unitPrice)
                         {
                             GameAlert.Show("金币不足");
-                            PanelManager.S.Load((PanelID)PanelID.POPUP_STORE_COIN, 10);
+                            PanelManager.S.Load(PanelID.POPUP_STORE_COIN, 10);
                         }
                         else
                         {
@@ -76,7 +76,7 @@ public class ChrCard : MonoBehaviour {
 
                                 if (TaskMgr.S.taskModel.type == TaskType.CHR_BUY && TaskMgr.S.IsTaskDone())
                                 {
-                                    GameObject g = (GameObject)PanelManager.S.Load((PanelID)PanelID.PANEL_TASK_RWD);
+                                    GameObject g = PanelManager.S.Load(PanelID.PANEL_TASK_RWD);
                                     TaskRwdUI ui = g.GetComponent<TaskRwdUI>();
                                     ui.Refresh();
                                 }
@@ -98,7 +98,7 @@ public class ChrCard : MonoBehaviour {
         UIEventListener.Get(lvUpObj.gameObject).onClick += delegate(GameObject go) {
             if (!isLocked)
             {
-                GameObject g = PanelManager.S.Load((PanelID)PanelID.PANEL_LEVEL_CULTURE, 10);
+                GameObject g = PanelManager.S.Load(PanelID.PANEL_LEVEL_CULTURE, 10);
                 CultureUI level_culture = g.GetComponent<CultureUI>();
                 if (level_culture != null)
                 {
@@ -109,7 +109,7 @@ public class ChrCard : MonoBehaviour {
 
         UIEventListener.Get(infoBtn.gameObject).onClick += delegate(GameObject go) {
             
-            GameObject g = PanelManager.S.Load((PanelID)PanelID.PANEL_CHRINFO, 10);
+            GameObject g = PanelManager.S.Load(PanelID.PANEL_CHRINFO, 10);
             CharInfoUI char_info = g.GetComponent<CharInfoUI>();
             if (char_info != null)
             {
@@ -146,7 +146,7 @@ public class ChrCard : MonoBehaviour {
 
             if (TaskMgr.S.taskModel.type == TaskType.CHR_BUY && TaskMgr.S.IsTaskDone())
             {
-                GameObject g = (GameObject)PanelManager.S.Load((PanelID)PanelID.PANEL_TASK_RWD);
+                GameObject g = PanelManager.S.Load(PanelID.PANEL_TASK_RWD);
                 TaskRwdUI ui = g.GetComponent<TaskRwdUI>();
                 ui.Refresh();
             }
@@ -179,7 +179,7 @@ public class ChrCard : MonoBehaviour {
 
         if (TaskMgr.S.taskModel.type == TaskType.CHR_BUY && TaskMgr.S.IsTaskDone())
         {
-            GameObject g = (GameObject)PanelManager.S.Load((PanelID)PanelID.PANEL_TASK_RWD);
+            GameObject g = PanelManager.S.Load(PanelID.PANEL_TASK_RWD);
             TaskRwdUI ui = g.GetComponent<TaskRwdUI>();
             ui.Refresh();
         }
@@ -190,7 +190,7 @@ public class ChrCard : MonoBehaviour {
 
     void LoadChrUI()
     {
-        GameObject go2 = (GameObject)PanelManager.S.Load((PanelID)PanelID.PANEL_LEVEL_RWD, 20);
+        GameObject go2 = PanelManager.S.Load(PanelID.PANEL_LEVEL_RWD, 20);
         go2.GetComponent<MapRwdUI>().Refresh(playercharacter);
     }
 

@@ -66,13 +66,13 @@ public class GameBaseUI : MonoBehaviour {
         {
             OnLevelMode();
 
-            PanelManager.S.Load((PanelID)PanelID.PANEL_LEVEL_CHAR, 8);
+            PanelManager.S.Load(PanelID.PANEL_LEVEL_CHAR, 8);
 
             // The character gift panel is shown only once: the flag is cleared and saved right
             // after.
             if (UserData.Instance.exData1.getChrGift != 1 && UserData.Instance.exData1.isLvupFirst)
             {
-                PanelManager.S.Load((PanelID)PanelID.PANEL_CHARGIFT, 10, true);
+                PanelManager.S.Load(PanelID.PANEL_CHARGIFT, 10, true);
                 UserData.Instance.exData1.isLvupFirst = false;
                 UserData.Instance.RefreshBase();
             }
@@ -80,14 +80,14 @@ public class GameBaseUI : MonoBehaviour {
         else if (GameState.S.mainmuenuState == MainMenuState.MAP_READY)
         {
             OnLevelMode();
-            GameObject panel_level_ready = PanelManager.S.Load((PanelID)PanelID.PANEL_LEVEL_READY);
+            GameObject panel_level_ready = PanelManager.S.Load(PanelID.PANEL_LEVEL_READY);
             // Refresh is skipped if the panel has no LevelReadyUI, but the map panel is still
             // removed.
             LevelReadyUI level_ready = panel_level_ready.GetComponent<LevelReadyUI>();
             if (level_ready != null)
                 level_ready.Refresh(LevelManager.S.dic[GameApp.levelId]);
 
-            PanelManager.S.Remove((PanelID)PanelID.PANEL_LEVEL_MAP);
+            PanelManager.S.Remove(PanelID.PANEL_LEVEL_MAP);
         }
         else if (GameState.S.mainmuenuState == MainMenuState.READY_LEVEL)
         {
@@ -127,7 +127,7 @@ public class GameBaseUI : MonoBehaviour {
         // A star fly-in plays only when returning to the map with a star earned.
         if (GameApp.addStar)
         {
-            GameObject g = PanelManager.S.Get((PanelID)PanelID.PANEL_LEVEL_MAP);
+            GameObject g = PanelManager.S.Get(PanelID.PANEL_LEVEL_MAP);
             g.GetComponent<GameMap>().FlyStar();
         }
     }
@@ -158,7 +158,7 @@ public class GameBaseUI : MonoBehaviour {
 
         GameState.S.mainState = MainState.NORMAL;
 
-        GameObject g = (GameObject)PanelManager.S.Load((PanelID)PanelID.PANEL_MAIN);
+        GameObject g = PanelManager.S.Load(PanelID.PANEL_MAIN);
         MainMenu menu = g.GetComponent<MainMenu>();
         menu.Refresh();
 
@@ -171,7 +171,7 @@ public class GameBaseUI : MonoBehaviour {
     {
         GameApp.gameMode = GameMode.LevelModel;
 
-        GameObject panel_level_map = PanelManager.S.Load((PanelID)PanelID.PANEL_LEVEL_MAP);
+        GameObject panel_level_map = PanelManager.S.Load(PanelID.PANEL_LEVEL_MAP);
 
         MainMenuCommon.S.ShowBase(false);
     }
@@ -180,7 +180,7 @@ public class GameBaseUI : MonoBehaviour {
     {
         GameApp.gameMode = GameMode.LevelModel;
 
-        GameObject panel_level_map = PanelManager.S.Load((PanelID)PanelID.PANEL_LEVEL_MAP);
+        GameObject panel_level_map = PanelManager.S.Load(PanelID.PANEL_LEVEL_MAP);
 
         MainMenuCommon.S.ShowBase(false);
     }
@@ -189,7 +189,7 @@ public class GameBaseUI : MonoBehaviour {
     {
         GameApp.gameMode = GameMode.EndlessMode;
 
-        GameObject g = (GameObject)PanelManager.S.Load((PanelID)PanelID.PANEL_MAIN);
+        GameObject g = PanelManager.S.Load(PanelID.PANEL_MAIN);
         MainMenu menu = g.GetComponent<MainMenu>();
         menu.Refresh();
 
@@ -202,7 +202,7 @@ public class GameBaseUI : MonoBehaviour {
     {
         GameApp.gameMode = GameMode.EndlessMode;
 
-        GameObject g = (GameObject)PanelManager.S.Load((PanelID)PanelID.PANEL_MAIN);
+        GameObject g = PanelManager.S.Load(PanelID.PANEL_MAIN);
         MainMenu menu = g.GetComponent<MainMenu>();
         menu.Refresh();
         menu.menuState = MainMenu.MenuState.ITEM;
@@ -234,13 +234,13 @@ public class GameBaseUI : MonoBehaviour {
             //需要显示vip礼包
             if (UserData.Instance.exData1.isGoldVip && !UserData.Instance.exData1.hasGetVipRwd)
             {
-                PanelManager.S.Load((PanelID)PanelID.PANEL_GOLDVIP, 12, true);
+                PanelManager.S.Load(PanelID.PANEL_GOLDVIP, 12, true);
             }
             else
             {
                 if (data.hasSigned == 0)
                 {
-                    GameObject g = PanelManager.S.Load((PanelID)PanelID.PANEL_SIGN, 12);
+                    GameObject g = PanelManager.S.Load(PanelID.PANEL_SIGN, 12);
                     g.GetComponent<SignUI>().showNotice = true;
                 }
                 else
@@ -260,7 +260,7 @@ public class GameBaseUI : MonoBehaviour {
         lockAni.playComeEnd = delegate()
         {
             lockAni.transform.parent.gameObject.SetActive(false);
-            PanelManager.S.Load((PanelID)PanelID.PANEL_ENDLESSGIFT, 10);
+            PanelManager.S.Load(PanelID.PANEL_ENDLESSGIFT, 10);
         };
     }
 }

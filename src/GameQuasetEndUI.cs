@@ -87,7 +87,7 @@ public class GameQuasetEndUI : IgnoreTimeScale
         UIEventListener.Get(blackBg).onClick += (GameObject go) => {
             // While the reward panel is open, the tap is ignored so the reward flow is not started
             // again underneath it.
-            if (PanelManager.S.list.ContainsKey((PanelID)PanelID.GAME_REWARD)) return;
+            if (PanelManager.S.list.ContainsKey(PanelID.GAME_REWARD)) return;
             SoundManager.S.StopSnd();
             AddNumberEff numEff = scoreLabel.GetComponent<AddNumberEff>();
             if (numEff != null) {
@@ -154,11 +154,11 @@ public class GameQuasetEndUI : IgnoreTimeScale
             }
             else
             {
-                GameObject GO = PanelManager.S.Load((PanelID)PanelID.GAME_RANK, 5);
+                GameObject GO = PanelManager.S.Load(PanelID.GAME_RANK, 5);
                 GameRankUI rank = GO.GetComponent<GameRankUI>();
                 rank.Refresh(GameRankUI.RankState.WORLD);
 
-                PanelManager.S.Remove((PanelID)PanelID.GAME_QUESTEND);
+                PanelManager.S.Remove(PanelID.GAME_QUESTEND);
             }
         }
     }
@@ -177,7 +177,7 @@ public class GameQuasetEndUI : IgnoreTimeScale
             // no longer a first-time level.
             if (UserData.Instance.baseData.getSuperGift != 1 && !GlobalFunctions.isFirstToLevel(102))
             {
-                PanelManager.S.Load((PanelID)PanelID.PANEL_SUPERGIFT, 4, true);
+                PanelManager.S.Load(PanelID.PANEL_SUPERGIFT, 4, true);
             }
         }
 
@@ -406,7 +406,7 @@ public class GameQuasetEndUI : IgnoreTimeScale
             // Pet chips are shown and saved only when the run collected any.
             if (list.Length > 0)
             {
-                GameObject GO = PanelManager.S.Load((PanelID)PanelID.GAME_PETRWD, 5);
+                GameObject GO = PanelManager.S.Load(PanelID.GAME_PETRWD, 5);
                 GO.GetComponent<GamePetRwd>().Refresh(list);
                 GlobalFunctions.SavePetsData(list);
             }
@@ -546,7 +546,7 @@ public class GameQuasetEndUI : IgnoreTimeScale
 
         if (finish1 && finish2 && finish3 && currMission.isSuccess && !GlobalFunctions.isGoldEntrance)
         {
-            GameObject GO = PanelManager.S.Load((PanelID)PanelID.GAME_REWARD, 3);
+            GameObject GO = PanelManager.S.Load(PanelID.GAME_REWARD, 3);
             GameRwdUI rwdUI = GO.GetComponent<GameRwdUI>();
             if (rwdUI != null)
             {
@@ -573,13 +573,13 @@ public class GameQuasetEndUI : IgnoreTimeScale
             && !GlobalFunctions.isGoldEntrance)
         {
             hasFirstpass = true;
-            GameObject GO = PanelManager.S.Load((PanelID)PanelID.PANEL_GETRWD, 20);
+            GameObject GO = PanelManager.S.Load(PanelID.PANEL_GETRWD, 20);
             GO.GetComponent<GameLevelRwd>().Refresh();
         }
         else if(UserData.Instance.exData1.getChrGift != 1 && GlobalFunctions.isFirstToLevel(102) && !hasChrGift)
         {
             hasChrGift = true;
-            PanelManager.S.Load((PanelID)PanelID.PANEL_CHARGIFT, 8, true);
+            PanelManager.S.Load(PanelID.PANEL_CHARGIFT, 8, true);
         }
     }
 

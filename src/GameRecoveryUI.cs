@@ -113,7 +113,7 @@ public class GameRecoveryUI : MonoBehaviour
         if (para == 0)
         {
             GamePlay.StartScroll();
-            PanelManager.S.Remove((PanelID)PanelID.GAME_RECOVERY);
+            PanelManager.S.Remove(PanelID.GAME_RECOVERY);
             GameMainFSM mainFsm = GlobalObjects.GameMain;
             mainFsm.Recovery();
             MusicPlayer.enable_play = true;
@@ -176,7 +176,7 @@ public class GameRecoveryUI : MonoBehaviour
             return;
         }
         GameApp.ResumeTime();
-        PanelManager.S.Remove((PanelID)PanelID.GAME_RECOVERY);
+        PanelManager.S.Remove(PanelID.GAME_RECOVERY);
         GlobalObjects.GameMain.GetComponent<Quest>().QuestMisson(0f, false);
     }
 
