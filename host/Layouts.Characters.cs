@@ -1,4 +1,4 @@
-// The character panels (J18-J21): the picker with a card for each character, the upgrade and
+// The character panels: the picker with a card for each character, the upgrade and
 // info panels, the legacy deck editor and the slot pop-up.
 using UnityEngine;
 

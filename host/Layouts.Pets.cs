@@ -1,4 +1,4 @@
-// The pet panels (J23): the pet screen and the merge picker (six tabs, the card and shard
+// The pet panels: the pet screen and the merge picker (six tabs, the card and shard
 // templates their grids copy), lottery, reward, merge, count, detail and book.
 using UnityEngine;
 

@@ -65,7 +65,7 @@ public static partial class Layouts
 		Panel<GameQuasetEndUI>(PanelID.GAME_QUESTEND);
 		Panel<GameRankUI>(PanelID.GAME_RANK);
 		Panel<GameLevelRwd>(PanelID.PANEL_GETRWD);
-		// The menu tutorial (J6): the pointer under its root, the chat bubble with its faces and text.
+		// The menu tutorial: the pointer under its root, the chat bubble with its faces and text.
 		Panel<TutorialUI>(PanelID.PANEL_TUTOR, t =>
 		{
 			GameObject pointRoot = Child(t.gameObject, "pointRoot");

@@ -1,5 +1,5 @@
-// The social jobs' prefabs: liveness (J25), tasks (J26), mail and notices (J27), the older message
-// panel (J28), the rank prize and player info (J17), exchange codes (J31); and the rank side of the
+// The social jobs' prefabs: liveness, tasks, mail and notices, the older message
+// panel, the rank prize and player info, exchange codes; and the rank side of the
 // endless setup screen (the world and friend lists, their row templates and tabs).
 using UnityEngine;
 

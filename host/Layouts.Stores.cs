@@ -1,4 +1,4 @@
-// The stores' and gift packs' prefabs (J29/J30): the character gift, the limited-time offer, the
+// The stores' and gift packs' prefabs: the character gift, the limited-time offer, the
 // discount store and the endless gift (the store pop-ups and the super, item and VIP packs are shared).
 using UnityEngine;
 

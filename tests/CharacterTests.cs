@@ -1,11 +1,11 @@
-// J18-J22: characters (buy, level-up, skills, max level, deck and slots, costume picker) and pre-run items.
+// Characters (buy, level-up, skills, max level, deck and slots, costume picker) and pre-run items.
 using System;
 using UnityEngine;
 using Xunit;
 
 public class CharacterTests : GameTest
 {
-	// ---- J18 buy or unlock a character
+	// ---- buy or unlock a character
 
 	[Fact]
 	public void BuyingACoinCharacterUnlocksItAndSavesIt()
@@ -83,7 +83,7 @@ public class CharacterTests : GameTest
 		Assert.False(PanelManager.S.IsOpenPanel(PanelID.PANEL_CHRINFO));
 	}
 
-	// ---- J19 level-up, skill-up, one-tap max level
+	// ---- level-up, skill-up, one-tap max level
 
 	[Fact]
 	public void LevelUpPaysTheLevelsCoinsAndRaisesItOnce()
@@ -166,7 +166,7 @@ public class CharacterTests : GameTest
 		Assert.Equal(60, cd.skillLevel);
 	}
 
-	// ---- J20 deck and slots
+	// ---- deck and slots
 
 	[Fact]
 	public void ChoosingACharacterPlacesItInTheSelectedSlotAndSavesItsPosition()
@@ -258,7 +258,7 @@ public class CharacterTests : GameTest
 		Assert.Equal((int)PlayerCharacter.CHR_Bochan, Relaunch().exData2.selChr_Level_General);
 	}
 
-	// ---- J21 legacy character list, costume and action picker
+	// ---- legacy character list, costume and action picker
 
 	[Fact]
 	public void TheLegacyEditorSetsTheDeckInPickOrderWithEachSlotsPickedAction()
@@ -334,7 +334,7 @@ public class CharacterTests : GameTest
 		Assert.Equal(new PlayerCharacter[] { PlayerCharacter.CHR_Masao, PlayerCharacter.CHR_Bochan, PlayerCharacter.CHR_Nene }, GameApp.player_deck.ConvertAll(d => d.chr).ToArray());
 	}
 
-	// ---- J22 pre-run items and lucky card
+	// ---- pre-run items and lucky card
 
 	[Fact]
 	public void BuyingAnItemOnTheShelfAddsItAndSavesIt()
@@ -440,7 +440,7 @@ public class CharacterTests : GameTest
 		Assert.Equal(0, ud.baseData.luckyrwd_endless);
 	}
 
-	// ---- J18 character info picture
+	// ---- character info picture
 
 	[Fact]
 	public void WithTheServerTheCharactersInfoShowsItsPicture()

@@ -1,4 +1,4 @@
-// J2 title login and routing, J3 asset list, J24 daily rollover and sign-in, J32 energy, J33 settings, J35 analytics.
+// Title login and routing, asset list, daily rollover and sign-in, energy, settings, analytics.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +11,7 @@ public class LaunchTests : GameTest
 {
 	readonly List<string> scenes = new List<string>();
 
-	// ---- J2: title, login, routing
+	// ---- title, login, routing
 
 	[Fact]
 	public void TheTitleRegistersAFirstPlayerAndOpensTheOpeningThenLaterTheMainMenu()
@@ -67,7 +67,7 @@ public class LaunchTests : GameTest
 		Assert.Equal(reachable ? 5 : 0, ud.baseData.costActivePoint);
 	}
 
-	// ---- J3: asset list
+	// ---- asset list
 
 	[Fact]
 	public void TheAssetListComesFromTheCdnAndItsNoticeBundlesGiveTheNoticeImages()
@@ -108,7 +108,7 @@ public class LaunchTests : GameTest
 		Assert.Equal("chr/CHR_Himawari", AssetsManager.S[AssetsManager.S.SearchType(1)].path);
 	}
 
-	// ---- J24: daily rollover and sign-in
+	// ---- daily rollover and sign-in
 
 	[Fact]
 	public void ANewDayReopensTheSignInWhichGrantsTheDaysRewardOnce()
@@ -191,7 +191,7 @@ public class LaunchTests : GameTest
 		Assert.Equal(signed, ud.baseData.hasSigned);
 	}
 
-	// ---- J32: energy
+	// ---- energy
 
 	[Theory]
 	[InlineData(false)]	// the app is paused and resumed
@@ -256,7 +256,7 @@ public class LaunchTests : GameTest
 		Assert.NotNull(PanelManager.S.GetPanel(PanelID.POPUP_STORE_POWER));
 	}
 
-	// ---- J33: settings
+	// ---- settings
 
 	[Fact]
 	public void SettingsToggleMusicSoundAndSmoothnessAndShowTheSavedId()
@@ -295,7 +295,7 @@ public class LaunchTests : GameTest
 		Assert.Equal(30, GameApp.targetFrame);
 	}
 
-	// ---- J35: analytics
+	// ---- analytics
 
 	[Fact]
 	public void PlayLogsReachTheServerOnceWithZoneAndUser()

@@ -1,11 +1,11 @@
-// J7 main-menu hub, J8 endless setup, J9 level map, J10 level ready, J12 pause, J36 debug hooks.
+// Main-menu hub, endless setup, level map, level ready, pause, debug hooks.
 using System;
 using UnityEngine;
 using Xunit;
 
 public class MenuTests : GameTest
 {
-	// ---- J7: the main-menu hub
+	// ---- the main-menu hub
 
 	[Fact]
 	public void TheHubShowsTheSavedCurrenciesReopensTheMapAndCountsUnreadMail()
@@ -93,7 +93,7 @@ public class MenuTests : GameTest
 		Assert.True(PanelManager.S.ContainActive(PanelID.POPUP_STORE_DIAMOND));
 	}
 
-	// ---- J8: endless setup
+	// ---- endless setup
 
 	[Fact]
 	public void TheEndlessStartSpendsOneEnergyAppliesTheLuckyCardAndLoadsTheRun()
@@ -177,7 +177,7 @@ public class MenuTests : GameTest
 		Assert.Contains("+12%", coin.text);
 	}
 
-	// ---- J9: the level map
+	// ---- the level map
 
 	[Fact]
 	public void TheMapOpensOnTheLevelAfterTheClearedOnesAndLocksTheLevelsPastIt()
@@ -298,7 +298,7 @@ public class MenuTests : GameTest
 		Assert.Equal(unlocked, Saved().endlessUnlock);
 	}
 
-	// ---- J10: level ready and start
+	// ---- level ready and start
 
 	[Fact]
 	public void ALevelStartSpendsOneEnergyAppliesTheLuckyCardAndLoadsTheRun()
@@ -402,7 +402,7 @@ public class MenuTests : GameTest
 		Assert.Equal(new[] { PlayerCharacter.CHR_DEFAULT, PlayerCharacter.CHR_Masao }, Deck());
 	}
 
-	// ---- J12: pause, continue and quit
+	// ---- pause, continue and quit
 
 	[Fact]
 	public void PauseStopsTheRunAndContinueResumesAfterTheCountdown()
@@ -477,7 +477,7 @@ public class MenuTests : GameTest
 		Assert.True(PanelManager.S.ContainActive(panel));
 	}
 
-	// ---- J36: debug hooks
+	// ---- debug hooks
 
 	[Fact]
 	public void HoldingTheDebugWidgetOverThreeSecondsAddsThreeHundredDiamonds()

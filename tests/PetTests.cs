@@ -1,4 +1,4 @@
-// J23: pets — equip, lottery, merge, shards, sell, book, timed gifts, run bonuses.
+// Pets — equip, lottery, merge, shards, sell, book, timed gifts, run bonuses.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

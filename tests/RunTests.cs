@@ -1,5 +1,5 @@
-// J11 the run, J13 revive and relay, J14 missions and results (with level 105's street boss), J15
-// run rewards, J16 score upload. The run scene ("Main") and its panels come from the host's
+// The run, revive and relay, missions and results (with level 105's street boss),
+// run rewards, score upload. The run scene ("Main") and its panels come from the host's
 // builders; the physics engine's part (the runner and the boss's birds moving, landing and
 // touching stage objects and each other) is played between frames.
 using System;
@@ -582,7 +582,7 @@ public class RunTests : GameTest
 		Assert.Equal(expected, GameTools.GetTotalCoin());
 	}
 
-	// ---- J8/J23 runners and pets from the CDN's asset bundles
+	// ---- runners and pets from the CDN's asset bundles
 
 	[Fact]
 	public void WithTheServerHimawariAndBothPetsComeFromTheirBundlesIntoTheEndlessRun()

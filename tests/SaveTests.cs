@@ -1,4 +1,4 @@
-// J1: first launch and save.
+// First launch and save.
 using UnityEngine;
 using Xunit;
 

@@ -1,5 +1,5 @@
-// J25 liveness, J26 tasks, J27 mail and notices, J28 older message panel, J17 leaderboards and rank
-// rewards, J31 exchange codes, J34 social buttons.
+// Liveness, tasks, mail and notices, older message panel, leaderboards and rank
+// rewards, exchange codes, social buttons.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,7 +11,7 @@ using Xunit;
 
 public class SocialTests : GameTest
 {
-	// ---- J25 liveness
+	// ---- liveness
 
 	[Fact]
 	public void LivenessChestSpendsItsPointsOnceAndGrantsARewardOfItsLevel()
@@ -90,7 +90,7 @@ public class SocialTests : GameTest
 		Assert.Equal("", ud.baseData.activeChrs);
 	}
 
-	// ---- J26 tasks
+	// ---- tasks
 
 	[Fact]
 	public void ADoneTaskPaysItsRewardOnceAndTheNextScriptedTaskStarts()
@@ -163,7 +163,7 @@ public class SocialTests : GameTest
 		Assert.Equal(left, Relaunch().baseData.coinNum);
 	}
 
-	// ---- J27 mail and notices
+	// ---- mail and notices
 
 	[Fact]
 	public void MailIsClaimedOneByOneOrAllAtOnceAndCreditedOnce()
@@ -244,7 +244,7 @@ public class SocialTests : GameTest
 		Assert.False(mail.Taken);
 	}
 
-	// ---- J28 older message panel
+	// ---- older message panel
 
 	[Fact]
 	public void TheOlderMessagePanelFetchesMessagesAndNotices()
@@ -278,7 +278,7 @@ public class SocialTests : GameTest
 		Assert.Equal(3, ud.playerItems[503].count);
 	}
 
-	// ---- J17 leaderboards and rank rewards
+	// ---- leaderboards and rank rewards
 
 	[Fact]
 	public void APlayerRankedSecondIsOfferedThatRanksPrizeOnceAndFindsItInTheMail()
@@ -327,7 +327,7 @@ public class SocialTests : GameTest
 		Assert.Equal(99000 - (rank - 1) * 100, view.curUserInfo.recordScore);
 	}
 
-	// ---- J31 exchange codes
+	// ---- exchange codes
 
 	[Fact]
 	public void AValidCodeIsAcceptedAndItsRewardArrivesAsMail()
@@ -362,7 +362,7 @@ public class SocialTests : GameTest
 		Assert.Equal(code.Length == 0, ui.gameObject.activeSelf);   // an empty code keeps the box open, unsent
 	}
 
-	// ---- J34 social buttons
+	// ---- social buttons
 
 	[Fact]
 	public void WeiboAndWeChatButtonsSayThisVersionDoesNotSupportThem()
@@ -382,7 +382,7 @@ public class SocialTests : GameTest
 		Assert.True(((GameObject)Get(dlg, "loginBtn")).activeSelf);
 	}
 
-	// ---- J27 notice images
+	// ---- notice images
 
 	[Fact]
 	public void ANoticeRowOpensItsImageFromTheNoticeBundles()

@@ -1,4 +1,4 @@
-// J29/J30: the diamond stores, diamonds for money, gift packs, VIP, limited offers, discount store and
+// The diamond stores, diamonds for money, gift packs, VIP, limited offers, discount store and
 // endless gift. The billing stand-in answers every purchase unpaid; only the test's own call delivers
 // DKOnPaymentSuccess, as the phone would after a real payment.
 using System;
@@ -26,7 +26,7 @@ public class StoreTests : GameTest
 		base.Dispose();
 	}
 
-	// ---- J29: coins, energy and tickets for diamonds
+	// ---- coins, energy and tickets for diamonds
 
 	[Theory]
 	[InlineData(B.Btn_Coin, B.Btn_Store_Coin_item1, 10, "coinNum", 500)]
@@ -83,7 +83,7 @@ public class StoreTests : GameTest
 		Assert.Equal(superGift, ud.baseData.getSuperGift);
 	}
 
-	// ---- J29: diamonds for money
+	// ---- diamonds for money
 
 	[Theory]
 	[InlineData(B.Btn_Store_Diamond_item1, "2", "1831", 21)]
@@ -109,7 +109,7 @@ public class StoreTests : GameTest
 		Assert.Equal(5 + amount, Relaunch().baseData.sumDiamondNum);
 	}
 
-	// ---- J30: gift packs
+	// ---- gift packs
 
 	// Until the super gift is bought the diamond button offers it first; closing it opens the store.
 	[Fact]
@@ -204,7 +204,7 @@ public class StoreTests : GameTest
 		Assert.True(ud.FindCharacter(PlayerCharacter.CHR_Kazama).unlockCheck);
 	}
 
-	// ---- J30: VIP
+	// ---- VIP
 
 	[Fact]
 	public void GoldVipIsGrantedOnlyAfterAPayment()
@@ -260,7 +260,7 @@ public class StoreTests : GameTest
 		return ud;
 	}
 
-	// ---- J30: limited-time offers
+	// ---- limited-time offers
 
 	[Theory]
 	[InlineData("limitGiftBtn1", "3349", "10", PlayerCharacter.CHR_Shin_Astronaut)]
@@ -326,7 +326,7 @@ public class StoreTests : GameTest
 		Assert.Equal(2, Relaunch().exData1.limitPayType);
 	}
 
-	// ---- J30: discount store
+	// ---- discount store
 
 	[Fact]
 	public void TheDiscountStoreReoffersOnlyThePacksNotYetBought()
@@ -356,7 +356,7 @@ public class StoreTests : GameTest
 		Assert.Equal(1, ud.baseData.getItemGift);
 	}
 
-	// ---- J30: endless gift
+	// ---- endless gift
 
 	// Passing map 1 position 5 unlocks endless once: a popup, on its close the lock animation,
 	// at its end the gift, whose button gives the items.

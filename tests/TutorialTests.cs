@@ -1,4 +1,4 @@
-// J4 the opening story, J5 the in-run tutorials, J6 the menu tutorial.
+// The opening story, the in-run tutorials, the menu tutorial.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
