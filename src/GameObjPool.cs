@@ -223,10 +223,12 @@ public class GameObjPool : MonoBehaviour {
 		GameObject newGround;
 		
 		if(groundList != null && groundList.Count > 0) {
-			// Skips entries that were destroyed elsewhere; if every entry was null, the index
-			// below runs past the end of the list.
+			// Skips entries that were destroyed elsewhere; if every entry was null, a new tile is made.
 			while(groundList.Count > 0 && groundList[0] == null) {
 				groundList.RemoveAt(0);
+			}
+			if(groundList.Count == 0) {
+				return GetStageGround();
 			}
 			
 			newGround = groundList[0];

@@ -73,15 +73,15 @@ public class GameRwdUI : GameWindow {
     }
 
 	/// <summary>
-	/// The tapped card gets the picked reward. The others take the leftovers one by one, and the
-	/// loop stops early, skipping the coroutine, once the leftovers run out.
+	/// The tapped card gets the picked reward. The others take the leftovers one by one; once the
+	/// leftovers run out the rest stay as they are.
 	/// </summary>
 	public void DispacherItems(GameRwdItem item) {
 		for (int i = 0; i < items.Length;++i) { 
 			if (items[i] == item) {
 				items[i].Refresh(sel, true, selCount);
 			} else {
-				if (list.Count <= 0) return;
+				if (list.Count <= 0) continue;
 
 				items[i].Refresh(list[0], false, selCount);
 
@@ -97,22 +97,22 @@ public class GameRwdUI : GameWindow {
 		UserData inst = UserData.Instance;
 		// Ids 100-104 are coins, 791 diamonds, 780 and 781 the two other currencies, and ids above
 		// 2000 are pets offset by 2000. Any other id is an inventory item.
-		if (sel.id >= 100 && sel.id <= 104) {
+		if (sel.item >= 100 && sel.item <= 104) {
 			inst.baseData.coinNum += selCount;
 			inst.RefreshBase();
-		} else if (sel.id == 791) {
+		} else if (sel.item == 791) {
 			inst.baseData.sumDiamondNum += selCount;
 			inst.RefreshBase();
-        } else if (sel.id == 780) {
+        } else if (sel.item == 780) {
             inst.baseData.crayonNum += selCount;
             inst.RefreshBase();
-        } else if(sel.id == 781){
+        } else if(sel.item == 781){
             inst.baseData.entrainceNum += selCount;
             inst.RefreshBase();
-        } else if (sel.id > 2000) {
-            GlobalFunctions.SavePetsData(sel.id - 2000, selCount);
+        } else if (sel.item > 2000) {
+            GlobalFunctions.SavePetsData(sel.item - 2000, selCount);
         } else {
-			inst.AddItemCnt(sel.id, selCount);
+			inst.AddItemCnt(sel.item, selCount);
 			inst.RefreshItem();
 		}
     }

@@ -451,9 +451,9 @@ public class PanelCharacterList : MonoBehaviour
         // below hides and locks both.
         parsonalSkillSprite2.enabled = action2.GetComponent<Collider>().enabled = parsonalSkillSprite2.enabled = level >= 10;
         // equip_data keeps its NONE value when the character is not in the deck. Action1 is
-        // checked in that case, and also when the deck entry has action 0 and the second skill is
+        // checked in that case, and also when the deck entry has action 0 or the second skill is
         // still locked; every other case checks action2.
-        if ((int)equip_data.chr == 0 || ((equip_data.equiped_action_no == 0) && !parsonalSkillSprite2.enabled))
+        if ((int)equip_data.chr == 0 || ((equip_data.equiped_action_no == 0) || !parsonalSkillSprite2.enabled))
         {
             action1.TryCheck();
         }

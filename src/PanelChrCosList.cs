@@ -294,7 +294,7 @@ public class PanelChrCosList : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Steps back one entry and stops at 0. Unlike next, it does not set update_action_icon.
+	/// Steps back one entry and stops at 0.
 	/// </summary>
 	void CosSelectBefore() {
 		if(selectedNum > 0){
@@ -302,7 +302,7 @@ public class PanelChrCosList : MonoBehaviour {
 		}else {
 			selectedNum = 0;
 		}
-		
+		update_action_icon = true;
 	}
 	
 	/// <summary>

@@ -132,14 +132,14 @@ public class SdkUtils : MonoBehaviour {
 	{
 		AndroidJavaClass jc = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-		jo.Call("StartZBSEasy", "StartZBSEasy");
+		jo.Call("ShowRank", "ShowRank");
 	}
 
 	public void StartZBSEasy()
 	{
 		AndroidJavaClass jc = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-		jo.Call("ShowRank", "ShowRank");
+		jo.Call("StartZBSEasy", "StartZBSEasy");
 	}
 
 	public void UpZBSScore(int score)

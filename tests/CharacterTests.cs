@@ -296,11 +296,15 @@ public class CharacterTests : GameTest
 	{
 		UserData ud = Menu();
 		Own(ud, PlayerCharacter.CHR_Nene, -1);
+		ud.FindCharacter(PlayerCharacter.CHR_DEFAULT).characterLevel = 10;
 		GameApp.player_deck.AddRange(new PlayDeckData[] { new PlayDeckData(PlayerCharacter.CHR_DEFAULT), new PlayDeckData(PlayerCharacter.CHR_Nene), new PlayDeckData() });
 		PanelManager.S.Load(PanelID.PANEL_CHAR).GetComponent<PanelCharacterSelectPopUp>().ShowCharaSelect();
 		Engine.Frame();
 
 		Cos().chrList.dlg.ShowLeaderSelect();
+		Engine.Frame();
+		// The leader shown first has its second action open but the first equipped.
+		Assert.True(Cos().chrList.action1.flag);
 		Call(LegacyButton(PlayerCharacter.CHR_Nene), "ChangeListButton");
 		Assert.Equal(TextResManager.instance.Get("LEADER_SELECT"), ((UILabel)Get(MessagePopup.instance, "msg")).text);
 		Call(MessagePopup.instance, "SendOkMessage");

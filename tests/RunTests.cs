@@ -565,6 +565,22 @@ public class RunTests : GameTest
 		Assert.InRange(picks[791], 300, 500);
 	}
 
+	[Fact]
+	public void WithFewerLeftoverRewardsThanCardsTheCardsStillClose()
+	{
+		Launch();
+		GameApp.levelId = 101;
+		RewardManager.S.dic.Remove(new List<int>(RewardManager.S.dic.Keys).FindLast(id => RewardManager.S.dic[id].levelid == 101));
+		GameRwdUI cards = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/" + PanelID.GAME_REWARD))).GetComponent<GameRwdUI>();
+		bool closed = false;
+		cards.close = () => closed = true;
+		Engine.Frame();
+		cards.Refresh();
+		Tap(((GameRwdItem[])Get(cards, "items"))[1].gameObject);
+		Play(3f);
+		Assert.True(closed);
+	}
+
 	[Theory]
 	[InlineData(false, 110)]
 	[InlineData(true, 121)]
