@@ -223,7 +223,8 @@ public class GameObjPool : MonoBehaviour {
 		GameObject newGround;
 		
 		if(groundList != null && groundList.Count > 0) {
-			// Skips entries that were destroyed elsewhere; if every entry was null, a new tile is made.
+			// Skips entries that were destroyed elsewhere; if every entry was null, a new tile is
+			// made instead.
 			while(groundList.Count > 0 && groundList[0] == null) {
 				groundList.RemoveAt(0);
 			}
